@@ -1,0 +1,12 @@
+/*
+ * Card border styles; None is zero and the default value.
+ */
+using UnityEngine;
+
+public enum CardBoarderEnum
+{
+	None,
+	Champion,
+	Unit,
+	Skill
+}

@@ -1,0 +1,10 @@
+/*
+ * Where a disposed card goes: the graveyard or banishment.
+ */
+using UnityEngine;
+
+public enum CardDisposalType
+{
+    Graveyard,
+	Banish,
+}

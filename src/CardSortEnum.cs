@@ -1,0 +1,12 @@
+/*
+ * Keys for sorting cards: id, name, cost or element.
+ */
+using UnityEngine;
+
+public enum CardSortEnum
+{
+	ID,
+	Name,
+	Cost,
+	Element
+}

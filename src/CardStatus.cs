@@ -1,0 +1,14 @@
+/*
+ * Card locations, from no status through deck, hand and field to vanished or graveyard.
+ */
+using UnityEngine;
+
+public enum CardStatus
+{
+	None,
+	MainDeck,
+	InHand,
+	InField,
+	Vanished,
+	Graveyard
+}

@@ -1,0 +1,10 @@
+/*
+ * Card kinds: Spell, which is zero and the default, or Unit.
+ */
+using UnityEngine;
+
+public enum CardType
+{
+	Spell,
+	Unit
+}

@@ -1,0 +1,14 @@
+/*
+ * Client screens, from the main menu through matchmaking and play to the results.
+ */
+using UnityEngine;
+
+public enum ClientGameStateEnum
+{
+    MainMenu,
+    MatchMaking,
+    Playing,
+    Shop,
+    DeckCustomization,
+    PostGameResult
+}

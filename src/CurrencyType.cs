@@ -1,0 +1,10 @@
+/*
+ * Currencies: Gold, which is zero and the default, and premium tickets.
+ */
+using UnityEngine;
+
+public enum CurrencyType
+{
+	Gold,
+	PremiumTicket
+}

@@ -1,0 +1,14 @@
+/*
+ * Card and unit elements, with Neutral last.
+ */
+using UnityEngine;
+
+public enum ElementEnum
+{
+	Light,
+	Dark,
+	Earth,
+	Water,
+	Fire,
+	Neutral
+}

@@ -1,0 +1,13 @@
+/*
+ * Formation classes, with None last rather than at zero.
+ */
+using UnityEngine;
+
+public enum FormationClass
+{
+	Melee,
+	Range,
+	Mount,
+	Magic,
+	None
+}

@@ -1,0 +1,15 @@
+/*
+ * Formation shapes, from Column to Square.
+ */
+using UnityEngine;
+
+public enum FormationType
+{
+	Column,
+	Arrow,
+	Box,
+	Circle,
+	Sparse,
+	Line,
+	Square
+}

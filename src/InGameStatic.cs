@@ -1,0 +1,6 @@
+/*
+ * Parameterless callback delegate used for jump notifications.
+ */
+using UnityEngine;
+
+public delegate void JumpDelegate();

@@ -1,0 +1,8 @@
+/// <summary>
+/// Conditions for instant death: none, or on entering melee engagement.
+/// </summary>
+public enum InstDeathConditionalEnum
+{
+	None,
+	OnMeleeEngaged
+}

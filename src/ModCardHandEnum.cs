@@ -1,0 +1,10 @@
+/*
+ * Whether a hand modifier affects every card or one random card.
+ */
+using UnityEngine;
+
+public enum ModCardHandEnum
+{
+	AffectAll,
+	AffectRandomOne
+}

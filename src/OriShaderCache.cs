@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class OriShaderCache : MonoBehaviour
+{
+    public Shader[] originalShaders;
+}

@@ -1,0 +1,9 @@
+using uGameDB;
+
+public class PlayGameDataBucket:RiakBucket<PlayGameDataEntry>
+{
+	public PlayGameDataBucket()
+	{
+		BucketName = "PlayerGameData";
+	}
+}

@@ -1,0 +1,53 @@
+using UnityEngine;
+
+public class PlayerProfileRoot : MonoBehaviour {
+
+    private static PlayerProfileRoot _inst;
+
+    ProfileCmd _profileCmd;
+
+    [SerializeField]
+    private UILabel playerName;
+    [SerializeField]
+    private UILabel goldCount;
+    [SerializeField]
+    private UILabel ticketCount;
+
+
+
+    public static PlayerProfileRoot Singleton { get { return _inst; } }
+
+    void Awake()
+    {
+        _inst = this;
+
+        // The lambda is never unsubscribed, so it stays on the static event after this object is
+        // gone.
+        LoginMenu.OnLoginSuccess += () => 
+        {
+            ProfileUpdateCallback(LobbyPlayerAgent.Singleton.TheProfileCmd);
+        };
+    }
+
+    void Start()
+    {
+        // Covers a login that finished before this object started.
+        if(ClientGameState.loggedIn)
+        {
+            ProfileUpdateCallback(LobbyPlayerAgent.Singleton.TheProfileCmd);
+        }
+    }
+
+    public void ProfileUpdateCallback(ProfileCmd cmd)
+    {
+        // A null profile is stored, but the labels keep their previous text.
+        _profileCmd = cmd;
+        if (cmd == null)
+            return;
+
+        playerName.text = _profileCmd.ClientID.Data;
+        goldCount.text = _profileCmd.Money.Data.ToString();
+    }
+
+
+}

@@ -1,0 +1,6 @@
+/*
+ * Parameterless callback run on shutdown.
+ */
+using UnityEngine;
+
+public delegate void ShutdownListener();

@@ -1,0 +1,11 @@
+/*
+ * Stat states: normal, buffed or debuffed.
+ */
+using UnityEngine;
+
+public enum StatsStatus
+{
+	Normal,
+	Buff,
+	Debuff
+}

@@ -1,0 +1,14 @@
+/*
+ * Terrain kinds, with OPEN at zero as the default.
+ */
+using UnityEngine;
+
+public enum TerrainType
+{
+	OPEN,
+	TALLGRASS,
+	RIVERCROSSING,
+	DIFFICULT,
+	POISONOUS,
+	SHELTER
+}
