@@ -7,4 +7,5 @@ public enum CapturePointCategrory {
 	ControlPoint = 0,
 	PowerPoint = 1,
 	VisionPoint = 2,
+	CapturePoint = ControlPoint,
 }

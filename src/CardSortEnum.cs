@@ -8,5 +8,6 @@ public enum CardSortEnum
 	ID,
 	Name,
 	Cost,
-	Element
+	Element,
+	None
 }

@@ -10,5 +10,7 @@ public enum CardStatus
 	InHand,
 	InField,
 	Vanished,
-	Graveyard
+	Graveyard,
+	NeedReplace,
+	InDeck = MainDeck, Used = InField, SentToClient = Vanished
 }

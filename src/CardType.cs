@@ -6,5 +6,6 @@ using UnityEngine;
 public enum CardType
 {
 	Spell,
-	Unit
+	Unit,
+	Skill = Spell, Effect = Spell
 }

@@ -10,5 +10,6 @@ public enum ClientGameStateEnum
     Playing,
     Shop,
     DeckCustomization,
-    PostGameResult
+    PostGameResult,
+    TITLE = MainMenu
 }

@@ -6,5 +6,6 @@ using UnityEngine;
 public enum CurrencyType
 {
 	Gold,
-	PremiumTicket
+	PremiumTicket,
+	Money = Gold, Scoin = PremiumTicket
 }

@@ -10,5 +10,6 @@ public enum ElementEnum
 	Earth,
 	Water,
 	Fire,
-	Neutral
+	Neutral,
+	Nature = Light
 }

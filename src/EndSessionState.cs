@@ -9,5 +9,6 @@ public enum EndSessionState
 	WIN,
 	LOSE,
 	DISCONNECTED,
-	WIN_BY_DEFAULT
+	WIN_BY_DEFAULT,
+	Neutral = NULL
 }

@@ -8,5 +8,6 @@ public enum EngagementType
 	None,
 	EngagementMelee,
 	EngagementRanged,
-	EngagementSiege
+	EngagementSiege,
+	EngagementRange = EngagementRanged
 }

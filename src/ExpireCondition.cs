@@ -7,5 +7,6 @@ public enum ExpireCondition
 { 
 	None, 
 	MoraleRecovered, 
-	FormationMove 
+	FormationMove, 
+	NONE = None
 }

@@ -9,5 +9,6 @@ public enum FormationClass
 	Range,
 	Mount,
 	Magic,
-	None
+	None,
+	MeleeHuman = Melee, Sword = Melee
 }

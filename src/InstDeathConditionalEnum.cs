@@ -4,5 +4,6 @@
 public enum InstDeathConditionalEnum
 {
 	None,
-	OnMeleeEngaged
+	OnMeleeEngaged,
+	NONE = None
 }

@@ -1,4 +1,4 @@
 /// <summary>
 /// Roles in a melee engagement: the attacker or the defender.
 /// </summary>
-public enum MeleeEngageRoles {Attacker, Defender}
+public enum MeleeEngageRoles {Attacker, Defender, NONE, Assaulter = Attacker}

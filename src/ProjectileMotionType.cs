@@ -9,5 +9,6 @@ public enum ProjectileMotionType
 	HighAngle,
 	MidAngle,
 	LowAngle,
-	Negative	
+	Negative,
+	_ = None
 }

@@ -14,4 +14,5 @@ public enum ReturnCodeEnum
     /// </summary>
     CapturePoint_NeverCapture    ,
     Formation_CannotMove_TaskAbort,
+    UnableToCast = Formation_Skill_CoolingDown, Selector_NothingOnScreen = Formation_Skill_NoAvailableTarget,
 }

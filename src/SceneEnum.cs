@@ -24,5 +24,6 @@ public enum SceneEnum
     Ice_1_Proxy,//[13]
     Desert_1_Proxy,//[14]
 	Library_1_Proxy,	//15
-	Oriental_1_Proxy	//16
+	Oriental_1_Proxy,	//16
+	ALL, Error = NONE	//17
 };

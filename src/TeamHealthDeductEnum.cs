@@ -9,4 +9,5 @@ public enum TeamHealthDeductEnum
 	ByObjectiveCapturePoint,
 	ByPeriodCapturePoint,
 	FormationDead,
+	NULL = NONE,
 }

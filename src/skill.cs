@@ -6,7 +6,8 @@ using UnityEngine;
 public enum SkillStatus 
 { 
 	Available, 
-	CoolingDown 
+	CoolingDown, 
+	Cast = CoolingDown
 }
 
 public enum SkillTypeEnum 

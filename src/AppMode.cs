@@ -1,0 +1,4 @@
+public enum AppMode
+{
+	Offline = 1 // the default (0) is online
+}

@@ -1,0 +1,8 @@
+public enum BehaviorGroup
+{
+	Independent,
+	Attack,
+	Melee,
+	ConstantAttack,
+	Spawner
+}

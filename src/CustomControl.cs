@@ -1,0 +1,5 @@
+public enum CustomControl
+{
+	Confirm,
+	Cancel
+}

@@ -1,0 +1,6 @@
+public enum GameRegion
+{
+	US,
+	JP_HK,
+	GR_JAPAN = JP_HK
+}

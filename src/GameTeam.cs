@@ -1,0 +1,5 @@
+public enum GameTeam
+{
+	Team1 = 1,
+	Team2 = 2
+}

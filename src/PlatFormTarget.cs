@@ -1,0 +1,9 @@
+public enum PlatFormTarget
+{
+	PC,
+	Win32 = PC,
+	PC_GUI,
+	EDITOR,
+	PS4,
+	IOS
+}

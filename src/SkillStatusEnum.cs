@@ -1,0 +1,5 @@
+public enum SkillStatusEnum
+{
+	Ready = 0,
+	CoolingDown = 1
+}

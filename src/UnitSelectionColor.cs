@@ -1,0 +1,10 @@
+public enum UnitSelectionColor
+{
+	NONE,
+	SELECTED,
+	OWNER,
+	TEAMMATE,
+	ENEMY,
+	AVAILABLE_TARGET,
+	DISABLED
+}

@@ -1,0 +1,7 @@
+public enum UnitSoundEnum
+{
+	SelectUnit,
+	MoveUnit,
+	Attack,
+	Death
+}
