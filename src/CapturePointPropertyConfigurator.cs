@@ -362,7 +362,7 @@ public class CapturePointPropertyConfigurator : MonoBehaviour, IPropertyConfigur
             {
                 if (TheCapturePointType == CapturePointType.VISION)
                 {
-                    if (ClientManager.Singleton.TeamInControl.TeamKey == _previousOwner)
+                    if ((short)ClientManager.Singleton.TeamInControl.TeamKey == _previousOwner)
                     {
                         MessageCenter.Singleton.Log("You have lost the Witch Hut");
                         TheRevealer.isActive = false;
@@ -371,7 +371,7 @@ public class CapturePointPropertyConfigurator : MonoBehaviour, IPropertyConfigur
                 }
                 else if (TheCapturePointType == CapturePointType.NORMAL)
                 {
-                    if (ClientManager.Singleton.TeamInControl.TeamKey == _previousOwner)
+                    if ((short)ClientManager.Singleton.TeamInControl.TeamKey == _previousOwner)
                     {
                         MessageCenter.Singleton.Log("You have lost a Monolith");
                         TheRevealer.isActive = false;

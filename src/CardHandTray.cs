@@ -333,7 +333,7 @@ public class CardHandTray : MonoBehaviour
 
         InputControls();
 
-        cardHighlighter.UpdateButtonHeldCountdown();
+        cardHighlighter.UpdateButtonHeldCountdown(false, 0f);
 
         UpdateCardTransform();
         UpdateCardHighlighterTransform();

@@ -4,7 +4,6 @@ using UnityEngine;
 public class ContactTrigger : MonoBehaviour
 {
 
-    public delegate void ContactListener(Formation targetFormation, ContactTrigger triggerInstance);
     public event ContactListener OnEnter;
     public event ContactListener OnExit;
 

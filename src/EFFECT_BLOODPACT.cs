@@ -34,7 +34,7 @@ public class EFFECT_BLOODPACT : SkillEffect
 		for (int i = 0; i < _childSkillEffects.Count; i++)
 		{
 			_childSkillEffects[i].effectTask = tempSkillTask;
-			if (_childSkillEffects[i].GetInputType() == SkillEffect.EffectInput.UNITS)
+			if (_childSkillEffects[i].GetInputType() == EffectInputType.FORMATION)
 			{
 				formationsToProcChild.Clear();
 				// The cleared list is replaced by the child's own TheEffectTargets, so the Clear

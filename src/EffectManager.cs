@@ -36,7 +36,7 @@ public class EffectManager
 			//check if the target is a formation based on network id
 			switch (se.effectOrigin)
 			{
-				case SkillEffect.EffectTarget.TARGETEDREFERENCE:
+				case EffectTarget.TARGETEDREFERENCE:
 					if (se.effectTask.targetId != 0)
 					{
 						NetObjectInfo netObject = NetEntitySystem.Singleton.GetNetEntityInfo(se.effectTask.targetId);
@@ -72,7 +72,7 @@ public class EffectManager
 						AddFormationsInAoE(se.effectTask.pos, se.areaOfEffect, se.effectTask.TheTeam, se.targetType, ref finalTargetList);
 
 					break;
-				case SkillEffect.EffectTarget.SELF:
+				case EffectTarget.SELF:
 					if (se.caster != null)
 					{
 						if (se.areaOfEffect > 0)
@@ -91,7 +91,7 @@ public class EffectManager
 						}
 					}
 					break;
-				case SkillEffect.EffectTarget.ALLUNITS:
+				case EffectTarget.ALLUNITS:
 					// An infinite radius around the origin means every living formation that
 					// passes the team and type filter.
 					AddFormationsInAoE(Vector3.zero, Mathf.Infinity, se.effectTask.TheTeam, se.targetType, ref finalTargetList);

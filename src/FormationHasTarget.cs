@@ -37,7 +37,7 @@ public class FormationHasTarget : Conditional
 			}
 		}
 		
-		fpConfig.SetFormationTarget(null);
+		fpConfig.SetFormationTarget(null, false);
 		formation.UpdateTargetFormation(null);
 		return TaskStatus.Failure;
 	}

@@ -22,7 +22,7 @@ public class FormationIsTargetValid : Conditional
 	{
 		if (!formation.IsTargetValid())
 		{
-			fpConfig.SetFormationTarget(null);
+			fpConfig.SetFormationTarget(null, false);
 			formation.UpdateTargetFormation(null);
 			return TaskStatus.Failure;
 		}

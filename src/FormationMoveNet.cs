@@ -389,7 +389,7 @@ public class FormationMoveNet :  MonoBehaviour, IPropertyWriter
             {
                 // Client side: following formations face the destination heading; any other attack
                 // method faces _cfc.targetPos.
-                if (_combatData.AttackMethod == FormationAttackMethodEnum.Follow)
+                if (_combatData.AttackMethod == EngagementType.None)
                 {
                     if (TheRotationProperty != null && _destDegreeYProperty.mDegree.Data > 0)
                     {

@@ -11,7 +11,7 @@ using uLobby;
 
 using uLink;
 
-public class LobbyClient : MonoBehaviour
+public class LobbyClient : UnityEngine.MonoBehaviour
 {
     public LobbyCmdFromLobby TheCmdHandler; 
 

@@ -10,7 +10,7 @@ using uLobby;
 
 using uGameDB;
 
-public class LobbyUI : MonoBehaviour
+public class LobbyUI : UnityEngine.MonoBehaviour
 {
     public int listenPort = 45000;
 

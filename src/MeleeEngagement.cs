@@ -246,12 +246,12 @@ public class MeleeEngagement : MonoBehaviour
 		if(initiator.TheInstantDeathCondition == InstDeathConditionalEnum.OnMeleeEngaged)
 		{
 			// Instant-death formations lose 99 units on contact and no pairings are made.
-			initiator.KillUnits(null, 99);
+			initiator.KillUnits(null, 99, null);
 			hasInstantDeath = true;
 		}
 		if(receiver.TheInstantDeathCondition == InstDeathConditionalEnum.OnMeleeEngaged)
 		{
-			receiver.KillUnits(initiator,99);
+			receiver.KillUnits(initiator,99, null);
 			hasInstantDeath = true;
 		}
 
@@ -312,7 +312,7 @@ public class MeleeEngagement : MonoBehaviour
 		{
 			if(attacker.TheInstantDeathCondition == InstDeathConditionalEnum.OnMeleeEngaged)
 			{
-				attacker.KillUnits(null, 99);
+				attacker.KillUnits(null, 99, null);
 			}
 			else
 			{

@@ -40,10 +40,10 @@ public class RewardScreen : MonoBehaviour
 		// Any other team value leaves both targets at zero.
 		switch (ClientResultSheet.ThePlayerTeam)
 		{
-		case GameTeam.Team1:
+		case TeamBaseEnum.Team1:
 			InjectValues(ClientResultSheet.team1_Win);
 			break;
-		case GameTeam.Team2:
+		case TeamBaseEnum.Team2:
 			InjectValues(ClientResultSheet.team2_Win);
 			break;
 		}

@@ -6,7 +6,7 @@ using uLink;
 using UnityEngine;
 
 
-public class RiakDataBaseComponent : MonoBehaviour {
+public class RiakDataBaseComponent : UnityEngine.MonoBehaviour {
 	
 	public delegate void OnPlayerLoginHandler(uLink.NetworkPlayer player, String playerName, UserPlayerEntry upe);
 	public OnPlayerLoginHandler OnPlayerLoginDBEvent;

@@ -9,7 +9,7 @@ using uLink;
 
 
 
-public class WWWAuth : MonoBehaviour {
+public class WWWAuth : UnityEngine.MonoBehaviour {
 
 	public static WWWAuth Singleton;
 

@@ -1,5 +1,0 @@
-public enum GameTeam
-{
-	Team1 = 1,
-	Team2 = 2
-}
