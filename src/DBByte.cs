@@ -1,0 +1,3 @@
+public class DBByte {
+	public byte Data;
+}

@@ -1,0 +1,3 @@
+public class DBInt {
+	public int Data;
+}

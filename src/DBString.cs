@@ -1,0 +1,3 @@
+public class DBString {
+	public string Data="";
+}

@@ -1,0 +1,3 @@
+// Marks classes that hold game data set up in the editor.
+public interface IGameData {
+}
