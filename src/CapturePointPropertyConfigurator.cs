@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using Soldier;
 using UnityEngine;
 using System.Linq;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Jboy;
 
 /// <summary>
 /// Fields are serialized in the order AddField is called, so the sender and receiver must register

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DataExtensions;
 
 /// <summary>
 /// Local player's hand. It is driven by networked card status updates and card-cycling input.

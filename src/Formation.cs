@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using BehaviorDesigner.Runtime.Tactical;
 
 public delegate void FormationStatusEvent(Formation TheFormation);
 

@@ -6,7 +6,6 @@
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using uLink;
-using uLinkDefines;
 
 public class HealthItemPoint : CapturePointVisualBase
 {

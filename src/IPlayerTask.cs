@@ -3,7 +3,6 @@
  * be cancelled.
  */
 using UnityEngine;
-using TaskFlow;
 
 public interface IPlayerTask 
 {

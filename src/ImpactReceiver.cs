@@ -1,5 +1,4 @@
 using UnityEngine;
-using LobbyNetworkManager;
 
 // impact on objects 
 public class ImpactReceiver : MonoBehaviour {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Jboy;
 
 public class MemberMovementManager : MonoBehaviour {
 	/// <summary>

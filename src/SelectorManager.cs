@@ -1,4 +1,3 @@
-using LobbyNetworkManager;
 using UnityEngine;
 using System.Collections.Generic;
 /// <summary>

@@ -2,7 +2,6 @@
  * Target choices for cards and skills, and unit filters for effects.
  */
 using UnityEngine;
-using TaskFlow;
 
 /// <summary>
 /// Trailing comments give each member's implicit value and the input it takes: a position, a unit
