@@ -8,7 +8,8 @@
 // A prefab file holds one node; a scene file holds an array of root nodes.
 // Values: numbers, strings, booleans, enum names, [x, y, z(, w)] for vectors, quaternions (Euler if three), colours and rects,
 // arrays for arrays and lists, objects for [Serializable] classes, and references:
-//   { "$ref": "Root/Child" }        an object of this file by path (the field's component type is taken from that object)
+//   { "$ref": "Root/Child" }        an object of this file by path (the field's component type is taken from that object,
+//                                   or the one named by "$component": "TypeName")
 //   { "$prefab": "Common/Path" }     a resource by path (Resources.Load with the field's type)
 using System;
 using System.Collections;
@@ -94,7 +95,7 @@ namespace UnityEngine
                     string typeName = Str(c, "$type");
                     Type type = Engine.FindType(typeName);
                     if (type == null) { Debug.LogError("Data: unknown component type " + typeName); continue; }
-                    Component comp = type == typeof(Transform) ? go.transform : go.GetComponent(type) ?? Engine.CreateComponent(go, type);
+                    Component comp = type == typeof(Transform) ? go.transform : Engine.CreateComponent(go, type);
                     components.Add(new KeyValuePair<Component, JsonElement>(comp, c));
                 }
             if (node.TryGetProperty("children", out e))
@@ -186,7 +187,7 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(type))
             {
                 string path = Str(v, "$ref");
-                if (path != null) return Reference(path, type, ctx);
+                if (path != null) return Reference(path, Engine.FindType(Str(v, "$component") ?? "") ?? type, ctx);
                 path = Str(v, "$prefab");
                 if (path != null) return Resources.Load(path, type);
                 Debug.LogError("Data: a " + type.Name + " needs {\"$ref\"} or {\"$prefab\"}");

@@ -116,6 +116,7 @@ namespace UnityEngine
         public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return text; }
         public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return text; }
         public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
+        public static string TextArea(string text, int maxLength, params GUILayoutOption[] options) { return text; }
         public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) { return text; }
         public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
         public static void BeginArea(Rect screenRect) { }
