@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 
-public delegate void FormationStatusEvent(Formation TheFormation);
 
 
 public class Formation
