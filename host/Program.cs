@@ -13,8 +13,31 @@ static class Host
             Console.Error.WriteLine("usage: host lobby | server [serverId] | client");
             return 2;
         }
+        Engine.ConsoleCommands["click"] = Click;
+        Engine.ConsoleCommands["show"] = Show;
         Application.LoadLevel(scene);
         Engine.Run(Console.In);
         return 0;
+    }
+
+    // The mouse: NGUI selects the object and sends it OnClick.
+    static void Click(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        if (go == null) { Debug.LogWarning("click: no active object " + name); return; }
+        UICamera.selectedObject = go;
+        UICamera.Notify(go, "OnClick", null);
+    }
+
+    // The screen: the labels and sprites under an object.
+    static void Show(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        if (go == null) { Debug.LogWarning("show: no active object " + name); return; }
+        foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>())
+        {
+            if (w is UILabel label) Console.WriteLine("  " + w.name + ": \"" + label.text + "\"");
+            else if (w is UISprite sprite) Console.WriteLine("  " + w.name + ": [" + sprite.spriteName + "]");
+        }
     }
 }

@@ -4,6 +4,6 @@
 public enum ShiftSelection
 {
 	Left = -1,
-	Current = 0,
+	Current = 0, Zero = Current,
 	Right = 1
 }
