@@ -132,6 +132,7 @@ public class OptionSettingMenu : BaseClientMenu {
         ExitCommand();
         InCoroutine = false;
 #endif 
+        yield break;
     }
 
 

@@ -225,7 +225,8 @@ namespace UnityEngine
         public int pixelWidth { get { return (int)(Screen.width * rect.width); } }
         public int pixelHeight { get { return (int)(Screen.height * rect.height); } }
         public Rect pixelRect { get { return new Rect(Screen.width * rect.x, Screen.height * rect.y, pixelWidth, pixelHeight); } set { } }
-        public float aspect { get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; } }
+        float m_Aspect;
+        public float aspect { get { return m_Aspect > 0f ? m_Aspect : pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; } set { m_Aspect = value; } }
 
         float HalfHeight(float z) { return orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
 
@@ -276,7 +277,7 @@ namespace UnityEngine
     {
         public Material material;
         public bool orthographic;
-        public float orthographicSize = 10f, fieldOfView = 60f, nearClipPlane = 0.1f, farClipPlane = 100f, aspectRatio = 1f;
+        public float orthographicSize = 10f, fieldOfView = 60f, nearClipPlane = 0.1f, farClipPlane = 100f;
         public int ignoreLayers;
     }
 
