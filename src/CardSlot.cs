@@ -259,7 +259,7 @@ public class CardSlot : MonoBehaviour
             this.cardTween.Play(true);
         }
         // Marks the card as in hand as soon as the draw tween starts, not when it finishes.
-        netCardProperty.mCardStatus.Data = (byte)CardInstanceProperty.CardStatusEnum.InHand;
+        netCardProperty.mCardStatus.Data = (byte)CardStatus.InHand;
     }
 
     /// <summary>

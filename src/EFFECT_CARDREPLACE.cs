@@ -35,7 +35,7 @@ public class EFFECT_CARDREPLACE : MonoBehaviour
         // The chosen card leaves the deck before its status changes, so the deck never holds a
         // card that is pending replacement.
         playerCardAgent.ServerCardsInDeck.Remove(TheChosenOne);
-        TheChosenOne.mCardStatus.Data = (byte)CardInstanceProperty.CardStatus.NeedReplace;
+        TheChosenOne.mCardStatus.Data = (byte)CardStatus.NeedReplace;
         
     }
 }

@@ -11,6 +11,9 @@ public class FormationCombatFeedback
 		get{ return _instance;}
 	}
 	
+	// Codes beyond FormationFeedbackEnum; nothing raises them, so they have no message.
+	public enum Code { ARMOR_BROKEN = 256 }
+
 	private Dictionary<FormationFeedbackEnum, string> messageDict = new Dictionary<FormationFeedbackEnum, string>();
 	private FormationCombatFeedback()
 	{
