@@ -67,3 +67,25 @@ public class Buff_OnNearbyNoUnit : Buff
         SetConditionMet(found == _inverseCondition);
     }
 
+    /// <summary>
+    /// The child effects go on this formation when the condition starts to hold and come off when
+    /// it stops; their own durations should outlast the buff.
+    /// </summary>
+    private void SetConditionMet(bool met)
+    {
+        if (met == _isActive)
+        {
+            return;
+        }
+        _isActive = met;
+        Formation myFormation = TheBuffAgent.GetFormation();
+        if (met)
+        {
+            TheEffect.ApplyChildEffects(myFormation, myFormation.GetPosition(), TeamID, ArmyNetId, SourceNetId, SourceElement);
+        }
+        else
+        {
+            TheEffect.RemoveChildEffectsFromFormation(myFormation, SourceNetId);
+        }
+    }
+}
