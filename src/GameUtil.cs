@@ -28,8 +28,8 @@ public static class GameUtil
     // A deck is the champion (a unit card, first) and 40 normal cards.
     public const int TotalDeckSize = 41;
     public const int NormalCardStackLimit = 10;
-    public static ushort[] starterDeck1 = StarterDeck(1, 19, 21, 33, 38);
-    public static ushort[] starterDeck2 = StarterDeck(11, 31, 32, 35, 40);
+    public static ushort[] starterDeck1 = StarterDeck(3, 1, 2, 5, 6, 8);
+    public static ushort[] starterDeck2 = StarterDeck(1, 2, 4, 7, 9, 10);
 
     static ushort[] StarterDeck(ushort champion, params ushort[] normals)
     {
