@@ -187,7 +187,7 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(type))
             {
                 string path = Str(v, "$ref");
-                if (path != null) return Reference(path, Engine.FindType(Str(v, "$component") ?? "") ?? type, ctx);
+                if (path != null) return Reference(path, Engine.FindType(Str(v, "$component")) ?? type, ctx);
                 path = Str(v, "$prefab");
                 if (path != null) return Resources.Load(path, type);
                 Debug.LogError("Data: a " + type.Name + " needs {\"$ref\"} or {\"$prefab\"}");

@@ -59,8 +59,9 @@ namespace UnityEngine
         internal static Type FindType(string name)
         {
             Type t;
+            if (string.IsNullOrEmpty(name)) return null;
             if (s_Types.TryGetValue(name, out t)) return t;
-            try { Assembly.Load("Program"); } catch (Exception) { }
+            try { foreach (AssemblyName r in Assembly.Load("Program").GetReferencedAssemblies()) Assembly.Load(r); } catch (Exception) { }
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
             {
                 t = a.GetType(name, false);
