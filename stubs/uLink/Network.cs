@@ -299,7 +299,9 @@ namespace uLink
             return prefab is Component ? go.GetComponent(prefab.GetType()) : go;
         }
 
-        // A prefab is named across processes by its resource path: found among the data files of its name, else its name.
+        // A prefab is named across processes by its resource path. The engine keeps no path on a loaded object, so it is
+        // looked for among the prefab data files that hold its name (Resources.Load gives the same object for its path);
+        // a prefab with no data file (a placeholder) goes by its name.
         static string PathOf(Object prefab)
         {
             GameObject go = prefab as GameObject ?? (prefab as Component)?.gameObject;
@@ -310,8 +312,10 @@ namespace uLink
             string root = Environment.GetEnvironmentVariable("UNITY_RESOURCES");
             if (string.IsNullOrEmpty(root)) root = Path.Combine(AppContext.BaseDirectory, "Resources");
             if (Directory.Exists(root))
-                foreach (string file in Directory.GetFiles(root, go.name + ".json", SearchOption.AllDirectories))
+                foreach (string file in Directory.GetFiles(root, "*.json", SearchOption.AllDirectories))
                 {
+                    string text = File.ReadAllText(file);
+                    if (text.TrimStart().StartsWith("[") || !text.Contains("\"" + go.name + "\"")) continue; // scenes, other names
                     string candidate = Path.GetRelativePath(root, file).Replace('\\', '/');
                     candidate = candidate.Substring(0, candidate.Length - ".json".Length);
                     if (ReferenceEquals(Resources.Load(candidate), go)) { path = candidate; break; }
@@ -408,7 +412,7 @@ namespace uLink
             bool found = false;
             foreach (UnityEngine.MonoBehaviour script in view.GetComponents<UnityEngine.MonoBehaviour>())
                 found |= Invoker.Call(script, name, values.ToArray(), info, true);
-            if (!found) Debug.LogError("uLink: no [RPC] method " + name + " that takes these arguments on " + view.name);
+            if (!found) Debug.LogError("uLink: no [RPC] method " + name + "(" + string.Join(", ", values.ConvertAll(v => v == null ? "null" : v.GetType().Name)) + ") on " + view.name);
         }
 
         // ------------------------------------------------------------ state synchronisation

@@ -52,7 +52,8 @@ namespace uLink
         {
             tcp.NoDelay = true;
             m_Tcp = tcp;
-            remote = (IPEndPoint)tcp.Client.RemoteEndPoint;
+            IPEndPoint ep = (IPEndPoint)tcp.Client.RemoteEndPoint;
+            remote = ep.Address.IsIPv4MappedToIPv6 ? new IPEndPoint(ep.Address.MapToIPv4(), ep.Port) : ep;
             m_OnMessage = onMessage;
             m_OnClosed = onClosed;
         }
