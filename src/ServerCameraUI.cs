@@ -6,7 +6,7 @@ using uLink;
 /// Debug overlay on the server: F12 shows panels for log and end-game controls, teams and armies,
 /// camera targets, actor scale and AI, and cards for the selected army.
 /// </summary>
-public class ServerCameraUI:MonoBehaviour
+public class ServerCameraUI:UnityEngine.MonoBehaviour
 {
 	
 		private Vector2 actorTypeScrollView = Vector2.zero;

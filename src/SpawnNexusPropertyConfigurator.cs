@@ -1,7 +1,7 @@
 using UnityEngine;
 using uLink;
 
-public class SpawnNexusPropertyConfigurator : MonoBehaviour, IPropertyConfigurator, INavigatable
+public class SpawnNexusPropertyConfigurator : UnityEngine.MonoBehaviour, IPropertyConfigurator, INavigatable
 {
 	
 	public PropertyManager ThePropertyManager {get; set;}

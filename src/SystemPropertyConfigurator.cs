@@ -7,7 +7,7 @@ using uLink;
 using uLobby;
 using uGameDB;
 
-public class SystemPropertyConfigurator : MonoBehaviour, IPropertyConfigurator 
+public class SystemPropertyConfigurator : UnityEngine.MonoBehaviour, IPropertyConfigurator 
 {
 	public static SystemPropertyConfigurator Singleton; 
 	

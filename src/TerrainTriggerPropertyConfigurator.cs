@@ -4,7 +4,7 @@ using uLink;
 /// <summary>
 /// Net entity for a terrain trigger; only position and Y rotation are synced from the server.
 /// </summary>
-public class TerrainTriggerPropertyConfigurator : MonoBehaviour, IPropertyConfigurator, INavigatable
+public class TerrainTriggerPropertyConfigurator : UnityEngine.MonoBehaviour, IPropertyConfigurator, INavigatable
 {
 	
 	public PropertyManager ThePropertyManager { get; set; }
