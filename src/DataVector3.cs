@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class DataVector3 : DataFieldT<Vector3>
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a net entity that the camera can be sent to.
+/// </summary>
+public interface INavigatable
+{
+}
