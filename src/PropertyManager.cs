@@ -63,7 +63,7 @@ public class PropertyManager : MonoBehaviour
     {
         if (stream.isWriting)
         {
-            if (uLink.Network.isServer)
+            if (uLink.Network.isServer && _properties.Count > 0)
             {
                 WriteProperties(stream, info);
             }
@@ -106,7 +106,7 @@ public class PropertyManager : MonoBehaviour
             np.ReadFields(stream);
             if (dirty || !_hasReceived)
             {
-                np.LastUpdateTime = info.timestamp;
+                np.LastUpdateTime = info != null ? info.timestamp : uLink.Network.time;
                 np.LastUpdateFrame = Time.frameCount;
                 changed.Add(np);
             }
