@@ -10,11 +10,6 @@ public class DataBlock
     private List<DataField> _fields = new List<DataField>();
     private bool _dirty;
 
-    public List<DataField> Fields
-    {
-        get { return _fields; }
-    }
-
     protected void AddField(DataField field)
     {
         field.Owner = this;
