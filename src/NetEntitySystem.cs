@@ -62,6 +62,7 @@ public class NetEntitySystem
             Debug.LogError("NetEntitySystem: the prefab of " + kind + " has no NetInfo");
             return null;
         }
+        Debug.Log("Spawned " + kind + " with net id " + netId);
         return AddNetEntity(info, netId);
     }
 

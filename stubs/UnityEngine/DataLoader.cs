@@ -1,7 +1,8 @@
 // Part of the stand-in for the Unity engine: reads the plain prefab and scene data files under src/Resources/
 // (objects, children, components by type name, field values, references inside the file and to other prefab paths).
 //
-// A node:      { "name": "Root", "active": true, "layer": 0, "tag": "Untagged",
+// A node:      { "name": "Root", "active": true, "layer": 0, "tag": "Untagged", "dontDestroyOnLoad": false (a root kept
+//                across scene loads, as the editor's scene set it up),
 //                "position": [x, y, z], "rotation": [x, y, z] (Euler angles), "scale": [x, y, z],
 //                "components": [ { "$type": "TypeName", "enabled": true, "someField": value, ... } ],
 //                "children": [ node, ... ] }
@@ -85,6 +86,7 @@ namespace UnityEngine
             if (node.TryGetProperty("active", out e)) go.m_ActiveSelf = e.GetBoolean();
             if (node.TryGetProperty("layer", out e)) go.layer = e.GetInt32();
             if (node.TryGetProperty("tag", out e)) go.tag = e.GetString();
+            if (node.TryGetProperty("dontDestroyOnLoad", out e)) go.m_DontDestroyOnLoad = e.GetBoolean();
             if (parent != null) parent.AttachChildUnchecked(go.transform);
             if (node.TryGetProperty("position", out e)) go.transform.localPosition = (Vector3)Convert(e, typeof(Vector3), null);
             if (node.TryGetProperty("rotation", out e)) go.transform.localRotation = (Quaternion)Convert(e, typeof(Quaternion), null);
