@@ -1,0 +1,88 @@
+// Test helpers: a fresh engine world with its own database folder, frames stepped in real time (for the network
+// threads), and the other programs started through host/.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+static class Support
+{
+    public static string Fresh(ApplicationEnum app)
+    {
+        Engine.Reset();
+        string db = Path.Combine(Path.GetTempPath(), "gamedb-test-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GAMEDB_DATA", db);
+        GameUtil.TheApplication = app;
+        return db;
+    }
+
+    /// <summary>Steps frames until the condition holds or the seconds (of real time) run out.</summary>
+    public static bool StepUntil(Func<bool> condition, float seconds = 10f)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (!condition())
+        {
+            if (clock.Elapsed.TotalSeconds > seconds) return false;
+            Engine.Step();
+            Thread.Sleep(5);
+        }
+        return true;
+    }
+
+    public static void Frames(int count, float deltaTime = 1f / 30f)
+    {
+        for (int i = 0; i < count; i++) Engine.Step(deltaTime);
+    }
+
+    public static int FreePort()
+    {
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    /// <summary>Starts a program through host/ (the built host.dll beside the tests); its output is collected.</summary>
+    public static Process StartHost(string args, string resources, string db, StringWriter output)
+    {
+        ProcessStartInfo psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "host.dll") + " " + args)
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+        };
+        psi.Environment["UNITY_RESOURCES"] = resources;
+        psi.Environment["GAMEDB_DATA"] = db;
+        Process p = Process.Start(psi);
+        p.OutputDataReceived += (s, e) => { lock (output) output.WriteLine(e.Data); };
+        p.ErrorDataReceived += (s, e) => { lock (output) output.WriteLine(e.Data); };
+        p.BeginOutputReadLine();
+        p.BeginErrorReadLine();
+        return p;
+    }
+
+    public static void Stop(Process p)
+    {
+        try { p.StandardInput.WriteLine("quit"); if (!p.WaitForExit(3000)) p.Kill(true); } catch (Exception) { }
+    }
+
+    /// <summary>A copy of the data files with one scene file's text changed (to put a program on a free port).</summary>
+    public static string ResourcesWith(string scene, string from, string to)
+    {
+        string source = Path.Combine(AppContext.BaseDirectory, "Resources");
+        string copy = Path.Combine(Path.GetTempPath(), "resources-test-" + Guid.NewGuid().ToString("N"));
+        foreach (string f in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+        {
+            string target = Path.Combine(copy, Path.GetRelativePath(source, f));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(f, target);
+        }
+        string file = Path.Combine(copy, "Scenes", scene + ".json");
+        File.WriteAllText(file, File.ReadAllText(file).Replace(from, to));
+        return copy;
+    }
+}
