@@ -6,6 +6,7 @@
 //                "position": [x, y, z], "rotation": [x, y, z] (Euler angles), "scale": [x, y, z],
 //                "components": [ { "$type": "TypeName", "enabled": true, "someField": value, ... } ],
 //                "children": [ node, ... ] }
+//              or { "prefab": "Common/Path", ... }: an instance of a prefab placed in the scene, the rest applied on top.
 // A prefab file holds one node; a scene file holds an array of root nodes.
 // Values: numbers, strings, booleans, enum names, [x, y, z(, w)] for vectors, quaternions (Euler if three), colours and rects,
 // arrays for arrays and lists, objects for [Serializable] classes, and references:
@@ -81,7 +82,10 @@ namespace UnityEngine
 
         static GameObject BuildNode(JsonElement node, Transform parent, List<KeyValuePair<Component, JsonElement>> components)
         {
-            GameObject go = new GameObject(Str(node, "name") ?? "GameObject", Engine.s_BuildingAsset);
+            string prefab = Str(node, "prefab");
+            GameObject go = prefab == null ? new GameObject(Str(node, "name") ?? "GameObject", Engine.s_BuildingAsset)
+                : (GameObject)Object.Instantiate(Resources.Load(prefab, typeof(GameObject)));
+            if (prefab != null && Str(node, "name") != null) go.name = Str(node, "name");
             JsonElement e;
             if (node.TryGetProperty("active", out e)) go.m_ActiveSelf = e.GetBoolean();
             if (node.TryGetProperty("layer", out e)) go.layer = e.GetInt32();
