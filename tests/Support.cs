@@ -49,7 +49,7 @@ static class Support
     }
 
     /// <summary>Starts a program through host/ (the built host.dll beside the tests); its output is collected.</summary>
-    public static Process StartHost(string args, string resources, string db, StringWriter output)
+    public static Process StartHost(string args, string resources, string db, StringWriter output, params string[] settings)
     {
         ProcessStartInfo psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "host.dll") + " " + args)
         {
@@ -57,12 +57,25 @@ static class Support
         };
         psi.Environment["UNITY_RESOURCES"] = resources;
         psi.Environment["GAMEDB_DATA"] = db;
+        foreach (string setting in settings) psi.Environment[setting.Split('=')[0]] = setting.Split('=')[1];
         Process p = Process.Start(psi);
         p.OutputDataReceived += (s, e) => { lock (output) output.WriteLine(e.Data); };
         p.ErrorDataReceived += (s, e) => { lock (output) output.WriteLine(e.Data); };
         p.BeginOutputReadLine();
         p.BeginErrorReadLine();
         return p;
+    }
+
+    /// <summary>Waits (up to the seconds given) until a program has printed the text.</summary>
+    public static bool WaitFor(StringWriter output, string text, float seconds = 20f)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (clock.Elapsed.TotalSeconds < seconds)
+        {
+            lock (output) if (output.ToString().Contains(text)) return true;
+            Thread.Sleep(50);
+        }
+        return false;
     }
 
     public static void Stop(Process p)

@@ -1,0 +1,63 @@
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+// The three programs started through host/, as a user starts them, on free ports of this machine.
+public class ProgramTests
+{
+    [Fact]
+    public void ClientLogsInToTheLobbyAndReachesTheNextMenu()
+    {
+        string db = Support.Fresh(ApplicationEnum.CLIENT);
+        int port = Support.FreePort();
+        string resources = Support.ResourcesWith("Lobby", "\"listenPort\": 45000", "\"listenPort\": " + port);
+        StringWriter lobbyOut = new StringWriter(), clientOut = new StringWriter();
+        Process lobby = Support.StartHost("lobby", resources, db, lobbyOut);
+        Process client = null;
+        try
+        {
+            Assert.True(Support.WaitFor(lobbyOut, "Link to Cluster OnDBConnect successful"), lobbyOut.ToString());
+            client = Support.StartHost("client", resources, db, clientOut, "LobbyPort=" + port);
+            client.StandardInput.WriteLine("wait 2");
+            client.StandardInput.WriteLine("show TestPlayerAccount");
+            Assert.True(Support.WaitFor(clientOut, "\"P1\""), clientOut.ToString());
+            client.StandardInput.WriteLine("click Account1");
+            client.StandardInput.WriteLine("click LoginButton");
+            Assert.True(Support.WaitFor(clientOut, "Login Success"), clientOut.ToString());
+            client.StandardInput.WriteLine("show NewPlayerScreen");
+            Assert.True(Support.WaitFor(clientOut, "Choose a starter deck"), clientOut.ToString());
+            Assert.Contains("lobby client log in P1", lobbyOut.ToString());
+        }
+        finally
+        {
+            if (client != null) Support.Stop(client);
+            Support.Stop(lobby);
+        }
+    }
+
+    [Fact]
+    public void GameServerRegistersWithTheLobby()
+    {
+        string db = Support.Fresh(ApplicationEnum.Server);
+        int lobbyPort = Support.FreePort(), serverPort = Support.FreePort();
+        string resources = Support.ResourcesWith("Lobby", "\"listenPort\": 45000", "\"listenPort\": " + lobbyPort);
+        File.WriteAllText(Path.Combine(resources, "Scenes", "Server.json"),
+            File.ReadAllText(Path.Combine(resources, "Scenes", "Server.json")).Replace("\"port\": 7100", "\"port\": " + serverPort));
+        StringWriter lobbyOut = new StringWriter(), serverOut = new StringWriter();
+        Process lobby = Support.StartHost("lobby", resources, db, lobbyOut);
+        Process server = null;
+        try
+        {
+            Assert.True(Support.WaitFor(lobbyOut, "Link to Cluster OnDBConnect successful"), lobbyOut.ToString());
+            server = Support.StartHost("server 7", resources, db, serverOut, "LobbyPort=" + lobbyPort);
+            Assert.True(Support.WaitFor(lobbyOut, "serverIDCmd 7"), lobbyOut.ToString() + serverOut);
+            Assert.Contains("OnServer Added", lobbyOut.ToString());
+            Assert.Contains("Server Port  " + serverPort, serverOut.ToString());
+        }
+        finally
+        {
+            if (server != null) Support.Stop(server);
+            Support.Stop(lobby);
+        }
+    }
+}
