@@ -85,7 +85,7 @@ namespace UnityEngine
                 bool moved;
                 try { moved = top.MoveNext(); }
                 catch (Exception e) { Debug.LogException(e); moved = false; co.m_Stack.Clear(); }
-                if (!moved) { co.m_Stack.Pop(); continue; }
+                if (!moved) { if (co.m_Stack.Count > 0) co.m_Stack.Pop(); continue; }
                 object y = top.Current;
                 if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.m_Stack.Push(nested); continue; }
                 co.m_Wait = y;
