@@ -60,4 +60,37 @@ public class ProgramTests
             Support.Stop(lobby);
         }
     }
+
+    [Fact]
+    public void PlayerFindsAMatchAndJoinsTheGameServerTheLobbyStarts()
+    {
+        string db = Support.Fresh(ApplicationEnum.CLIENT);
+        int lobbyPort = Support.FreePort(), serverPort = Support.FreePort();
+        string resources = Support.ResourcesWith("Lobby", "\"listenPort\": 45000", "\"listenPort\": " + lobbyPort);
+        File.WriteAllText(Path.Combine(resources, "Scenes", "Server.json"),
+            File.ReadAllText(Path.Combine(resources, "Scenes", "Server.json")).Replace("\"port\": 7100", "\"port\": " + serverPort));
+        StringWriter lobbyOut = new StringWriter(), clientOut = new StringWriter(), serverOut = new StringWriter();
+        Process lobby = Support.StartHost("lobby", resources, db, lobbyOut), client = null, server = null;
+        try
+        {
+            Assert.True(Support.WaitFor(lobbyOut, "Link to Cluster OnDBConnect successful"), lobbyOut.ToString());
+            client = Support.StartHost("client", resources, db, clientOut, "LobbyPort=" + lobbyPort);
+            foreach (string command in new[] { "wait 2", "click Account1", "click LoginButton", "wait 3", "click Deck1", "wait 2",
+                                               "button Cancel", "wait 1", "click BattleButton", "wait 1", "click FindMatchButton" })
+                client.StandardInput.WriteLine(command);
+            // With no node launcher here, the game server that the lobby asks for is started by hand, with the id it asked for.
+            Assert.True(Support.WaitFor(lobbyOut, "serverID, ", 30f), lobbyOut.ToString() + clientOut);
+            string id;
+            lock (lobbyOut) id = lobbyOut.ToString().Split("serverID, ")[1].Split('\n')[0].Trim();
+            server = Support.StartHost("server " + id, resources, db, serverOut, "LobbyPort=" + lobbyPort);
+            Assert.True(Support.WaitFor(serverOut, "Spawned Army"), serverOut.ToString());
+            Assert.Contains("Server Receive Scene Cmd WitchHut", serverOut.ToString());
+            Assert.Contains("uLink_OnPlayerConnected Name = P1", serverOut.ToString());
+            Assert.Contains("Spawned SpawnNexus with net id 2", serverOut.ToString());
+        }
+        finally
+        {
+            foreach (Process p in new[] { server, client, lobby }) if (p != null) Support.Stop(p);
+        }
+    }
 }
