@@ -78,14 +78,6 @@ public class Buff_OnNearbyNoUnit : Buff
             return;
         }
         _isActive = met;
-        Formation myFormation = TheBuffAgent.GetFormation();
-        if (met)
-        {
-            TheEffect.ApplyChildEffects(myFormation, myFormation.GetPosition(), TeamID, ArmyNetId, SourceNetId, SourceElement);
-        }
-        else
-        {
-            TheEffect.RemoveChildEffectsFromFormation(myFormation, SourceNetId);
-        }
+        TheEffect.HoldChildEffects(this, met);
     }
 }

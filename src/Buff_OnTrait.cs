@@ -40,14 +40,6 @@ public class Buff_OnTrait : Buff
             return;
         }
         _isActive = met;
-        Formation myFormation = TheBuffAgent.GetFormation();
-        if (met)
-        {
-            TheEffect.ApplyChildEffects(myFormation, myFormation.GetPosition(), TeamID, ArmyNetId, SourceNetId, SourceElement);
-        }
-        else
-        {
-            TheEffect.RemoveChildEffectsFromFormation(myFormation, SourceNetId);
-        }
+        TheEffect.HoldChildEffects(this, met);
     }
 }

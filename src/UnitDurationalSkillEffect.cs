@@ -32,4 +32,21 @@ public abstract class UnitDurationalSkillEffect : SkillEffect
 		PreProcessBuff(buff);
 		formation.PConfig.TheBuffAgent.OnNewBuff(buff);
 	}
+
+	/// <summary>
+	/// Puts the child effects on the buff's formation, or takes them off: the condition buffs hold them while their
+	/// condition does; the children's own durations should outlast the buff.
+	/// </summary>
+	public void HoldChildEffects(Buff buff, bool held)
+	{
+		Formation myFormation = buff.TheBuffAgent.GetFormation();
+		if (held)
+		{
+			ApplyChildEffects(myFormation, myFormation.GetPosition(), buff.TeamID, buff.ArmyNetId, buff.SourceNetId, buff.SourceElement);
+		}
+		else
+		{
+			RemoveChildEffectsFromFormation(myFormation, buff.SourceNetId);
+		}
+	}
 }
