@@ -9,8 +9,8 @@ public class ProgramTests
     public void ClientLogsInToTheLobbyAndReachesTheNextMenu()
     {
         string db = Support.Fresh(ApplicationEnum.CLIENT);
-        int port = Support.FreePort();
-        string resources = Support.ResourcesWith("Lobby", "\"listenPort\": 45000", "\"listenPort\": " + port);
+        int port, serverPort;
+        string resources = Support.ResourcesOnFreePorts(out port, out serverPort);
         StringWriter lobbyOut = new StringWriter(), clientOut = new StringWriter();
         Process lobby = Support.StartHost("lobby", resources, db, lobbyOut);
         Process client = null;
@@ -39,10 +39,8 @@ public class ProgramTests
     public void GameServerRegistersWithTheLobby()
     {
         string db = Support.Fresh(ApplicationEnum.Server);
-        int lobbyPort = Support.FreePort(), serverPort = Support.FreePort();
-        string resources = Support.ResourcesWith("Lobby", "\"listenPort\": 45000", "\"listenPort\": " + lobbyPort);
-        File.WriteAllText(Path.Combine(resources, "Scenes", "Server.json"),
-            File.ReadAllText(Path.Combine(resources, "Scenes", "Server.json")).Replace("\"port\": 7100", "\"port\": " + serverPort));
+        int lobbyPort, serverPort;
+        string resources = Support.ResourcesOnFreePorts(out lobbyPort, out serverPort);
         StringWriter lobbyOut = new StringWriter(), serverOut = new StringWriter();
         Process lobby = Support.StartHost("lobby", resources, db, lobbyOut);
         Process server = null;
@@ -65,10 +63,8 @@ public class ProgramTests
     public void PlayerFindsAMatchAndJoinsTheGameServerTheLobbyStarts()
     {
         string db = Support.Fresh(ApplicationEnum.CLIENT);
-        int lobbyPort = Support.FreePort(), serverPort = Support.FreePort();
-        string resources = Support.ResourcesWith("Lobby", "\"listenPort\": 45000", "\"listenPort\": " + lobbyPort);
-        File.WriteAllText(Path.Combine(resources, "Scenes", "Server.json"),
-            File.ReadAllText(Path.Combine(resources, "Scenes", "Server.json")).Replace("\"port\": 7100", "\"port\": " + serverPort));
+        int lobbyPort, serverPort;
+        string resources = Support.ResourcesOnFreePorts(out lobbyPort, out serverPort);
         StringWriter lobbyOut = new StringWriter(), clientOut = new StringWriter(), serverOut = new StringWriter();
         Process lobby = Support.StartHost("lobby", resources, db, lobbyOut), client = null, server = null;
         try

@@ -83,9 +83,11 @@ static class Support
         try { p.StandardInput.WriteLine("quit"); if (!p.WaitForExit(3000)) p.Kill(true); } catch (Exception) { }
     }
 
-    /// <summary>A copy of the data files with one scene file's text changed (to put a program on a free port).</summary>
-    public static string ResourcesWith(string scene, string from, string to)
+    /// <summary>A copy of the data files with the lobby and the game server on free ports.</summary>
+    public static string ResourcesOnFreePorts(out int lobbyPort, out int serverPort)
     {
+        lobbyPort = FreePort();
+        serverPort = FreePort();
         string source = Path.Combine(AppContext.BaseDirectory, "Resources");
         string copy = Path.Combine(Path.GetTempPath(), "resources-test-" + Guid.NewGuid().ToString("N"));
         foreach (string f in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
@@ -94,8 +96,9 @@ static class Support
             Directory.CreateDirectory(Path.GetDirectoryName(target));
             File.Copy(f, target);
         }
-        string file = Path.Combine(copy, "Scenes", scene + ".json");
-        File.WriteAllText(file, File.ReadAllText(file).Replace(from, to));
+        string lobby = Path.Combine(copy, "Scenes", "Lobby.json"), server = Path.Combine(copy, "Scenes", "Server.json");
+        File.WriteAllText(lobby, File.ReadAllText(lobby).Replace("\"listenPort\": 45000", "\"listenPort\": " + lobbyPort));
+        File.WriteAllText(server, File.ReadAllText(server).Replace("\"port\": 7100", "\"port\": " + serverPort));
         return copy;
     }
 }
