@@ -79,10 +79,13 @@ public class ProgramTests
             string id;
             lock (lobbyOut) id = lobbyOut.ToString().Split("serverID, ")[1].Split('\n')[0].Trim();
             server = Support.StartHost("server " + id, resources, db, serverOut, "LobbyPort=" + lobbyPort);
-            Assert.True(Support.WaitFor(serverOut, "Spawned Army"), serverOut.ToString());
+            Assert.True(Support.WaitFor(serverOut, "PlayGameDataEntry {"), serverOut.ToString());
+            Assert.Contains("Spawned Army", serverOut.ToString());
             Assert.Contains("Server Receive Scene Cmd WitchHut", serverOut.ToString());
             Assert.Contains("uLink_OnPlayerConnected Name = P1", serverOut.ToString());
             Assert.Contains("Spawned SpawnNexus with net id 2", serverOut.ToString());
+            // The deck that the lobby saved is read by the game server from the shared database.
+            Assert.Contains("PlayGameDataEntry {\"Name\":\"P1\",\"Cards\":[\"3:1\"", serverOut.ToString());
         }
         finally
         {
