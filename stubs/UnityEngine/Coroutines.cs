@@ -84,7 +84,7 @@ namespace UnityEngine
                 IEnumerator top = co.m_Stack.Peek();
                 bool moved;
                 try { moved = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); moved = false; co.m_Stack.Clear(); }
+                catch (Exception e) { Debug.LogException(e); co.m_Stack.Clear(); break; }
                 if (!moved) { co.m_Stack.Pop(); continue; }
                 object y = top.Current;
                 if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.m_Stack.Push(nested); continue; }

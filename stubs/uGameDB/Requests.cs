@@ -12,7 +12,8 @@ namespace uGameDB
         internal string m_Error;
         public bool isSuccessful { get { return m_Error == null; } }
         public bool hasFailed { get { return m_Error != null; } }
-        public IEnumerator WaitUntilDone() { yield break; }
+        // The answer comes back on a later frame, as a database round trip would, never inside the caller's own call.
+        public IEnumerator WaitUntilDone() { yield return null; }
     }
 
     public class GetRequest : Request
