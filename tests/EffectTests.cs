@@ -2,7 +2,6 @@
 // skill) to the state of the formations it reaches. Health is the unit's stat x 100 (Peasant 1000, Archer 800, Ent
 // 2000); at full morale a hit deals its damage unchanged.
 using System;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -28,8 +27,7 @@ public class EffectTests : IDisposable
         Assert.Equal(ActorEnum.Peasant, peasants.TheActorType);
         Assert.Equal(1000f, peasants.GetHealth());
         Assert.Same(alice.ArmyPConfig.TheArmy, peasants.TheArmy);
-        Vector3 home = ServerSlotManager.Singleton.TeamBaseObjects.Select(b => b.transform.position)
-            .OrderBy(p => (p - peasants.gameObject.transform.position).sqrMagnitude).First();
+        Vector3 home = alice.ArmyPConfig.TheArmy.TheTeam.gameObject.transform.position;
         Assert.True((home - peasants.gameObject.transform.position).magnitude < 5f);
         Assert.Equal(5000f - 200f, alice.ArmyPConfig.CurrentMana);
         Assert.Equal((byte)CardStatus.Used, card.mCardStatus.Data);
@@ -42,9 +40,10 @@ public class EffectTests : IDisposable
         Formation mine = ServerMatch.Summon(alice, 2);
         Formation theirs = ServerMatch.Summon(bob, 2);
 
+        ServerMatch.Use(alice, 5, mine);     // Fireball on her own formation: it hits hostiles only
+        Assert.Equal(1000f, mine.GetHealth());
         ServerMatch.Use(alice, 5, theirs);   // Fireball: 300
         Assert.Equal(700f, theirs.GetHealth());
-        Assert.Equal(1000f, mine.GetHealth());
 
         ServerMatch.Use(bob, 6, theirs);     // Healing Rain: 400, capped at 1000
         Assert.Equal(1000f, theirs.GetHealth());

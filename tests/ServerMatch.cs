@@ -24,7 +24,8 @@ static class ServerMatch
         Application.LoadLevel("Server");
         Engine.Step();
         Object.FindObjectOfType<uLinkSimpleServer>().port = Support.FreePort();
-        Support.StepUntil(() => ServerSlotManager.Singleton.TeamBaseObjects.Count == 2);
+        if (!Support.StepUntil(() => ServerSlotManager.Singleton.TeamBaseObjects.Count == 2))
+            throw new System.InvalidOperationException("the map spawned no team bases");
     }
 
     public static void Stop() { uLink.Network.Disconnect(); }
@@ -42,7 +43,8 @@ static class ServerMatch
         uLink.NetworkPlayer player = new uLink.NetworkPlayer(1000 + s_NextPlayer++);
         ServerSlot slot = new ServerSlot(player, name, "pwd", 0);
         ServerSlotManager.Singleton.PlayerSlotMap.Add(player, slot);
-        Support.StepUntil(() => slot.ArmyPConfig != null && Hand(slot).Count() == 5);
+        if (!Support.StepUntil(() => slot.ArmyPConfig != null && Hand(slot).Count() == 5))
+            throw new System.InvalidOperationException(name + " got no army or hand");
         slot.ArmyPConfig.SetInitialMana(50);
         return slot;
     }
