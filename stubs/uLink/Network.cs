@@ -96,8 +96,9 @@ namespace uLink
                 s_Peers[link] = peer;
                 link.Send(Message(Kind.Welcome, peer.player.id));
                 foreach (Spawn s in s_Spawns) link.Send(SpawnMessage(s, peer.player));
-                Invoker.Broadcast("uLink_OnPlayerConnected", peer.player);
                 s_NextSend = 0; // the new player gets every view's state right behind the objects, before their Start
+                SendStates();
+                Invoker.Broadcast("uLink_OnPlayerConnected", peer.player);
             }
             else if (peer == null) return;
             else if (kind == Kind.Bye) Drop(peer);
