@@ -8,7 +8,7 @@ using System.Collections.Generic;
 public class DataBlock
 {
     private List<DataField> _fields = new List<DataField>();
-    private bool _dirty;
+    private bool _dirty, _everDirty;
 
     protected void AddField(DataField field)
     {
@@ -27,6 +27,15 @@ public class DataBlock
     public void SetDataBlockDirty2()
     {
         _dirty = true;
+        _everDirty = true;
+    }
+
+    /// <summary>
+    /// Whether the block was ever marked changed: a client that joins later takes these values as news.
+    /// </summary>
+    public bool WasEverDirty()
+    {
+        return _everDirty;
     }
 
     public void ClearDirty()

@@ -8,8 +8,9 @@ public delegate void PropertyHandler(NetProperty np);
 /// Holds a net entity's properties and moves them from the server to the clients through the
 /// state synchronisation of the entity's uLink view. At each send the server lets the registered
 /// writers fill the properties, then writes every property with a flag telling whether it changed
-/// since the last send. A client reads them all and then runs the handlers registered for the
-/// type of each changed property; on the first state it receives it runs them for every property.
+/// since the last send (or ever). A client reads them all and then runs the handlers registered for
+/// the type of each changed property; on the first state it receives, for every property that was
+/// ever set.
 /// The order of AddServerProperty is a property's identity, so both sides must add the same
 /// properties in the same order. On a connection entity TheCmdHandler receives the commands.
 /// </summary>
@@ -84,7 +85,7 @@ public class PropertyManager : MonoBehaviour
         for (int i = 0; i < _properties.Count; i++)
         {
             NetProperty np = _properties[i];
-            stream.Write<bool>(np.IsDirty());
+            stream.Write<byte>((byte)(np.IsDirty() ? 2 : np.WasEverDirty() ? 1 : 0));
             np.WriteFields(stream);
             np.ClearDirty();
         }
@@ -102,9 +103,9 @@ public class PropertyManager : MonoBehaviour
         for (int i = 0; i < count; i++)
         {
             NetProperty np = _properties[i];
-            bool dirty = stream.Read<bool>();
+            byte changedState = stream.Read<byte>();
             np.ReadFields(stream);
-            if (dirty || !_hasReceived)
+            if (changedState == 2 || (changedState == 1 && !_hasReceived))
             {
                 np.LastUpdateTime = info != null ? info.timestamp : uLink.Network.time;
                 np.LastUpdateFrame = Time.frameCount;

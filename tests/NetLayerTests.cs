@@ -26,7 +26,7 @@ public class NetLayerTests
     }
 
     [Fact]
-    public void ChangedServerPropertyRunsOnlyItsHandlerOnTheClient()
+    public void ClientRunsTheHandlersOfPropertiesSetBeforeItJoinedThenOnlyOfChangedOnes()
     {
         Support.Fresh(ApplicationEnum.Server);
         PropertyManager server = new GameObject("Server").AddComponent<PropertyManager>();
@@ -42,9 +42,12 @@ public class NetLayerTests
         client.AddPropertyHandler(typeof(GameStatusProperty), np => calls.Add("status " + ((GameStatusProperty)np).mStatus.Data));
         client.AddPropertyHandler(typeof(GameTimeProperty), np => calls.Add("time " + ((GameTimeProperty)np).mTime.Data));
 
+        status.mStatus.Data = 3;
+        server.WriteProperties(new uLink.BitStream(), null);
         uLink.BitStream first = new uLink.BitStream();
         server.WriteProperties(first, null);
         client.ReadProperties(first, null);
+        Assert.Equal(new List<string> { "status 3", "time 900" }, calls);
         calls.Clear();
 
         time.mTime.Data = 42;
