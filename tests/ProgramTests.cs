@@ -81,6 +81,7 @@ public class ProgramTests
             server = Support.StartHost("server " + id, resources, db, serverOut, "LobbyPort=" + lobbyPort);
             Assert.True(Support.WaitFor(serverOut, "PlayGameDataEntry {"), serverOut.ToString());
             Assert.Contains("Spawned Army", serverOut.ToString());
+            Assert.True(Support.WaitFor(clientOut, "Connected to Server!"), clientOut.ToString());
             Assert.Contains("Server Receive Scene Cmd WitchHut", serverOut.ToString());
             Assert.Contains("uLink_OnPlayerConnected Name = P1", serverOut.ToString());
             Assert.Contains("Spawned SpawnNexus with net id 2", serverOut.ToString());
