@@ -1,6 +1,8 @@
-// The end of a match on the game server: the team whose base falls loses, and each player's result is saved to the
-// database that the lobby reads.
+// The match rules on the game server that decide it: a capture point held by one team wears the other team's base
+// down, and the team whose base falls loses, with each player's result saved to the database that the lobby reads.
 using System;
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class MatchTests : IDisposable
@@ -34,5 +36,31 @@ public class MatchTests : IDisposable
         Assert.Equal(0, winner._profileData.Lose.Data);
         Assert.Equal(1, loser._profileData.Lose.Data);
         Assert.Equal(0, loser._profileData.Win.Data);
+    }
+
+    static bool RunUntil(Func<bool> condition, float seconds)
+    {
+        for (int i = 0; i < seconds * 30 && !condition(); i++) Engine.Step(1f / 30f);
+        return condition();
+    }
+
+    [Fact]
+    public void FormationCapturesTheCentrePointAndItWearsTheOtherBaseDown()
+    {
+        ServerMatch.Start();
+        ServerSlot alice = ServerMatch.Join("alice"), bob = ServerMatch.Join("bob");
+        Team aliceTeam = alice.ArmyPConfig.TheArmy.TheTeam, bobTeam = bob.ArmyPConfig.TheArmy.TheTeam;
+        CapturePointPropertyConfigurator centre = UnityEngine.Object.FindObjectsOfType<CapturePointPropertyConfigurator>()
+            .First(c => c.transform.position.magnitude < 1f);
+        Formation peasants = ServerMatch.Summon(alice, 2);
+        FormationMoveToCmd move = new FormationMoveToCmd();
+        move.mNetid.Data = (short)peasants.NetId;
+        move.mPos.Data = centre.transform.position;
+        ServerMatch.Send(alice, move);
+
+        Assert.True(RunUntil(() => centre._ownerP.mTeam.Data == aliceTeam.TeamNetId, 90f));
+        int bobHealth = bobTeam.GetTeamHealth();
+        Assert.True(RunUntil(() => bobTeam.GetTeamHealth() < bobHealth, 15f));
+        Assert.Equal(100, aliceTeam.GetTeamHealth());
     }
 }
