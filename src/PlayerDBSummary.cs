@@ -19,6 +19,7 @@ public class PlayerDBSummary{
 
 		this._gameData=new PlayGameDataEntry();
 		this._gameData.Name.Data=name;
+		this._gameData.PlayerDB=this;
 
 		this._profileData=new PlayProfileEntry();
 		this._profileData.Name.Data=name;

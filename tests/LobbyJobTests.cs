@@ -1,0 +1,67 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+// The lobby's jobs for a new player (starter deck 1, 500 gold), driven through the client's menus as a user does.
+public class LobbyJobTests
+{
+    static readonly string[] Login = { "wait 2", "click Account1", "click LoginButton", "wait 3", "click Deck1", "wait 2", "button Cancel", "wait 1" };
+
+    static void Run(string[] commands, Action<StringWriter, StringWriter> check)
+    {
+        string db = Support.Fresh(ApplicationEnum.CLIENT);
+        int port, serverPort;
+        string resources = Support.ResourcesOnFreePorts(out port, out serverPort);
+        StringWriter lobbyOut = new StringWriter(), clientOut = new StringWriter();
+        Process lobby = Support.StartHost("lobby", resources, db, lobbyOut), client = null;
+        try
+        {
+            Assert.True(Support.WaitFor(lobbyOut, "Link to Cluster OnDBConnect successful"), lobbyOut.ToString());
+            client = Support.StartHost("client", resources, db, clientOut, "LobbyPort=" + port);
+            foreach (string command in Login.Concat(commands).Concat(new[] { "show MainMenu/Profile" })) client.StandardInput.WriteLine(command);
+            Assert.True(Support.WaitFor(clientOut, "Ticket:", 40f), clientOut.ToString() + lobbyOut);
+            lock (clientOut) lock (lobbyOut) check(lobbyOut, clientOut);
+        }
+        finally
+        {
+            if (client != null) Support.Stop(client);
+            Support.Stop(lobby);
+        }
+    }
+
+    // The last inventory the lobby sent the client, e.g. "3:1, 1:8, 2:9".
+    static string Inventory(StringWriter clientOut)
+    {
+        return clientOut.ToString().Split("InventoryCmd [").Last().Split(']')[0];
+    }
+
+    [Fact]
+    public void RecruitDrawsACardForTheGold()
+    {
+        // The roll menu takes the card pick only once it has shown (its show delay).
+        Run(new[] { "click GachaButton", "wait 1", "click NormalGachaButton", "wait 1.5", "click GachaRollMenu/CardBack1", "wait 2" },
+            (lobbyOut, clientOut) =>
+            {
+                Assert.Contains("save card into inventory", lobbyOut.ToString());
+                Assert.Contains("Gold: \"400\"", clientOut.ToString());
+                // 41 starter cards and the one drawn.
+                Assert.Equal(42, Inventory(clientOut).Split(", ").Sum(c => int.Parse(c.Split(':')[1])));
+            });
+    }
+
+    [Fact]
+    public void CraftingTurnsMaterialsAndGoldIntoACard()
+    {
+        // The starter deck holds every card owned; Z (the new player screen's key) gives 10 of each card to spare.
+        // The craft menu selects its first recipe, Ent Warden (2x card 1, 2x card 2, 200 gold); K confirms.
+        Run(new[] { "key Z", "wait 1", "click CraftButton", "wait 1.5", "key K", "wait 2" },
+            (lobbyOut, clientOut) =>
+            {
+                Assert.Contains("receive cmd CraftCard", lobbyOut.ToString());
+                Assert.Contains("Gold: \"300\"", clientOut.ToString());
+                Assert.StartsWith("3:12, 1:16, 2:16, 5:18", Inventory(clientOut));
+            });
+    }
+}
