@@ -308,6 +308,9 @@ namespace UnityEngine
         /// <summary>Queues a console command; it runs at the start of the next frame.</summary>
         public static void Command(string line) { s_Input.Enqueue(line); }
 
+        /// <summary>The path that Resources.Load loaded an asset from, or null (what a network layer names a prefab by).</summary>
+        public static string ResourcePath(Object asset) { return Resources.PathOf(asset); }
+
         static void RunCommands()
         {
             string line;

@@ -11,6 +11,12 @@ namespace UnityEngine
 
         internal static void UnloadAll() { s_Cache.Clear(); }
 
+        internal static string PathOf(Object asset)
+        {
+            foreach (KeyValuePair<string, Object> pair in s_Cache) if (ReferenceEquals(pair.Value, asset)) return pair.Key;
+            return null;
+        }
+
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static Object Load(string path, Type systemTypeInstance)

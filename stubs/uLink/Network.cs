@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
 using System.Net.Sockets;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
@@ -34,7 +33,6 @@ namespace uLink
         static readonly Dictionary<Link, Peer> s_Peers = new Dictionary<Link, Peer>();
         static readonly List<Spawn> s_Spawns = new List<Spawn>();
         static readonly Dictionary<int, NetworkView> s_Views = new Dictionary<int, NetworkView>();
-        static readonly Dictionary<Object, string> s_PrefabPaths = new Dictionary<Object, string>();
         static Link s_Server;
         static bool s_Connecting, s_Connected, s_Bye;
         static int s_MaxConnections, s_NextPlayer = 1, s_NextViewID = 1;
@@ -301,29 +299,13 @@ namespace uLink
             return prefab is Component ? go.GetComponent(prefab.GetType()) : go;
         }
 
-        // A prefab is named across processes by its resource path. The engine keeps no path on a loaded object, so it is
-        // looked for among the prefab data files that hold its name (Resources.Load gives the same object for its path);
-        // a prefab with no data file (a placeholder) goes by its name.
+        // A prefab is named across processes by its resource path (the path Resources.Load took it from); a prefab that
+        // was not loaded from a path goes by its name.
         static string PathOf(Object prefab)
         {
             GameObject go = prefab as GameObject ?? (prefab as Component)?.gameObject;
             if (go == null) return null;
-            string path;
-            if (s_PrefabPaths.TryGetValue(go, out path)) return path;
-            path = go.name;
-            string root = Environment.GetEnvironmentVariable("UNITY_RESOURCES");
-            if (string.IsNullOrEmpty(root)) root = Path.Combine(AppContext.BaseDirectory, "Resources");
-            if (Directory.Exists(root))
-                foreach (string file in Directory.GetFiles(root, "*.json", SearchOption.AllDirectories))
-                {
-                    string text = File.ReadAllText(file);
-                    if (text.TrimStart().StartsWith("[") || !text.Contains("\"" + go.name + "\"")) continue; // scenes, other names
-                    string candidate = Path.GetRelativePath(root, file).Replace('\\', '/');
-                    candidate = candidate.Substring(0, candidate.Length - ".json".Length);
-                    if (ReferenceEquals(Resources.Load(candidate), go)) { path = candidate; break; }
-                }
-            s_PrefabPaths[go] = path;
-            return path;
+            return Engine.ResourcePath(go) ?? go.name;
         }
 
         public static void Destroy(GameObject go)
