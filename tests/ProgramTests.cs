@@ -65,32 +65,32 @@ public class ProgramTests
         string db = Support.Fresh(ApplicationEnum.CLIENT);
         int lobbyPort, serverPort;
         string resources = Support.ResourcesOnFreePorts(out lobbyPort, out serverPort);
-        StringWriter lobbyOut = new StringWriter(), clientOut = new StringWriter(), serverOut = new StringWriter();
-        Process lobby = Support.StartHost("lobby", resources, db, lobbyOut), client = null, server = null;
+        StringWriter launcherOut = new StringWriter(), lobbyOut = new StringWriter(), clientOut = new StringWriter();
+        // The node launcher starts the game servers that the lobby asks for; their output is its own.
+        Process launcher = Support.Start("NodeLauncher.dll", resources, db, launcherOut, "LobbyPort=" + lobbyPort), lobby = null, client = null;
         try
         {
+            Assert.True(Support.WaitFor(launcherOut, "Now listening on: https://localhost:8000"), launcherOut.ToString());
+            lobby = Support.StartHost("lobby", resources, db, lobbyOut);
             Assert.True(Support.WaitFor(lobbyOut, "Link to Cluster OnDBConnect successful"), lobbyOut.ToString());
             client = Support.StartHost("client", resources, db, clientOut, "LobbyPort=" + lobbyPort);
             foreach (string command in new[] { "wait 2", "click Account1", "click LoginButton", "wait 3", "click Deck1", "wait 2",
                                                "button Cancel", "wait 1", "click BattleButton", "wait 1", "click FindMatchButton" })
                 client.StandardInput.WriteLine(command);
-            // With no node launcher here, the game server that the lobby asks for is started by hand, with the id it asked for.
-            Assert.True(Support.WaitFor(lobbyOut, "serverID, ", 30f), lobbyOut.ToString() + clientOut);
-            string id;
-            lock (lobbyOut) id = lobbyOut.ToString().Split("serverID, ")[1].Split('\n')[0].Trim();
-            server = Support.StartHost("server " + id, resources, db, serverOut, "LobbyPort=" + lobbyPort);
-            Assert.True(Support.WaitFor(serverOut, "PlayGameDataEntry {"), serverOut.ToString());
-            Assert.Contains("Spawned Army", serverOut.ToString());
+            Assert.True(Support.WaitFor(lobbyOut, "www.text Started game server 1 ", 30f), lobbyOut.ToString() + launcherOut);
+            Assert.True(Support.WaitFor(launcherOut, "PlayGameDataEntry {"), launcherOut.ToString());
+            Assert.Contains("serverIDCmd 1", lobbyOut.ToString());
+            Assert.Contains("Spawned Army", launcherOut.ToString());
             Assert.True(Support.WaitFor(clientOut, "Connected to Server!"), clientOut.ToString());
-            Assert.Contains("Server Receive Scene Cmd WitchHut", serverOut.ToString());
-            Assert.Contains("uLink_OnPlayerConnected Name = P1", serverOut.ToString());
-            Assert.Contains("Spawned SpawnNexus with net id 2", serverOut.ToString());
+            Assert.Contains("Server Receive Scene Cmd WitchHut", launcherOut.ToString());
+            Assert.Contains("uLink_OnPlayerConnected Name = P1", launcherOut.ToString());
+            Assert.Contains("Spawned SpawnNexus with net id 2", launcherOut.ToString());
             // The deck that the lobby saved is read by the game server from the shared database.
-            Assert.Contains("PlayGameDataEntry {\"Name\":\"P1\",\"Cards\":[\"3:1\"", serverOut.ToString());
+            Assert.Contains("PlayGameDataEntry {\"Name\":\"P1\",\"Cards\":[\"3:1\"", launcherOut.ToString());
         }
         finally
         {
-            foreach (Process p in new[] { server, client, lobby }) if (p != null) Support.Stop(p);
+            foreach (Process p in new[] { client, lobby, launcher }) if (p != null) Support.Stop(p);
         }
     }
 }

@@ -51,7 +51,13 @@ static class Support
     /// <summary>Starts a program through host/ (the built host.dll beside the tests); its output is collected.</summary>
     public static Process StartHost(string args, string resources, string db, StringWriter output, params string[] settings)
     {
-        ProcessStartInfo psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "host.dll") + " " + args)
+        return Start("host.dll " + args, resources, db, output, settings);
+    }
+
+    /// <summary>Starts a program built beside the tests ("its.dll arguments"); its output is collected.</summary>
+    public static Process Start(string program, string resources, string db, StringWriter output, params string[] settings)
+    {
+        ProcessStartInfo psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, program))
         {
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
         };
