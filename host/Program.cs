@@ -29,9 +29,10 @@ static class Host
         UICamera.Notify(go, "OnClick", null);
     }
 
-    // The screen: the labels and sprites under an object.
+    // The screen: the labels and sprites under an object, or (`show GUI`) what the last IMGUI pass drew.
     static void Show(string name)
     {
+        if (name == "GUI") { foreach (string line in Engine.GUIDrawn()) Console.WriteLine("  " + line); return; }
         GameObject go = GameObject.Find(name);
         if (go == null) { Debug.LogWarning("show: no active object " + name); return; }
         foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>())

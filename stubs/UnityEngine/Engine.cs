@@ -311,6 +311,9 @@ namespace UnityEngine
         /// <summary>The path that Resources.Load loaded an asset from, or null (what a network layer names a prefab by).</summary>
         public static string ResourcePath(Object asset) { return Resources.PathOf(asset); }
 
+        /// <summary>What the last IMGUI pass drew, in order: label text, [button] and |text field|.</summary>
+        public static string[] GUIDrawn() { return GUI.s_Drawn.ToArray(); }
+
         static void RunCommands()
         {
             string line;

@@ -1,5 +1,6 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin, GUIContent) and Gizmos (Unity engine).
-// Nothing is drawn; a button returns true once after the host's console command `gui <label>` names its label.
+// Nothing is drawn on a screen: a GUI pass keeps the text of the labels, buttons and text fields that it drew, for the
+// host's `show GUI`; a button returns true once after the host's console command `gui <label>` names its label.
 using System;
 using System.Collections.Generic;
 
@@ -59,6 +60,7 @@ namespace UnityEngine
     {
         static readonly HashSet<string> s_Clicks = new HashSet<string>();
         static readonly HashSet<string> s_Clicked = new HashSet<string>();
+        internal static readonly List<string> s_Drawn = new List<string>();
 
         public static GUISkin skin { get; set; } = new GUISkin();
         public static Color color { get; set; } = Color.white;
@@ -69,26 +71,29 @@ namespace UnityEngine
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
         internal static void Click(string label) { s_Clicks.Add(label); }
-        internal static void BeginFrame() { s_Clicked.Clear(); }
+        internal static void BeginFrame() { s_Clicked.Clear(); s_Drawn.Clear(); }
         internal static void EndFrame() { foreach (string l in s_Clicked) s_Clicks.Remove(l); }
+        internal static void Drawn(string text) { if (!string.IsNullOrEmpty(text)) s_Drawn.Add(text); }
+        internal static string Field(string text) { s_Drawn.Add("|" + text + "|"); return text; }
         internal static bool Pressed(string label)
         {
+            Drawn("[" + label + "]");
             if (label == null || !s_Clicks.Contains(label) || s_Clicked.Contains(label)) return false;
             s_Clicked.Add(label);
             return true;
         }
 
-        public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
-        public static void Label(Rect position, GUIContent content) { }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { }
-        public static void Box(Rect position, string text) { }
-        public static void Box(Rect position, string text, GUIStyle style) { }
+        public static void Label(Rect position, string text) { Drawn(text); }
+        public static void Label(Rect position, string text, GUIStyle style) { Drawn(text); }
+        public static void Label(Rect position, GUIContent content) { Drawn(content.text); }
+        public static void Label(Rect position, GUIContent content, GUIStyle style) { Drawn(content.text); }
+        public static void Box(Rect position, string text) { Drawn(text); }
+        public static void Box(Rect position, string text, GUIStyle style) { Drawn(text); }
         public static bool Button(Rect position, string text) { return Pressed(text); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Pressed(text); }
         public static bool Button(Rect position, GUIContent content) { return Pressed(content.text); }
-        public static string TextField(Rect position, string text) { return text; }
-        public static string TextField(Rect position, string text, GUIStyle style) { return text; }
+        public static string TextField(Rect position, string text) { return Field(text); }
+        public static string TextField(Rect position, string text, GUIStyle style) { return Field(text); }
         public static bool Toggle(Rect position, bool value, string text) { return Pressed(text) ? !value : value; }
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
         public static void DrawTexture(Rect position, Texture image) { }
@@ -103,21 +108,21 @@ namespace UnityEngine
 
     public class GUILayout
     {
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+        public static void Label(string text, params GUILayoutOption[] options) { GUI.Drawn(text); }
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Drawn(text); }
         public static void Label(Texture image, params GUILayoutOption[] options) { }
-        public static void Label(GUIContent content, params GUILayoutOption[] options) { }
-        public static void Box(string text, params GUILayoutOption[] options) { }
+        public static void Label(GUIContent content, params GUILayoutOption[] options) { GUI.Drawn(content.text); }
+        public static void Box(string text, params GUILayoutOption[] options) { GUI.Drawn(text); }
         public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Pressed(text); }
         public static bool Button(GUIContent content, params GUILayoutOption[] options) { return GUI.Pressed(content.text); }
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.Pressed(text) ? !value : value; }
-        public static string TextField(string text, params GUILayoutOption[] options) { return text; }
-        public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return text; }
-        public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return text; }
-        public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
-        public static string TextArea(string text, int maxLength, params GUILayoutOption[] options) { return text; }
-        public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) { return text; }
+        public static string TextField(string text, params GUILayoutOption[] options) { return GUI.Field(text); }
+        public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return GUI.Field(text); }
+        public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Field(text); }
+        public static string TextArea(string text, params GUILayoutOption[] options) { return GUI.Field(text); }
+        public static string TextArea(string text, int maxLength, params GUILayoutOption[] options) { return GUI.Field(text); }
+        public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Field(text); }
         public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
         public static void BeginArea(Rect screenRect) { }
         public static void BeginArea(Rect screenRect, string text) { }
