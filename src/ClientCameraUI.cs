@@ -60,6 +60,52 @@ public class ClientCameraUI : MonoBehaviour
 		    uLinkStatisticsGUI.DisplayUI = true;
 	}
 
+	// The panels are drawn only while F12's debug flag is set; the selection is drawn once the
+	// tooltip button turns it on.
+	public void OnGUI()
+	{
+		GameUtil.UpdateUI();
+
+		if (GameUtil.DisplayDebugUI)
+		{
+			GUILayout.BeginArea(new Rect(5, 5, 200, 500));
+			GUILayout.BeginVertical();
+
+			ShowPlayerName();
+			ShowSizeCost();
+			DrawSkillList();
+
+			GUILayout.EndVertical();
+			GUILayout.EndArea();
+
+			GUILayout.BeginArea(new Rect(210, 5, 200, 500));
+			GUILayout.BeginVertical();
+
+			DrawTeamList();
+			if (_displaySelection)
+				DrawSelection();
+
+			GUILayout.EndVertical();
+			GUILayout.EndArea();
+
+			GUILayout.BeginArea(new Rect(415, 5, 150, 500));
+			actorTypeScroll = GUILayout.BeginScrollView(actorTypeScroll);
+
+			DrawActorTypeList();
+
+			GUILayout.EndScrollView();
+			GUILayout.EndArea();
+
+			GUILayout.BeginArea(new Rect(570, 5, 200, 1900));
+			GUILayout.BeginVertical();
+
+			DrawCardList();
+
+			GUILayout.EndVertical();
+			GUILayout.EndArea();
+		}
+	}
+
 	private void ShowPlayerName()
 	{
 		Army army = ClientManager.Singleton.ArmyInControl;
