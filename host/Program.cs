@@ -7,12 +7,14 @@ static class Host
 {
     static int Main(string[] args)
     {
-        string scene = args.Length == 0 ? null : args[0] == "lobby" ? "Lobby" : args[0] == "server" ? "Server" : args[0] == "client" ? "Splash" : null;
+        string scene = args.Length == 0 ? null : args[0] == "lobby" ? "Lobby" : args[0] == "server" ? "Server" : args[0] == "client" ? "Splash" : args[0] == "highscore" ? "HighscoreTable" : null;
         if (scene == null)
         {
-            Console.Error.WriteLine("usage: host lobby | server [serverId] | client");
+            Console.Error.WriteLine("usage: host lobby | server [serverId] | client | highscore");
             return 2;
         }
+        // The uGameDB example: the database of the project's Riak nodes, as the lobby and the game server connect it.
+        if (scene == "HighscoreTable") MyGameDBConnection.UseDatabase = true;
         Engine.ConsoleCommands["click"] = Click;
         Engine.ConsoleCommands["show"] = Show;
         Application.LoadLevel(scene);
