@@ -7,12 +7,14 @@ static class Host
 {
     static int Main(string[] args)
     {
-        string scene = args.Length == 0 ? null : args[0] == "lobby" ? "Lobby" : args[0] == "server" ? "Server" : args[0] == "client" ? "Splash" : null;
+        string scene = args.Length == 0 ? null : args[0] == "lobby" ? "Lobby" : args[0] == "server" ? "Server" : args[0] == "client" ? "Splash" : args[0] == "highscore" ? "HighscoreTable" : null;
         if (scene == null)
         {
-            Console.Error.WriteLine("usage: host lobby | server [serverId] | client");
+            Console.Error.WriteLine("usage: host lobby | server [serverId] | client | highscore");
             return 2;
         }
+        // The uGameDB example: the database of the project's Riak nodes, as the lobby and the game server connect it.
+        if (scene == "HighscoreTable") MyGameDBConnection.UseDatabase = true;
         Engine.ConsoleCommands["click"] = Click;
         Engine.ConsoleCommands["show"] = Show;
         Application.LoadLevel(scene);
@@ -29,9 +31,10 @@ static class Host
         UICamera.Notify(go, "OnClick", null);
     }
 
-    // The screen: the labels and sprites under an object.
+    // The screen: the labels and sprites under an object, or (`show GUI`) what the last IMGUI pass drew.
     static void Show(string name)
     {
+        if (name == "GUI") { foreach (string line in Engine.GUIDrawn()) Console.WriteLine("  " + line); return; }
         GameObject go = GameObject.Find(name);
         if (go == null) { Debug.LogWarning("show: no active object " + name); return; }
         foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>())
