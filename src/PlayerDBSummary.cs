@@ -340,6 +340,7 @@ public class PlayerDBSummary{
 	internal void OnTutorialWatch ()
 	{
 		this._profileData.Tutorial.Data=1;
+		TheDB.SaveIntoDBProfile(this,null);
 		TriggerTrophy();
 	}
 }

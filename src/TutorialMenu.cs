@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using System.Collections;
+using uLobby;
 
 /// <summary>
 /// Plays the tutorial video, hides the encampment while it runs, and shows the chosen exit menu
@@ -61,6 +62,12 @@ public class TutorialMenu : BaseClientMenu
 			StopCoroutine("BufferingState");
 
 			StopVideo();
+
+			// A new player's tutorial, ended or left, is recorded as seen by the lobby.
+			if (currentLaunchState == LaunchType.NewPlayerIntroduction)
+			{
+				new TutorialSawCmd().SendLobbyRPC(LobbyPeer.lobby);
+			}
 
 			if (currentExitTarget != null)
 			{

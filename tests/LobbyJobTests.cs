@@ -7,9 +7,10 @@ using Xunit;
 // The lobby's jobs for a new player (starter deck 1, 500 gold), driven through the client's menus as a user does.
 public class LobbyJobTests
 {
-    static readonly string[] Login = { "wait 2", "click Account1", "click LoginButton", "wait 3", "click Deck1", "wait 2", "button Cancel", "wait 1" };
+    static readonly string[] Login = { "wait 2", "click Account1", "click LoginButton", "wait 3", "click Deck1", "wait 2", "key L", "wait 1" };
 
-    static void Run(string[] commands, Action<StringWriter, StringWriter> check)
+    // With logins 2, the player logs in again from a new client after the first session; check sees the second one.
+    static void Run(string[] commands, Action<StringWriter, StringWriter> check, int logins = 1)
     {
         string db = Support.Fresh(ApplicationEnum.CLIENT);
         int port, serverPort;
@@ -19,9 +20,15 @@ public class LobbyJobTests
         try
         {
             Assert.True(Support.WaitFor(lobbyOut, "Link to Cluster OnDBConnect successful"), lobbyOut.ToString());
-            client = Support.StartHost("client", resources, db, clientOut, "LobbyPort=" + port);
-            foreach (string command in Login.Concat(commands).Concat(new[] { "show MainMenu/Profile" })) client.StandardInput.WriteLine(command);
-            Assert.True(Support.WaitFor(clientOut, "Ticket:", 40f), clientOut.ToString() + lobbyOut);
+            for (int login = 0; login < logins; login++)
+            {
+                if (client != null) { Support.Stop(client); clientOut = new StringWriter(); }
+                client = Support.StartHost("client", resources, db, clientOut, "LobbyPort=" + port);
+                // A returning player has a deck: no starter deck and no tutorial.
+                foreach (string command in (login == 0 ? Login.Concat(commands) : Login.Take(4)).Concat(new[] { "show MainMenu/Profile" }))
+                    client.StandardInput.WriteLine(command);
+                Assert.True(Support.WaitFor(clientOut, "Ticket:", 40f), clientOut.ToString() + lobbyOut);
+            }
             lock (clientOut) lock (lobbyOut) check(lobbyOut, clientOut);
         }
         finally
@@ -35,6 +42,13 @@ public class LobbyJobTests
     static string Inventory(StringWriter clientOut)
     {
         return clientOut.ToString().Split("InventoryCmd [").Last().Split(']')[0];
+    }
+
+    [Fact]
+    public void TheTutorialLeftIsKeptForTheNextLogin()
+    {
+        // Login leaves the tutorial (Cancel); at the next login the lobby still knows it: the Novice trophy (1).
+        Run(new string[0], (lobbyOut, clientOut) => Assert.Contains("Get trophy 1", clientOut.ToString()), 2);
     }
 
     [Fact]

@@ -72,7 +72,7 @@ public class ProgramTests
             Assert.True(Support.WaitFor(lobbyOut, "Link to Cluster OnDBConnect successful"), lobbyOut.ToString());
             client = Support.StartHost("client", resources, db, clientOut, "LobbyPort=" + lobbyPort);
             foreach (string command in new[] { "wait 2", "click Account1", "click LoginButton", "wait 3", "click Deck1", "wait 2",
-                                               "button Cancel", "wait 1", "click BattleButton", "wait 1", "click FindMatchButton" })
+                                               "key L", "wait 1", "click BattleButton", "wait 1", "click FindMatchButton" })
                 client.StandardInput.WriteLine(command);
             // With no node launcher here, the game server that the lobby asks for is started by hand, with the id it asked for.
             Assert.True(Support.WaitFor(lobbyOut, "serverID, ", 30f), lobbyOut.ToString() + clientOut);
