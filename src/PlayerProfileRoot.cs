@@ -47,6 +47,7 @@ public class PlayerProfileRoot : MonoBehaviour {
 
         playerName.text = _profileCmd.ClientID.Data;
         goldCount.text = _profileCmd.Money.Data.ToString();
+        ticketCount.text = _profileCmd.Ticket.Data.ToString();
     }
 
 
