@@ -438,9 +438,9 @@ public class PlayerInventoryDisplay : MonoBehaviour
 
     public void SortCards(CardSortEnum _sortType)
     {
-        // None restores ownership order by rebuilding both lists, which undoes earlier sorts of
+        // ID and None restore the id order by rebuilding both lists, which undoes earlier sorts of
         // the backup list.
-        if (_sortType == CardSortEnum.None)
+        if (_sortType == CardSortEnum.ID || _sortType == CardSortEnum.None)
         {
             ReloadingCardLibrary();
         }
