@@ -22,6 +22,9 @@ public class Configuration
     public bool VerifyWithPSN = false;
     public bool OptimizeMode = false;
     public bool EnableSound = true;
+    // What a build target sets: the platform (PC, PS4, ...) and the app mode (Offline, or online by default).
+    public PlatFormTarget ThePlatForm = PlatFormTarget.PC;
+    public AppMode TheAppMode;
 
     Configuration()
     {
@@ -30,7 +33,7 @@ public class Configuration
             string value = Environment.GetEnvironmentVariable(f.Name);
             if (value != null)
             {
-                f.SetValue(this, Convert.ChangeType(value, f.FieldType, CultureInfo.InvariantCulture));
+                f.SetValue(this, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value) : Convert.ChangeType(value, f.FieldType, CultureInfo.InvariantCulture));
             }
         }
     }

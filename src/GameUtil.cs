@@ -8,8 +8,8 @@ using UnityEngine;
 public static class GameUtil
 {
     public static ApplicationEnum TheApplication;
-    public static AppMode TheAppMode;
-    public static PlatFormTarget ThePlatForm = PlatFormTarget.PC;
+    public static AppMode TheAppMode = Configuration.Singleton.TheAppMode;
+    public static PlatFormTarget ThePlatForm = Configuration.Singleton.ThePlatForm;
     public static GameRegion CurrentRegion = GameRegion.US;
     public static GameStatus TheGameStatus = GameStatus.Waiting;
 
