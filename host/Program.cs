@@ -15,6 +15,7 @@ static class Host
         }
         Engine.ConsoleCommands["click"] = Click;
         Engine.ConsoleCommands["show"] = Show;
+        Engine.ConsoleCommands["slide"] = Slide;
         Application.LoadLevel(scene);
         Engine.Run(Console.In);
         return 0;
@@ -39,5 +40,15 @@ static class Host
             if (w is UILabel label) Console.WriteLine("  " + w.name + ": \"" + label.text + "\"");
             else if (w is UISprite sprite) Console.WriteLine("  " + w.name + ": [" + sprite.spriteName + "]");
         }
+    }
+
+    // A drag on an NGUI slider: `slide <object> <value>` moves it to the value (0 to 1), which runs its onChange.
+    static void Slide(string arg)
+    {
+        int space = arg.LastIndexOf(' ');
+        GameObject go = space < 0 ? null : GameObject.Find(arg.Substring(0, space));
+        UISlider slider = go == null ? null : go.GetComponent<UISlider>();
+        if (slider == null) { Debug.LogWarning("slide: no active slider " + arg); return; }
+        slider.value = float.Parse(arg.Substring(space + 1), System.Globalization.CultureInfo.InvariantCulture);
     }
 }
