@@ -18,7 +18,7 @@ public class DebugPanelTests
         {
             Assert.True(Support.WaitFor(lobbyOut, "Link to Cluster OnDBConnect successful"), lobbyOut.ToString());
             client = Support.StartHost("client", resources, db, clientOut, "LobbyPort=" + lobbyPort);
-            client.StandardInput.WriteLine("wait 2\nclick Account1\nclick LoginButton\nwait 3\nclick Deck1\nwait 2\nbutton Cancel\n" +
+            client.StandardInput.WriteLine("wait 2\nclick Account1\nclick LoginButton\nwait 3\nclick Deck1\nwait 2\nkey L\n" +
                                            "wait 1\nclick BattleButton\nwait 1\nclick FindMatchButton");
             Assert.True(Support.WaitFor(lobbyOut, "serverID, ", 30f), lobbyOut.ToString() + clientOut);
             lock (lobbyOut) server = Support.StartHost("server " + lobbyOut.ToString().Split("serverID, ")[1].Split('\n')[0].Trim(),
