@@ -68,7 +68,7 @@ public class EffectTests : IDisposable
         Formation mine = ServerMatch.Summon(alice, 2);
         Formation ent = ServerMatch.Summon(bob, 3);
 
-        ServerMatch.Use(alice, 8, mine);     // Thorn Skin: whoever damages it takes 50
+        ServerMatch.Use(alice, 12, mine);    // Thorn Skin: whoever damages it takes 50
         ServerMatch.CastActiveSkill(bob, ent, mine);   // the Ent's Root Slam: 200 around the target
 
         Assert.Equal(800f, mine.GetHealth());
