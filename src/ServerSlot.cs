@@ -304,6 +304,7 @@ public class ServerSlot
 			uct.ManaLockDuration = 20.0f;
 			uct.ManaReturned = 0;
 			uct.ElapsedTime = 0.0f;
+			formationConfig.UpdateAllStatsFromBuff();
 		}
 
 	}

@@ -50,16 +50,54 @@ public class EffectTests : IDisposable
     }
 
     [Fact]
+    public void InstantEffectsKillUnitsSacrificeBreakMoraleAndRecall()
+    {
+        Formation mine = ServerMatch.Summon(alice, 2);
+        Formation peasants = ServerMatch.Summon(bob, 2);
+        Formation villagers = ServerMatch.Summon(bob, 11);
+
+        ServerMatch.Use(alice, 33, peasants);   // Cannon: kills two of the six
+        Assert.Equal(4, peasants.PConfig.CurrentSquadCount);
+        ServerMatch.Use(alice, 13, mine);       // Blood Pact: 400 to hostiles that cost less than the sacrifice
+        Assert.True(mine.IsEliminated());
+        Assert.Equal(600f, villagers.GetHealth());
+        Assert.Equal(4, peasants.PConfig.CurrentSquadCount);
+        Assert.Equal(100, alice.ArmyPConfig.TheArmy.TheTeam.GetTeamHealth());
+        ServerMatch.Use(alice, 35, peasants);   // War Cry: 30 morale
+        Assert.Equal(70f, peasants.PConfig.GetMorale());
+
+        Vector3 home = bob.ArmyPConfig.TheArmy.TheTeam.gameObject.transform.position;
+        ServerMatch.Move(bob, villagers, Vector3.zero);
+        ServerMatch.Seconds(5f);
+        Assert.True((home - villagers.GetPosition()).magnitude > 15f);
+        ServerMatch.Use(bob, 19, villagers);    // Portal: back to the base
+        Assert.True((home - villagers.GetPosition()).magnitude < 5f);
+    }
+
+    [Fact]
     public void DurationalStatusHoldsForItsDurationThenGoes()
     {
         Formation theirs = ServerMatch.Summon(bob, 2);
+        Formation ent = ServerMatch.Summon(bob, 3);
+        FormationBuffAgent buffs = theirs.PConfig.TheBuffAgent;
 
+        ServerMatch.Use(alice, 22, theirs);  // Lockdown: neither ambush nor healing for 30 s
+        ServerMatch.Use(alice, 24, theirs);  // Flare: revealed for 20 s
+        ServerMatch.Use(bob, 21, theirs);    // BanSteel: double damage to formations worth more than 3, for 30 s
         ServerMatch.Use(alice, 7, theirs);   // Terror: fear for 8 s
         Assert.True(theirs.PConfig.HasFear());
+        Assert.False(buffs.CanAmbush() || buffs.CanHeal());
+        Assert.True(theirs.IsRevealed);
+        Assert.Equal(2f, buffs.GetDamageMultiplier(ent));
+        Assert.Equal(1f, buffs.GetDamageMultiplier(theirs));
         ServerMatch.Seconds(7.5f);
         Assert.True(theirs.PConfig.HasFear());
         ServerMatch.Seconds(1f);
         Assert.False(theirs.PConfig.HasFear());
+        ServerMatch.Seconds(21f);
+        Assert.True(buffs.CanAmbush() && buffs.CanHeal());
+        Assert.False(theirs.IsRevealed);
+        Assert.Equal(1f, buffs.GetDamageMultiplier(ent));
     }
 
     [Fact]

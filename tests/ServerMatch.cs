@@ -92,5 +92,13 @@ static class ServerMatch
         Support.Frames(2);
     }
 
+    public static void Move(ServerSlot slot, Formation formation, Vector3 position)
+    {
+        FormationMoveToCmd move = new FormationMoveToCmd();
+        move.mNetid.Data = (short)formation.NetId;
+        move.mPos.Data = position;
+        Send(slot, move);
+    }
+
     public static void Seconds(float seconds) { Support.Frames(Mathf.RoundToInt(seconds * 30)); }
 }
