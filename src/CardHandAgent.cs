@@ -244,9 +244,9 @@ public class CardHandAgent {
             return;
         }
 
-        ResetCardProperties(cip);
-
         ApplyEffect(uct, cip, cmd);
+
+        ResetCardProperties(cip);
 
         UpdateClientVisualEffect(cip, cmd);
 
@@ -314,6 +314,14 @@ public class CardHandAgent {
         //because one card can have mulitple skills/effects (e.g champion manafont has two buff effects)
         for(int i = 0; i < cds.Length; i++) {
             cds[i].ApplyEffect(this, cip.IsChampionCard());
+        }
+        CardInHandMod[] mods = cb.CardSkill.GetComponentsInChildren<CardInHandMod>(true);
+        for(int i = 0; i < AllMyCards.Count; i++) {
+            if(AllMyCards[i].mCardStatus.Data == (byte)CardStatus.InHand) {
+                for(int j = 0; j < mods.Length; j++) {
+                    mods[j].ApplyEffect(AllMyCards[i]);
+                }
+            }
         }
 
         GameObject go = cb.CardSkill;

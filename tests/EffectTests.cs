@@ -2,6 +2,7 @@
 // skill) to the state of the formations it reaches. Health is the unit's stat x 100 (Peasant 1000, Archer 800, Ent
 // 2000); at full morale a hit deals its damage unchanged.
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -137,5 +138,34 @@ public class EffectTests : IDisposable
         Assert.Equal(1000f - 3 * 40f, theirs.GetHealth());
         ServerMatch.Seconds(9f);
         Assert.Equal(1000f - 10 * 40f, theirs.GetHealth());
+    }
+
+    [Fact]
+    public void HandEffectsChangeTheCardsInTheHand()
+    {
+        CardInstanceProperty champion = ServerMatch.Hand(alice).First(c => c.IsChampionCard());
+        UseCardCmd use = new UseCardCmd();
+        use.mIndex.Data = champion.mIndex.Data;
+        ServerMatch.Send(alice, use);
+        Assert.Equal((byte)CardStatus.Used, champion.mCardStatus.Data);
+        ServerMatch.Use(alice, 17);          // Rally: the champion card is back
+        Assert.Equal((byte)CardStatus.InHand, champion.mCardStatus.Data);
+
+        ServerMatch.Use(alice, 14);          // Levy: the others cost 1 less, their units last 60 s
+        ServerMatch.Use(alice, 15);          // Battle Orders: the others target any formation
+        CardInstanceProperty militia = ServerMatch.Hand(alice).First(c => !c.IsChampionCard() && c.HasAlteredLifespan());
+        Assert.Equal(1, militia.mCardCost.Data);
+        Assert.Equal((byte)Targeting.TARGET_FORMATION_ALL, militia.mTargeting.Data);
+        use.mIndex.Data = militia.mIndex.Data;
+        float mana = alice.ArmyPConfig.CurrentMana;
+        ServerMatch.Send(alice, use);
+        Formation summoned = alice.ArmyPConfig.TheArmy.Formations.Last();
+        Assert.Equal(mana - 100f, alice.ArmyPConfig.CurrentMana);
+        ServerMatch.Seconds(61f);
+        Assert.True(summoned.IsEliminated());
+
+        ServerMatch.Use(alice, 16);          // Call to Arms: the next card is a Neutral unit card
+        ServerMatch.Seconds(1.5f);
+        Assert.Equal(5, ServerMatch.Hand(alice).Count());
     }
 }
