@@ -323,6 +323,7 @@ public class CardHandAgent {
                 }
             }
         }
+        _pConfig.StartCoroutine(cb.ServerApplyEffect(uct));
 
         GameObject go = cb.CardSkill;
 
