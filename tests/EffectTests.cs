@@ -20,7 +20,7 @@ public class EffectTests : IDisposable
     public void Dispose() { ServerMatch.Stop(); }
 
     [Fact]
-    public void UnitCardSummonsItsFormationAtTheOwnersBase()
+    public void UnitCardSummonsItsFormationAtTheOwnersBaseAndACopyLastsItsLifespan()
     {
         CardInstanceProperty card = ServerMatch.Use(alice, 2);
 
@@ -33,6 +33,14 @@ public class EffectTests : IDisposable
         Assert.Equal(5000f - 200f, alice.ArmyPConfig.CurrentMana);
         Assert.Equal((byte)CardStatus.Used, card.mCardStatus.Data);
         Assert.Empty(bob.ArmyPConfig.TheArmy.Formations);
+
+        ServerMatch.Use(alice, 8, peasants);   // Reinforce: a copy of them for 30 s
+        Formation copy = alice.ArmyPConfig.TheArmy.Formations.Last();
+        Assert.NotSame(peasants, copy);
+        Assert.Equal(ActorEnum.Peasant, copy.TheActorType);
+        ServerMatch.Seconds(31);
+        Assert.True(copy.IsEliminated());
+        Assert.False(peasants.IsEliminated());
     }
 
     [Fact]
@@ -102,16 +110,47 @@ public class EffectTests : IDisposable
     }
 
     [Fact]
-    public void OnBeingDamagedBuffFiresItsChildEffectOnTheAttacker()
+    public void WardsTurnHostileCardsAwayForTheirDuration()
+    {
+        Formation warded = ServerMatch.Summon(alice, 2);
+        Formation shielded = ServerMatch.Summon(alice, 3);
+
+        ServerMatch.Use(bob, 5, warded);          // Fireball: 300 to both
+        ServerMatch.Use(alice, 20, warded);       // Spell Ward for 15 s
+        ServerMatch.Use(alice, 25, shielded);     // Divine Shield for 20 s: each block restores 200
+        ServerMatch.Use(bob, 5, warded);
+        Assert.Equal(700f, warded.GetHealth());
+        Assert.Equal(1900f, shielded.GetHealth());
+        ServerMatch.Seconds(21f);
+        ServerMatch.Use(bob, 5, warded);
+        Assert.Equal(400f, warded.GetHealth());
+        Assert.Equal(1600f, shielded.GetHealth());
+    }
+
+    [Fact]
+    public void EventBuffsFireTheirChildEffectsOnTheirEvent()
     {
         Formation mine = ServerMatch.Summon(alice, 2);
         Formation ent = ServerMatch.Summon(bob, 3);
+        FormationBuffAgent entBuffs = ent.PConfig.TheBuffAgent;
 
         ServerMatch.Use(alice, 12, mine);    // Thorn Skin: whoever damages it takes 50
+        ServerMatch.Use(alice, 34, mine);    // Spiked Shields: and half the damage back
         ServerMatch.CastActiveSkill(bob, ent, mine);   // the Ent's Root Slam: 200 around the target
-
         Assert.Equal(800f, mine.GetHealth());
-        Assert.Equal(1950f, ent.GetHealth());
+        Assert.Equal(2000f - 50f - 100f, ent.GetHealth());
+
+        ServerMatch.Use(bob, 30, ent);       // Blood Magic: each Fire spell gives it lifesteal
+        Assert.Equal(0f, entBuffs.LifeStealRatio);
+        ServerMatch.Use(bob, 5, mine);       // Fireball
+        Assert.Equal(0.5f, entBuffs.LifeStealRatio);
+
+        ServerMatch.Use(bob, 36, ent);       // Vengeance: a friendly death gives 1.5 times damage against more squads
+        Formation six = ServerMatch.Summon(alice, 2);
+        Assert.Equal(1f, entBuffs.GetDamageMultiplier(six));
+        ServerMatch.Use(bob, 13, ServerMatch.Summon(bob, 2));   // Blood Pact sacrifices a formation
+        ServerMatch.Seconds(0.1f);
+        Assert.Equal(1.5f, entBuffs.GetDamageMultiplier(six));
     }
 
     [Fact]
@@ -138,6 +177,38 @@ public class EffectTests : IDisposable
         Assert.Equal(1000f - 3 * 40f, theirs.GetHealth());
         ServerMatch.Seconds(9f);
         Assert.Equal(1000f - 10 * 40f, theirs.GetHealth());
+    }
+
+    [Fact]
+    public void ConditionBuffsHoldTheirChildEffectsWhileTheConditionHolds()
+    {
+        Formation mine = ServerMatch.Summon(alice, 2);
+        FormationBuffAgent buffs = mine.PConfig.TheBuffAgent;
+
+        ServerMatch.Use(alice, 29, mine);    // Spirit Walk: ethereal while it moves
+        ServerMatch.Use(alice, 18, mine);    // Capturing: dodges on a capture point
+        ServerMatch.Use(alice, 37, mine);    // Lone Raider: razes with no friend within 15
+        Assert.True(buffs.HasRaze());
+        Assert.False(buffs.IsEthereal() || buffs.GetDodge() > 0);
+        ServerMatch.Move(alice, mine, new Vector3(2f, 0f, 2f));   // onto the centre point
+        ServerMatch.Seconds(1f);
+        Assert.True(buffs.IsEthereal());
+        Assert.Equal(0, buffs.GetDodge());
+        ServerMatch.Seconds(15f);
+        Assert.Equal(30, buffs.GetDodge());
+
+        Formation ent = ServerMatch.Summon(alice, 3);
+        ServerMatch.Seconds(10f);            // a new formation is idle and out of combat after 10 s
+        ServerMatch.Use(alice, 27, ent);     // Dig In: no damage while idle and out of combat
+        ServerMatch.Use(alice, 26, ent);     // Bulwark Oath: the Ent has Bulwark, so no hostile durational effects
+        ServerMatch.Use(alice, 26, mine);
+        ServerMatch.Use(bob, 7, ent);        // Terror
+        ServerMatch.Use(bob, 7, mine);
+        Assert.False(ent.PConfig.HasFear());
+        Assert.True(mine.PConfig.HasFear());
+        ServerMatch.Use(bob, 5, ent);        // Fireball: no damage, but the Ent is in combat now
+        ServerMatch.Use(bob, 5, ent);
+        Assert.Equal(1700f, ent.GetHealth());
     }
 
     [Fact]
