@@ -244,9 +244,9 @@ public class CardHandAgent {
             return;
         }
 
-        ResetCardProperties(cip);
-
         ApplyEffect(uct, cip, cmd);
+
+        ResetCardProperties(cip);
 
         UpdateClientVisualEffect(cip, cmd);
 
@@ -315,6 +315,15 @@ public class CardHandAgent {
         for(int i = 0; i < cds.Length; i++) {
             cds[i].ApplyEffect(this, cip.IsChampionCard());
         }
+        CardInHandMod[] mods = cb.CardSkill.GetComponentsInChildren<CardInHandMod>(true);
+        for(int i = 0; i < AllMyCards.Count; i++) {
+            if(AllMyCards[i].mCardStatus.Data == (byte)CardStatus.InHand) {
+                for(int j = 0; j < mods.Length; j++) {
+                    mods[j].ApplyEffect(AllMyCards[i]);
+                }
+            }
+        }
+        _pConfig.StartCoroutine(cb.ServerApplyEffect(uct));
 
         GameObject go = cb.CardSkill;
 
