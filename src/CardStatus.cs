@@ -11,6 +11,5 @@ public enum CardStatus
 	InField,
 	Vanished,
 	Graveyard,
-	NeedReplace,
-	InDeck = MainDeck, Used = InField, SentToClient = Vanished
+	InDeck = MainDeck, Used = InField, SentToClient = Vanished, NeedReplace = InHand
 }

@@ -8,8 +8,8 @@ public class EFFECT_CARDREPLACE : MonoBehaviour
 
     private List<CardInstanceProperty> _filteredList = new List<CardInstanceProperty>();
     /// <summary>
-    /// Picks one random card from the deck whose element and type both match and draws it into the
-    /// hand. If no card matches, a random card is drawn instead.
+    /// Picks one random card from the deck whose element and type both match and marks it
+    /// NeedReplace. If no card matches, a random card is drawn instead.
     /// </summary>
     public void ApplyEffect(CardHandAgent playerCardAgent)
     {
@@ -33,9 +33,9 @@ public class EFFECT_CARDREPLACE : MonoBehaviour
         int TheRandomResult = UnityEngine.Random.Range(0,_filteredList.Count);
         CardInstanceProperty TheChosenOne = _filteredList[TheRandomResult];
         // The chosen card leaves the deck before its status changes, so the deck never holds a
-        // card that is in the hand.
+        // card that is pending replacement.
         playerCardAgent.ServerCardsInDeck.Remove(TheChosenOne);
-        TheChosenOne.mCardStatus.Data = (byte)CardStatus.InHand;
+        TheChosenOne.mCardStatus.Data = (byte)CardStatus.NeedReplace;
         
     }
 }
