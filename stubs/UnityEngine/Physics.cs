@@ -143,8 +143,8 @@ namespace UnityEngine
             hit = new RaycastHit();
             float d;
             Bounds b = c.bounds;
-            if (b.Contains(ray.origin)) d = 0f;
-            else if (!b.IntersectRay(ray, out d) || d < 0f) return false;
+            // As in Unity, a ray that starts inside a collider does not hit it.
+            if (b.Contains(ray.origin) || !b.IntersectRay(ray, out d) || d < 0f) return false;
             if (d > maxDistance) return false;
             Vector3 p = ray.GetPoint(d);
             hit = new RaycastHit { collider = c, distance = d, point = p, normal = -ray.direction };
