@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's physics (colliders, rigidbodies, Physics queries, triggers): rays, lines and spheres are
 // tested against the bounds of the colliders that exist and against a flat ground at the active terrain's height;
-// OnTriggerEnter/OnTriggerExit are sent when collider bounds start or stop overlapping. Nothing is simulated.
+// OnTriggerEnter/OnTriggerExit are sent when collider bounds start or stop overlapping. A body that is not kinematic
+// moves by its velocity each frame; forces, gravity and collisions are not simulated.
 using System;
 using System.Collections.Generic;
 
@@ -41,6 +42,8 @@ namespace UnityEngine
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
         public void MovePosition(Vector3 p) { transform.position = p; }
         public void MoveRotation(Quaternion r) { transform.rotation = r; }
+        // The physics step: a body that is not kinematic moves by its velocity.
+        internal override void EngineUpdate() { if (!isKinematic) transform.position += velocity * Time.deltaTime; }
         public void AddForce(Vector3 force) { }
         public void AddForce(Vector3 force, ForceMode mode) { }
         public void AddTorque(Vector3 torque) { }
