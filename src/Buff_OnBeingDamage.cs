@@ -26,11 +26,22 @@ public class Buff_OnBeingDamage : Buff
         TheBuffAgent.OnBeingDamaged -= OnDamaged;
     }
 
+    // Set while a hit back is dealt, so that, as with retribution, a hit back is never hit back in turn.
+    private static bool _hittingBack;
+
     private void OnDamaged(Formation attacker, AttackType attackType)
     {
-        if (_applicableAttackType == AttackType.All || _applicableAttackType == attackType)
+        if (!_hittingBack && (_applicableAttackType == AttackType.All || _applicableAttackType == attackType))
         {
-            TheEffect.ApplyChildEffects(attacker, attacker.GetPosition(), TeamID, ArmyNetId, SourceNetId, SourceElement);
+            _hittingBack = true;
+            try
+            {
+                TheEffect.ApplyChildEffects(attacker, attacker.GetPosition(), TeamID, ArmyNetId, SourceNetId, SourceElement);
+            }
+            finally
+            {
+                _hittingBack = false;
+            }
         }
     }
 }
