@@ -31,6 +31,11 @@ public class TeamSight : MonoBehaviour {
     }
 
     void Start() {
+        // Sight is decided on the server; a client, which gets the bases later over the network, shows what it is sent.
+        if (GameUtil.IsClient()) {
+            enabled = false;
+            return;
+        }
         // The bases are found by object name, so the scene needs objects named Base 1 and Base 2
         // carrying SpawnNexusPropertyConfigurator; Team1 and Team2 are fixed from then on.
         Team1 = ((GameObject.Find("Base 1").GetComponent(typeof(SpawnNexusPropertyConfigurator))) as SpawnNexusPropertyConfigurator).TheTeam;
