@@ -1,5 +1,6 @@
 // The match rules on the game server that decide it: a capture point held by one team wears the other team's base
-// down, and the team whose base falls loses, with each player's result saved to the database that the lobby reads.
+// down, formations of opposing players that meet fight, and the team whose base falls loses, with each player's result
+// saved to the database that the lobby reads.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -44,6 +45,14 @@ public class MatchTests : IDisposable
         return condition();
     }
 
+    static void MoveTo(ServerSlot slot, Formation formation, Vector3 position)
+    {
+        FormationMoveToCmd move = new FormationMoveToCmd();
+        move.mNetid.Data = (short)formation.NetId;
+        move.mPos.Data = position;
+        ServerMatch.Send(slot, move);
+    }
+
     [Fact]
     public void FormationCapturesTheCentrePointAndItWearsTheOtherBaseDown()
     {
@@ -52,15 +61,26 @@ public class MatchTests : IDisposable
         Team aliceTeam = alice.ArmyPConfig.TheArmy.TheTeam, bobTeam = bob.ArmyPConfig.TheArmy.TheTeam;
         CapturePointPropertyConfigurator centre = UnityEngine.Object.FindObjectsOfType<CapturePointPropertyConfigurator>()
             .First(c => c.transform.position.magnitude < 1f);
-        Formation peasants = ServerMatch.Summon(alice, 2);
-        FormationMoveToCmd move = new FormationMoveToCmd();
-        move.mNetid.Data = (short)peasants.NetId;
-        move.mPos.Data = centre.transform.position;
-        ServerMatch.Send(alice, move);
+        MoveTo(alice, ServerMatch.Summon(alice, 2), centre.transform.position);
 
         Assert.True(RunUntil(() => centre._ownerP.mTeam.Data == aliceTeam.TeamNetId, 90f));
         int bobHealth = bobTeam.GetTeamHealth();
         Assert.True(RunUntil(() => bobTeam.GetTeamHealth() < bobHealth, 15f));
         Assert.Equal(100, aliceTeam.GetTeamHealth());
+    }
+
+    [Fact]
+    public void FormationsOfOpposingPlayersThatMeetFightUntilOneLosesMembers()
+    {
+        ServerMatch.Start();
+        ServerSlot alice = ServerMatch.Join("alice"), bob = ServerMatch.Join("bob");
+        // Ent Wardens, which strike back at whoever hits them in melee (Bark Skin), ordered to meet inside the centre
+        // capture point's trigger; each order has to end before its formation fights.
+        Formation aliceEnts = ServerMatch.Summon(alice, 3), bobEnts = ServerMatch.Summon(bob, 3);
+        int squad = aliceEnts.PConfig.CurrentSquadCount;
+        MoveTo(alice, aliceEnts, new Vector3(-2f, 0f, 0f));
+        MoveTo(bob, bobEnts, new Vector3(2f, 0f, 0f));
+
+        Assert.True(RunUntil(() => aliceEnts.PConfig.CurrentSquadCount < squad || bobEnts.PConfig.CurrentSquadCount < squad, 90f));
     }
 }
