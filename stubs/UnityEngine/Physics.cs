@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's physics (colliders, rigidbodies, Physics queries, triggers): rays, lines and spheres are
 // tested against the bounds of the colliders that exist and against a flat ground at the active terrain's height;
-// OnTriggerEnter/OnTriggerExit are sent when collider bounds start or stop overlapping. Nothing is simulated.
+// OnTriggerEnter/OnTriggerExit are sent when collider bounds start or stop overlapping. A body that is not kinematic
+// moves by its velocity each frame; forces, gravity and collisions are not simulated.
 using System;
 using System.Collections.Generic;
 
@@ -41,6 +42,8 @@ namespace UnityEngine
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
         public void MovePosition(Vector3 p) { transform.position = p; }
         public void MoveRotation(Quaternion r) { transform.rotation = r; }
+        // The physics step: a body that is not kinematic moves by its velocity.
+        internal override void EngineUpdate() { if (!isKinematic) transform.position += velocity * Time.deltaTime; }
         public void AddForce(Vector3 force) { }
         public void AddForce(Vector3 force, ForceMode mode) { }
         public void AddTorque(Vector3 torque) { }
@@ -143,8 +146,8 @@ namespace UnityEngine
             hit = new RaycastHit();
             float d;
             Bounds b = c.bounds;
-            if (b.Contains(ray.origin)) d = 0f;
-            else if (!b.IntersectRay(ray, out d) || d < 0f) return false;
+            // As in Unity, a ray that starts inside a collider does not hit it.
+            if (b.Contains(ray.origin) || !b.IntersectRay(ray, out d) || d < 0f) return false;
             if (d > maxDistance) return false;
             Vector3 p = ray.GetPoint(d);
             hit = new RaycastHit { collider = c, distance = d, point = p, normal = -ray.direction };
