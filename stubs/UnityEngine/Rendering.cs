@@ -113,6 +113,7 @@ namespace UnityEngine
         public static RenderTexture active { get; set; }
         public int depth;
         public RenderTextureFormat format;
+        RenderTexture() { } // a render texture asset that a scene or prefab names (blank placeholder)
         public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; this.depth = depth; }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
         public bool Create() { return true; }
