@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using Xunit;
@@ -63,20 +64,12 @@ public class ProgramTests
     public void PlayerFindsAMatchAndJoinsTheGameServerTheLobbyStarts()
     {
         string db = Support.Fresh(ApplicationEnum.CLIENT);
-        int lobbyPort, serverPort;
-        string resources = Support.ResourcesOnFreePorts(out lobbyPort, out serverPort);
         StringWriter launcherOut = new StringWriter(), lobbyOut = new StringWriter(), clientOut = new StringWriter();
         // The node launcher starts the game servers that the lobby asks for; their output is its own.
-        Process launcher = Support.Start("NodeLauncher.dll", resources, db, launcherOut, "LobbyPort=" + lobbyPort), lobby = null, client = null;
+        List<Process> programs = new List<Process>();
         try
         {
-            Assert.True(Support.WaitFor(launcherOut, "Now listening on: https://localhost:8000"), launcherOut.ToString());
-            lobby = Support.StartHost("lobby", resources, db, lobbyOut);
-            Assert.True(Support.WaitFor(lobbyOut, "Link to Cluster OnDBConnect successful"), lobbyOut.ToString());
-            client = Support.StartHost("client", resources, db, clientOut, "LobbyPort=" + lobbyPort);
-            foreach (string command in new[] { "wait 2", "click Account1", "click LoginButton", "wait 3", "click Deck1", "wait 2",
-                                               "key L", "wait 1", "click BattleButton", "wait 1", "click FindMatchButton" })
-                client.StandardInput.WriteLine(command);
+            Support.StartMatch(programs, db, launcherOut, lobbyOut, clientOut);
             Assert.True(Support.WaitFor(lobbyOut, "www.text Started game server 1 ", 30f), lobbyOut.ToString() + launcherOut);
             Assert.True(Support.WaitFor(launcherOut, "PlayGameDataEntry {"), launcherOut.ToString());
             Assert.Contains("serverIDCmd 1", lobbyOut.ToString());
@@ -90,7 +83,7 @@ public class ProgramTests
         }
         finally
         {
-            foreach (Process p in new[] { client, lobby, launcher }) if (p != null) Support.Stop(p);
+            programs.ForEach(Support.Stop);
         }
     }
 }

@@ -1,12 +1,14 @@
 // Test helpers: a fresh engine world with its own database folder, frames stepped in real time (for the network
 // threads), and the other programs started through host/.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -70,6 +72,23 @@ static class Support
         p.BeginOutputReadLine();
         p.BeginErrorReadLine();
         return p;
+    }
+
+    /// <summary>The node launcher, the lobby and a client that logs in as P1, picks starter deck 1, leaves the tutorial and
+    /// queues for a match, each added to the programs as it starts; the launcher's game servers print to its output.</summary>
+    public static Process StartMatch(List<Process> programs, string db, StringWriter launcherOut, StringWriter lobbyOut, StringWriter clientOut)
+    {
+        int lobbyPort, serverPort;
+        string resources = ResourcesOnFreePorts(out lobbyPort, out serverPort);
+        programs.Add(Start("NodeLauncher.dll", resources, db, launcherOut, "LobbyPort=" + lobbyPort));
+        Assert.True(WaitFor(launcherOut, "Now listening on: https://localhost:8000"), launcherOut.ToString());
+        programs.Add(StartHost("lobby", resources, db, lobbyOut));
+        Assert.True(WaitFor(lobbyOut, "Link to Cluster OnDBConnect successful"), lobbyOut.ToString());
+        Process client = StartHost("client", resources, db, clientOut, "LobbyPort=" + lobbyPort);
+        programs.Add(client);
+        client.StandardInput.WriteLine("wait 2\nclick Account1\nclick LoginButton\nwait 3\nclick Deck1\nwait 2\nkey L\nwait 1\n" +
+                                       "click BattleButton\nwait 1\nclick FindMatchButton");
+        return client;
     }
 
     /// <summary>Waits (up to the seconds given) until a program has printed the text.</summary>
