@@ -271,9 +271,9 @@ public class ClientGameInstanceInitializer : uLink.MonoBehaviour
             }
             else
             {
-                // Outside the START status, an unexpected disconnect shows the end screen as a
-                // disconnect.
-                if (GameUtil.TheGameStatus != GameStatus.START)
+                // An unexpected disconnect shows the end screen as a disconnect; the server's shutdown
+                // at the match's end does not, as the result is shown.
+                if (GameUtil.TheGameStatus != GameStatus.Shutdown)
                 {
                     Debug.LogError("dc");
                     CardUnitGallery.Singleton.gameObject.SetActive(true); //Need to reset Unit Gallery

@@ -228,7 +228,7 @@ public class ServerCameraUI:UnityEngine.MonoBehaviour
 					
 					if(GUILayout.Button("EndGameNow"))
 					{
-						SystemPropertyConfigurator.Singleton.StopGame();
+						TeamManager.Singleton.DetermineWinner();
 					}
 				}
 				else

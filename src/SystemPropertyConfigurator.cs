@@ -307,13 +307,12 @@ public class SystemPropertyConfigurator : UnityEngine.MonoBehaviour, IPropertyCo
     }
 	
 	/// <summary>
-	/// The order matters: start the database save, then tell clients to disconnect, then wait out
-	/// the save and the disconnects before shutting down.
+	/// The order matters: start the database save, wait it out while the teams' results reach the
+	/// clients, then tell clients to disconnect and wait out the disconnects before shutting down.
 	/// </summary>
 	public void StopGame() 
 	{
 		TeamManager.Singleton.SaveGameToDB();
-		SignalClientToDisconnect();
         StartCoroutine(SaveAndExitAppRoutine());
 	}
 	
@@ -327,6 +326,9 @@ public class SystemPropertyConfigurator : UnityEngine.MonoBehaviour, IPropertyCo
 			Debug.LogError("wait for db to save game result");
 			yield return null;
 		}
+		// A state send carries the results before the shutdown that makes the clients leave.
+		yield return new WaitForSeconds(1.0f);
+		SignalClientToDisconnect();
         Debug.LogError("Call ExitAppRoutine");
 		// Clients leave after seeing the Shutdown status; waits until none remain.
 		while(uLink.Network.connections.Length != 0)
