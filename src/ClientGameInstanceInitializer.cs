@@ -106,9 +106,9 @@ public class ClientGameInstanceInitializer : uLink.MonoBehaviour
 
     public void ConnectToServer()
     {
-        // Only connects from notConnected, so repeated calls while connecting or after a
-        // disconnect do nothing.
-        if (connectionState == (int)conState.notConnected)
+        // Connects from notConnected or after the last match's disconnect, so repeated calls while
+        // connecting or connected do nothing.
+        if (connectionState == (int)conState.notConnected || connectionState == (int)conState.disconnected)
         {
             connectionState = (int)conState.connecting;
             Connect(Configuration.Singleton.ServerIp, quickPort);
@@ -254,9 +254,10 @@ public class ClientGameInstanceInitializer : uLink.MonoBehaviour
         }
         else
         {
-            // A forced disconnect leaves the instance, through the fader when it exists.
+            // A forced disconnect (this one only) leaves the instance, through the fader when it exists.
             if (InGameOptionMenu.IsForcedDisconnect)
             {
+                InGameOptionMenu.IsForcedDisconnect = false;
                 if (NGUIFader.Singleton != null)
                 {
                     NGUIFader.Singleton.FadeOutOfScene(() =>

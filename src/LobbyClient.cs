@@ -170,6 +170,7 @@ public class LobbyClient : UnityEngine.MonoBehaviour
         ClientLoaded = false;
         TeamManager.Singleton.Reset();
         ClientManager.Singleton.Reset();
+        ClientResultSheet.Reset();
         if (GameUtil.ThePS4Account.PSNVerified)
         {
             UserName = GameUtil.ThePS4Account.TheProfileId;
