@@ -93,6 +93,12 @@ public class Army {
 		// The team-wide health change is copied into the trophy data before the save reads it.
 		_pConfig.armyScoreP.TheTrophyData.DeltaHealth = TeamManager.Singleton.DeltaHealth;
 		
+		// An AI army has no player slot and no result to save.
+		if(_pConfig.TheServerSlot == null)
+		{
+			_pConfig.armyScoreP.SaveToDB = true;
+			return;
+		}
 		PlayerDBSummary dbSum = _pConfig.TheServerSlot.ThePlayerDB;
 		
 		// The save finishes later; SaveToDBCallBack sets the flag that SaveGameToDBEnd reports.
