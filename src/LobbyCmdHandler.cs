@@ -85,6 +85,7 @@ public class LobbyCmdHandler
         if (tobeDeleted != null)
         {
             tobeDeleted.EndSession();
+            LobbyTeamMatch.NumOfGameSessionEnd++;
         }
         gameSessionEndCmd.SendLobbyRPC(info.sender);
     }
