@@ -74,7 +74,8 @@ public class CardHandAgent {
                 ServerCardsInDeck.Add(cip);
             }
 
-            for(int i = 0; i < 5; i++) {//draw 5 card initially
+            AssignChampionCard(AllMyCards[0]);//the archer card at index 0 is the champion, as from the database
+            for(int i = 1; i < 5; i++) {//draw 5 card initially, the champion first
                 RandomDrawACard();
             }
         }
