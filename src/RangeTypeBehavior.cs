@@ -18,6 +18,7 @@ public class RangeTypeBehavior : FormationCombatBehavior
 			return;
 
 		TheFormation.gameObject.transform.LookAt(target.gameObject.transform);
+		TheFormation.PConfig.SetFormationTarget(target, false);
 
 		float speed = Mathf.Max(TheFormation.PConfig.GetAttackProperty().mSpeed.Data, 0.1f);
 		_nextAvailableTime = Time.time + _cooldown / speed;

@@ -75,4 +75,19 @@ public class MatchTests : IDisposable
 
         Assert.True(RunUntil(() => aliceEnts.PConfig.CurrentSquadCount < squad || bobEnts.PConfig.CurrentSquadCount < squad, 90f));
     }
+
+    [Fact]
+    public void ArcherThatShootsPublishesItsTargetAsARangeTarget()
+    {
+        ServerMatch.Start();
+        ServerSlot alice = ServerMatch.Join("alice"), bob = ServerMatch.Join("bob");
+        // Archers (range 30) stand 20 from Ent Wardens, which see them (vision 25), away from the centre point.
+        Formation archers = ServerMatch.Summon(alice, 1), ents = ServerMatch.Summon(bob, 3);
+        ServerMatch.Move(alice, archers, new Vector3(10f, 0f, 20f));
+        ServerMatch.Move(bob, ents, new Vector3(-10f, 0f, 20f));
+        FormationTargetProperty target = (FormationTargetProperty)archers.PConfig.ThePropertyManager.GetProperty(typeof(FormationTargetProperty));
+
+        Assert.True(RunUntil(() => target.mTargetFormationId.Data == ents.NetId, 90f));
+        Assert.False(target.mIsMeleeTarget.Data);
+    }
 }
