@@ -25,8 +25,8 @@ public class FormationMapIcon : MonoBehaviour {
     }
 
     void Update() {
-        // Until the configurator holds a formation, nothing is coloured or moved.
-        if (_fpc.TheFormation == null) {
+        // Until the configurator holds the formation's stats (its entity config), nothing is coloured or moved.
+        if (_fpc.TheFormationStats == null) {
             return;
         }
 
