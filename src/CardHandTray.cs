@@ -189,7 +189,7 @@ public class CardHandTray : MonoBehaviour
     /// <summary>
     /// Set true once a use command is built, so UseSelectedCard won't start a second
     /// UseCardCoroutine. It is cleared on cancel, when confirmation is armed, when targeting exits
-    /// without sending, and after a replacement card is swapped in.
+    /// without sending, and after every finished use, reusable or not.
     /// </summary>
     bool usecardcoroutineBlockerFlag = false;
 
@@ -962,10 +962,10 @@ public class CardHandTray : MonoBehaviour
 
                 extraCard = tmp; //swap the current selected card with the extra card. no need to contact the server
                 SelectCard();
-                usecardcoroutineBlockerFlag = false;
             }
 
             // Reached for reusable cards too, which stay in their slot with no draw.
+            usecardcoroutineBlockerFlag = false;
             currentState = CardTrayState.Normal;
         }
     }
