@@ -781,6 +781,7 @@ public class CardHandTray : MonoBehaviour
                     if (FormationPortraitHUDAgentManager.Singleton.GetElementCount() >= 8 && IsSkillSummoningFormation(skillObj))
                     {
                         MessageCenter.Singleton.Log("Cannot exceed 8 formations!");
+                        currentState = CardTrayState.Normal;
                     }
                     else
                     {
