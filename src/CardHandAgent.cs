@@ -191,14 +191,16 @@ public class CardHandAgent {
         Debug.Log("use mulligan " + ArmyNetId);
         _mulliganP.mCurrent.Data++;
 
+        int returned = 0;
         for(int i = 0; i < AllMyCards.Count; i++) {
             CardInstanceProperty cipCheck = AllMyCards[i];
-            if(cipCheck.mCardStatus.Data == (byte)CardStatus.InHand) {
+            if(cipCheck.mCardStatus.Data == (byte)CardStatus.InHand && !cipCheck.IsChampionCard()) {//champion is always inhand
                 cipCheck.mCardStatus.Data = (byte)CardStatus.InDeck; //avail for drawing again into cardindeck
                 ServerCardsInDeck.Add(cipCheck);
+                returned++;
             }
         }
-        for(int i = 0; i < 5; i++) {
+        for(int i = 0; i < returned; i++) {
             RandomDrawACard();
         }
 
