@@ -1304,8 +1304,8 @@ public class CardHandTray : MonoBehaviour
     /// <summary>
     /// Covers three cases. During the starting draw it fills slots, for example with the champion
     /// arriving first: slot 0, then slots 1 to 4, and the count reaches 5. Later, a champion card
-    /// ends its cooldown. Any other card either refreshes the cost of a slot that already holds it
-    /// or becomes the pending replacement.
+    /// ends its cooldown. Any other card refreshes the cost of a slot that already holds it, takes
+    /// the slot of a card that went back to the deck, or becomes the pending replacement.
     /// </summary>
     void OnDrawCardCallback(CardInstanceProperty cip)
     {
@@ -1351,6 +1351,16 @@ public class CardHandTray : MonoBehaviour
                     if (cardSlots[i].netCardProperty == cip)
                     {
                         cardSlots[i].UpdateManaCost(); //use this to update mana cost
+                        return;
+                    }
+                }
+                // A new hand card outside a draw (a mulligan) takes the slot of a card that went back to the deck.
+                for (int i = 0; i < cardSlots.Count; i++)
+                {
+                    if (cardSlots[i].netCardProperty.mCardStatus.Data == (byte)CardStatus.InDeck)
+                    {
+                        cardSlots[i].SetCardDisplay(cip);
+                        cardSlots[i].DrawFromDeck();
                         return;
                     }
                 }

@@ -1,5 +1,5 @@
 // The client's debug panel in a match, read and pressed through the console as a user does: F12 shows it, and its
-// mulligan button has the game server exchange the hand, which the panel's mulligan count shows.
+// mulligan button has the game server exchange the hand, which the panel's mulligan count and the hand tray show.
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -22,6 +22,36 @@ public class DebugPanelTests
             client.StandardInput.WriteLine("gui Mulligan All Cards\nwait 2\nshow GUI");
             Assert.True(Support.WaitFor(clientOut, "CardMulligan:1/100"), clientOut.ToString() + launcherOut);
             Assert.Contains("use mulligan", launcherOut.ToString());
+        }
+        finally
+        {
+            programs.ForEach(Support.Stop);
+        }
+    }
+
+    [Fact]
+    public void MulliganedHandInTheTrayPlays()
+    {
+        // The no-database deck: the archer champion in slot 0 and portals; the client connects straight to the game server.
+        int lobbyPort, serverPort;
+        string resources = Support.ResourcesOnFreePorts(out lobbyPort, out serverPort), splash = Path.Combine(resources, "Scenes", "Splash.json");
+        File.WriteAllText(splash, File.ReadAllText(splash).Replace("\"dontDestroyOnLoad\": true}", "\"dontDestroyOnLoad\": true, \"quickPort\": " + serverPort + "}"));
+        string db = Support.Fresh(ApplicationEnum.CLIENT);
+        StringWriter serverOut = new StringWriter(), clientOut = new StringWriter();
+        List<Process> programs = new List<Process>();
+        try
+        {
+            programs.Add(Support.StartHost("server 1", resources, db, serverOut, "UseLobby=false", "ServerConnectToDB=false"));
+            Assert.True(Support.WaitFor(serverOut, "uLink server on port"), serverOut.ToString());
+            Process client = Support.StartHost("client", resources, db, clientOut, "UseLobby=false");
+            programs.Add(client);
+            client.StandardInput.WriteLine("wait 2\nclick Account1\nclick LoginButton\nwait 3\nclick BattleButton\nwait 1\nclick FindMatchButton");
+            Assert.True(Support.WaitFor(clientOut, "Commander Name P1", 40f), clientOut.ToString());
+            // After the mulligan the champion (to summon a formation) and then the new card in slot 1 (a portal on it) are played.
+            client.StandardInput.WriteLine("wait 2\nkey F12\ngui Mulligan All Cards\nwait 1\nkey F12\nwait 1\nkey J\nwait 0.5\nkey K\nwait 2\nkey O\nwait 0.5\nkey J\nwait 0.5\nkey K");
+            Assert.True(Support.WaitFor(serverOut, "Use this Card require mana 100"), serverOut.ToString() + clientOut);
+            Assert.Contains("use mulligan", serverOut.ToString());
+            Assert.DoesNotContain("not inhand", serverOut.ToString());
         }
         finally
         {
