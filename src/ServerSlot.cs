@@ -310,6 +310,7 @@ public class ServerSlot
 			formationConfig.UpdateAllStatsFromBuff();
 		}
 
+		GlobalEffects.Singleton.ApplyEffectsToFormation(formationConfig.TheFormation);
 	}
 
 	internal Formation CreateFormation(Vector3 position, ActorEnum actorType, float lifespan)
