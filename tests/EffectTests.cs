@@ -93,7 +93,7 @@ public class EffectTests : IDisposable
         ServerMatch.Use(alice, 22, theirs);  // Lockdown: neither ambush nor healing for 30 s
         ServerMatch.Use(alice, 24, theirs);  // Flare: revealed for 20 s
         ServerMatch.Use(bob, 21, theirs);    // BanSteel: double damage to formations worth more than 3, for 30 s
-        ServerMatch.Use(alice, 7, theirs);   // Terror: fear for 8 s
+        ServerMatch.Use(bob, 7, theirs);     // Terror: fear for 8 s
         Assert.True(theirs.PConfig.HasFear());
         Assert.False(buffs.CanAmbush() || buffs.CanHeal());
         Assert.True(theirs.IsRevealed);
@@ -202,10 +202,10 @@ public class EffectTests : IDisposable
         ServerMatch.Use(alice, 27, ent);     // Dig In: no damage while idle and out of combat
         ServerMatch.Use(alice, 26, ent);     // Bulwark Oath: the Ent has Bulwark, so no hostile durational effects
         ServerMatch.Use(alice, 26, mine);
-        ServerMatch.Use(bob, 7, ent);        // Terror
-        ServerMatch.Use(bob, 7, mine);
-        Assert.False(ent.PConfig.HasFear());
-        Assert.True(mine.PConfig.HasFear());
+        ServerMatch.Use(bob, 22, ent);       // Lockdown
+        ServerMatch.Use(bob, 22, mine);
+        Assert.True(ent.PConfig.TheBuffAgent.CanHeal());
+        Assert.False(buffs.CanHeal());
         ServerMatch.Use(bob, 5, ent);        // Fireball: no damage, but the Ent is in combat now
         ServerMatch.Use(bob, 5, ent);
         Assert.Equal(1700f, ent.GetHealth());
