@@ -279,9 +279,10 @@ public class ServerSlot
 		ArmyPropertyConfigurator apc;
 		apc = this.ArmyObject.GetComponent(typeof(ArmyPropertyConfigurator)) as ArmyPropertyConfigurator;
 		apc.ServerSetConnectOwner(this.ConnectObject, ServerSlotManager.Singleton.TeamBaseObjects[this._spawnBaseIdx]);
-		// The hand is sent again, so it comes back to the new connection with the slot.
+		// Every card is sent again (the hand, and the champion on its cooldown), so the hand comes back to the new
+		// connection with the slot.
 		foreach (CardInstanceProperty cip in apc.TheCardHandAgent.AllMyCards)
-			if (cip.mCardStatus.Data == (byte)CardStatus.InHand) cip.SetDataBlockDirty2();
+			cip.SetDataBlockDirty2();
 	}
 	#endregion
 
