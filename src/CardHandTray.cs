@@ -875,8 +875,8 @@ public class CardHandTray : MonoBehaviour
     IEnumerator DrawStartingHandCoroutine()
     {
         // Waits for five starting cards to be placed by OnDrawCardCallback. It then plays each
-        // slot's draw and lowers the deck count once per slot, so with 5 slots a deck of 30 shows
-        // 25, and finally hands control to Normal and selects the current card.
+        // slot's draw, counts the army's cards in the deck, and finally hands control to Normal and
+        // selects the current card.
         if (printDebug) Debug.Log("DrawStartingHand START");
 
         if (handDisabledSign != null)
@@ -899,9 +899,14 @@ public class CardHandTray : MonoBehaviour
             if (cardSlots[i] != null)
             {
                 cardSlots[i].DrawFromDeck();
-                UpdateDeckCount();
             }
         }
+
+        // The deck count is the server's deck (after a reconnect, the cards drawn before are out of it too).
+        currentDeckSize = 0;
+        foreach (CardInstanceProperty cip in ClientManager.Singleton.ArmyInControl.TheCardHandAgent.AllMyCards)
+            if (cip.mCardStatus.Data == (byte)CardStatus.InDeck) currentDeckSize++;
+        cardsInDeckLabel.text = currentDeckSize.ToString();
 
         if (handDisabledSign != null)
         {
