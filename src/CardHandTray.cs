@@ -189,7 +189,7 @@ public class CardHandTray : MonoBehaviour
     /// <summary>
     /// Set true once a use command is built, so UseSelectedCard won't start a second
     /// UseCardCoroutine. It is cleared on cancel, when confirmation is armed, when targeting exits
-    /// without sending, and after a replacement card is swapped in.
+    /// without sending, and after every finished use, reusable or not.
     /// </summary>
     bool usecardcoroutineBlockerFlag = false;
 
@@ -781,6 +781,7 @@ public class CardHandTray : MonoBehaviour
                     if (FormationPortraitHUDAgentManager.Singleton.GetElementCount() >= 8 && IsSkillSummoningFormation(skillObj))
                     {
                         MessageCenter.Singleton.Log("Cannot exceed 8 formations!");
+                        currentState = CardTrayState.Normal;
                     }
                     else
                     {
@@ -874,8 +875,8 @@ public class CardHandTray : MonoBehaviour
     IEnumerator DrawStartingHandCoroutine()
     {
         // Waits for five starting cards to be placed by OnDrawCardCallback. It then plays each
-        // slot's draw and lowers the deck count once per slot, so with 5 slots a deck of 30 shows
-        // 25, and finally hands control to Normal and selects the current card.
+        // slot's draw, counts the army's cards in the deck, and finally hands control to Normal and
+        // selects the current card.
         if (printDebug) Debug.Log("DrawStartingHand START");
 
         if (handDisabledSign != null)
@@ -898,9 +899,14 @@ public class CardHandTray : MonoBehaviour
             if (cardSlots[i] != null)
             {
                 cardSlots[i].DrawFromDeck();
-                UpdateDeckCount();
             }
         }
+
+        // The deck count is the server's deck (after a reconnect, the cards drawn before are out of it too).
+        currentDeckSize = 0;
+        foreach (CardInstanceProperty cip in ClientManager.Singleton.ArmyInControl.TheCardHandAgent.AllMyCards)
+            if (cip.mCardStatus.Data == (byte)CardStatus.InDeck) currentDeckSize++;
+        cardsInDeckLabel.text = currentDeckSize.ToString();
 
         if (handDisabledSign != null)
         {
@@ -962,10 +968,10 @@ public class CardHandTray : MonoBehaviour
 
                 extraCard = tmp; //swap the current selected card with the extra card. no need to contact the server
                 SelectCard();
-                usecardcoroutineBlockerFlag = false;
             }
 
             // Reached for reusable cards too, which stay in their slot with no draw.
+            usecardcoroutineBlockerFlag = false;
             currentState = CardTrayState.Normal;
         }
     }
@@ -1303,8 +1309,8 @@ public class CardHandTray : MonoBehaviour
     /// <summary>
     /// Covers three cases. During the starting draw it fills slots, for example with the champion
     /// arriving first: slot 0, then slots 1 to 4, and the count reaches 5. Later, a champion card
-    /// ends its cooldown. Any other card either refreshes the cost of a slot that already holds it
-    /// or becomes the pending replacement.
+    /// ends its cooldown. Any other card refreshes the cost of a slot that already holds it, takes
+    /// the slot of a card that went back to the deck, or becomes the pending replacement.
     /// </summary>
     void OnDrawCardCallback(CardInstanceProperty cip)
     {
@@ -1350,6 +1356,16 @@ public class CardHandTray : MonoBehaviour
                     if (cardSlots[i].netCardProperty == cip)
                     {
                         cardSlots[i].UpdateManaCost(); //use this to update mana cost
+                        return;
+                    }
+                }
+                // A new hand card outside a draw (a mulligan) takes the slot of a card that went back to the deck.
+                for (int i = 0; i < cardSlots.Count; i++)
+                {
+                    if (cardSlots[i].netCardProperty.mCardStatus.Data == (byte)CardStatus.InDeck)
+                    {
+                        cardSlots[i].SetCardDisplay(cip);
+                        cardSlots[i].DrawFromDeck();
                         return;
                     }
                 }
