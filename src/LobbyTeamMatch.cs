@@ -15,7 +15,7 @@ public class LobbyTeamMatch
     {
         if (pi.Queuing)
         {
-            Debug.LogError("Fixme, avoid sending duplicated cmd");
+            Debug.LogError("Already in the queue");
             return;
         }
         pi.Queuing = true;

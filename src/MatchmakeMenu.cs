@@ -21,7 +21,6 @@ public class MatchmakeMenu : BaseClientMenu {
             // Auto close stays off during the search; it is turned back on only the next time the
             // menu is shown.
             this.disableAutoCloseCommand = true;
-			LobbyClient.StartMatchMaking();
 			matchMakingWait.InitiateSearch();
 			Debug.Log("Initiate");
 		}
