@@ -168,6 +168,12 @@ public class GameSessionInfo
     internal void EndSession()
     {
         LobbyTeamMatch.Games.Remove(this);
+        // The game server has saved the match's result: the players' clients get the saved profile.
+        for (int i = 0; i < TheClients.Count; i++)
+        {
+            PlayerDBSummary pds = BasicLobby.Singleton.PeerPlayerDBMap[TheClients[i].TheClient.TheLobbyPeer];
+            pds.ExtractAccountSetting(pds.GetProfileCallBack);
+        }
     }
 
     internal void AssignGameServer(LobbyPeer lp)

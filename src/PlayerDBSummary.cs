@@ -203,6 +203,9 @@ public class PlayerDBSummary{
 			SynDataToLobby();
 		}
 	}
+	public void GetProfileCallBack(uGameDB.Request profileGet, uGameDB.Request cardGet){
+		LobbyUpdateClientProfile(profileGet);
+	}
 	#endregion
 
 	private void SynDataToLobby(){
