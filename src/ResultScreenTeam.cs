@@ -24,7 +24,7 @@ public class ResultScreenTeam : MonoBehaviour
             return;
         }
 
-        // With size -1 after Reset the fill loop does nothing and the hide loop starts at -1.
+        // With size -1 after Reset (no result for the team) no row is filled and every row is hidden.
         int showSize = -1;
 
         if (team == TeamBaseEnum.Team1)
@@ -38,7 +38,7 @@ public class ResultScreenTeam : MonoBehaviour
                 playersList[i].Initiate(ref ClientResultSheet.team1[i], myTeam);
             }
             // Rows past the team's size are blanked.
-            for (int i = showSize; i < playersList.Length; i ++)
+            for (int i = Mathf.Max(showSize, 0); i < playersList.Length; i ++)
             {
                 playersList[i].Hide();
             }
@@ -52,7 +52,7 @@ public class ResultScreenTeam : MonoBehaviour
                 bool myTeam = (team == ClientResultSheet.ThePlayerTeam);
                 playersList[i].Initiate(ref ClientResultSheet.team2[i], myTeam);
             }
-            for (int i = showSize; i < playersList.Length; i ++)
+            for (int i = Mathf.Max(showSize, 0); i < playersList.Length; i ++)
             {
                 playersList[i].Hide();
             }
