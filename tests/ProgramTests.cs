@@ -86,4 +86,39 @@ public class ProgramTests
             programs.ForEach(Support.Stop);
         }
     }
+
+    [Fact]
+    public void GoldWonInAMatchShowsInTheMainMenu()
+    {
+        // The lobby, a new player's client (500 gold) and game server 1 started by hand (no node launcher: run under its
+        // lock) through host/; the server's EndGameNow ends the one-player match, a defeat that saves 25 gold more.
+        string db = Support.Fresh(ApplicationEnum.CLIENT);
+        int lobbyPort, serverPort;
+        string resources = Support.ResourcesOnFreePorts(out lobbyPort, out serverPort);
+        StringWriter lobbyOut = new StringWriter(), clientOut = new StringWriter(), serverOut = new StringWriter();
+        List<Process> programs = new List<Process> { Support.StartHost("lobby", resources, db, lobbyOut) };
+        try
+        {
+            Assert.True(Support.WaitFor(lobbyOut, "Link to Cluster OnDBConnect successful"), lobbyOut.ToString());
+            Process client = Support.StartHost("client", resources, db, clientOut, "LobbyPort=" + lobbyPort);
+            programs.Add(client);
+            client.StandardInput.WriteLine(Support.FindMatch);
+            Assert.True(Support.WaitFor(lobbyOut, "serverID, 1", 30f), lobbyOut.ToString() + clientOut);
+            Process server = Support.StartHost("server 1", resources, db, serverOut, "LobbyPort=" + lobbyPort);
+            programs.Add(server);
+            Assert.True(Support.WaitFor(clientOut, "Commander Name P1", 30f), clientOut.ToString() + serverOut);
+            server.StandardInput.WriteLine("key F12\nwait 1\ngui ActiveLogOnClient\nwait 1\ngui EndGameNow");
+            Assert.True(Support.WaitFor(clientOut, "Disconnect from Server NOW"), clientOut.ToString() + serverOut);
+            // The end screen, the result screen, then the main menu.
+            client.StandardInput.WriteLine("wait 3\nbutton Confirm");
+            Assert.True(Support.WaitFor(clientOut, "PlayMusic: ResultScreen"), clientOut.ToString());
+            Assert.True(Support.WaitFor(lobbyOut, "OnGameSessionEndCmd"), lobbyOut.ToString() + serverOut);
+            client.StandardInput.WriteLine("button Confirm\nwait 1\nshow MainMenu/Profile");
+            Assert.True(Support.WaitFor(clientOut, "Gold: \"525\"", 10f), clientOut.ToString());
+        }
+        finally
+        {
+            programs.ForEach(Support.Stop);
+        }
+    }
 }

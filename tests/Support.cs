@@ -86,10 +86,13 @@ static class Support
         Assert.True(WaitFor(lobbyOut, "Link to Cluster OnDBConnect successful"), lobbyOut.ToString());
         Process client = StartHost("client", resources, db, clientOut, "LobbyPort=" + lobbyPort);
         programs.Add(client);
-        client.StandardInput.WriteLine("wait 2\nclick Account1\nclick LoginButton\nwait 3\nclick Deck1\nwait 2\nkey L\nwait 1\n" +
-                                       "click BattleButton\nwait 1\nclick FindMatchButton");
+        client.StandardInput.WriteLine(FindMatch);
         return client;
     }
+
+    /// <summary>A new client's console: log in as P1, pick starter deck 1, leave the tutorial and queue for a match.</summary>
+    public const string FindMatch = "wait 2\nclick Account1\nclick LoginButton\nwait 3\nclick Deck1\nwait 2\nkey L\nwait 1\n" +
+                                    "click BattleButton\nwait 1\nclick FindMatchButton";
 
     /// <summary>Waits (up to the seconds given) until a program has printed the text.</summary>
     public static bool WaitFor(StringWriter output, string text, float seconds = 20f)
