@@ -43,6 +43,13 @@ public class AnimateProjectorSpriteSheet : MonoBehaviour {
         void OnEnable () { StartCoroutine ("UpdateTiling"); }
         void OnDisable () { StopCoroutine ("UpdateTiling"); }
 
+        void OnDestroy () {
+            if (spirteList != null) {
+                foreach (Texture2D t in spirteList) { if (t != null) { Destroy(t); } }
+            }
+            if (materialCopy != null) { Destroy(materialCopy); }
+        }
+
         IEnumerator UpdateTiling () {
 
          // Read at coroutine start, which comes after Awake, so this is the copied material when
