@@ -66,9 +66,8 @@ public class AreaEntityPropertyConfigurator : MonoBehaviour, IPropertyConfigurat
                     }
                     else if (_setupEndTime.HasValue)
                     {
-                        // The remaining setup time: setup length minus the time elapsed since
-                        // _setupEndTime.
-                        _timerUI.OnCurrentValueChanged(_areaP.mSetupTime.Data - (SystemPropertyConfigurator.Singleton.GetGameTime() - _setupEndTime.Value));
+                        // The remaining setup time: the game clock counts down to _setupEndTime.
+                        _timerUI.OnCurrentValueChanged(SystemPropertyConfigurator.Singleton.GetGameTime() - _setupEndTime.Value);
                     }
                     
                     UpdateTimerPosition();
@@ -129,6 +128,7 @@ public class AreaEntityPropertyConfigurator : MonoBehaviour, IPropertyConfigurat
         {
             // The timer is hidden by moving it far off screen rather than deactivating it.
             _timerUI.TimerObject.transform.localPosition = new Vector3(-6000000.0f, 0.0f, 0.0f);
+            _previousPos = Vector3.zero;
         }
     }
 
