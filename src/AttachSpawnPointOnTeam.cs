@@ -13,6 +13,10 @@ public class AttachSpawnPointOnTeam : MonoBehaviour
 		ClientManager.TheTeamControllerEvent += AttachSpawnPointDependsOnMapAndTeam;
 	}
 
+	void OnDestroy() {
+		ClientManager.TheTeamControllerEvent -= AttachSpawnPointDependsOnMapAndTeam;
+	}
+
 	void AttachSpawnPointDependsOnMapAndTeam()
 	{
 		SpawnNexusPropertyConfigurator nexus = this.gameObject.GetComponent<SpawnNexusPropertyConfigurator>();
