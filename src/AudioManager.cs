@@ -29,6 +29,7 @@ public class AudioManager : MonoBehaviour
     public float[] ambientSndVolList;
 
     private bool ambientFade;
+    private int ambientPlayCount;
     private bool musicFade;
     private int currTrack;
     private AudioClip _nextMusic;
@@ -191,7 +192,7 @@ public class AudioManager : MonoBehaviour
         AudioSource track = musicTracks[currTrack];
         AudioClip clip = bgmList[(int)music];
 
-        if (!musicFade && track != null && track.clip != clip)
+        if (!musicFade && track != null && (track.clip != clip || !track.isPlaying))
         {
             if (duration <= 0f)
             {
@@ -208,7 +209,7 @@ public class AudioManager : MonoBehaviour
         {
             Debug.LogError("AudioManager.PlayMusic(): the track you're trying to play, [" + music.ToString() + "], is null.");
         }
-        if (track.clip == clip)
+        if (track.clip == clip && track.isPlaying)
         {
             Debug.Log("AudioManager.PlayMusic(): the track [" + music.ToString() + "], is already playing.");
         }
@@ -227,6 +228,8 @@ public class AudioManager : MonoBehaviour
         }
 
         int index = (int)music;
+        ambientPlayCount++;
+        ambientFade = false;
         ambientTrack.Stop();
         ambientTrack.clip = ambientSndList[index];
         ambientTrack.volume = ambientSndVolList[index] * AudioUtil.environmentVolume;
@@ -237,7 +240,7 @@ public class AudioManager : MonoBehaviour
 
     /// <summary>
     /// Stops the cross-fade coroutine by name, which works because it was started by name; the
-    /// outgoing source of that fade is left playing.
+    /// outgoing source of that fade is stopped as well.
     /// </summary>
     public void StopMusicInstant()
     {
@@ -246,6 +249,10 @@ public class AudioManager : MonoBehaviour
         {
             StopCoroutine("CrossFadeMusic");
             musicTracks[currTrack].Stop();
+        }
+        if (prevTrack != -1 && musicTracks[prevTrack] != null)
+        {
+            musicTracks[prevTrack].Stop();
         }
     }
 
@@ -320,6 +327,7 @@ public class AudioManager : MonoBehaviour
         AudioSource outgoing = musicTracks[prevTrack];
 
         incoming.clip = bgmList[_trackID];
+        currBGMIndex = _trackID;
         incoming.Play();
         // Volume is zeroed right after Play, within the same frame, so no sound is heard at full
         // level.
@@ -330,7 +338,7 @@ public class AudioManager : MonoBehaviour
         float incomingTargetVol = bgmVolList[_trackID] * AudioUtil.musicVolume;
         float outgoingStartVol = outgoing.volume;
 
-        // The loop ends before t reaches 1, so the incoming source settles just below its target.
+        // The loop ends before t reaches 1, so the incoming source is set to its target afterwards.
         while (elapsed < duration)
         {
             float t = elapsed / duration;
@@ -341,6 +349,7 @@ public class AudioManager : MonoBehaviour
         }
 
         Debug.Log("CrossFade End");
+        incoming.volume = incomingTargetVol;
         outgoing.Stop();
         ResetMusicFadingData();
         musicFade = false;
@@ -352,6 +361,7 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     private IEnumerator AudioFadeOut(AudioSource src, float duration)
     {
+        int ambientStamp = ambientPlayCount;
         if (src == ambientTrack)
         {
             currAmbientIndex = -1;
@@ -380,6 +390,10 @@ public class AudioManager : MonoBehaviour
             src.volume = (1f - elapsed / duration) * startVol;
             elapsed += Time.deltaTime;
             yield return null;
+            if (src == ambientTrack && ambientStamp != ambientPlayCount)
+            {
+                yield break;
+            }
         }
         src.volume = 0f;
         src.Stop();
