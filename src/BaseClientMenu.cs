@@ -66,6 +66,7 @@ public class BaseClientMenu : MonoBehaviour
 
     public bool disableAutoCloseCommand = false;
     protected bool mShow = false;
+    private bool mShowPending = false;
 
     private static bool ShowTokenInfo = false;
 
@@ -86,13 +87,19 @@ public class BaseClientMenu : MonoBehaviour
         }
     }
 
+    private void OnDisable()
+    {
+        mShowPending = false;
+    }
+
     public void Show()
     {
-        // Calls made while a show is already pending still pass, since mShow is only set once the
-        // show completes.
-        if (mShow || !base.active)
+        // Calls made while a show is already pending are ignored too, since mShow is only set once
+        // the show completes.
+        if (mShow || mShowPending || !base.active)
             return;
 
+        mShowPending = true;
         StartCoroutine(DelayedShow());
     }
 
@@ -284,6 +291,7 @@ public class BaseClientMenu : MonoBehaviour
         showToken = RequestState.Ending;
         currentActive = this;
         mShow = true;
+        mShowPending = false;
         if (OnShow != null)
             OnShow();
 
