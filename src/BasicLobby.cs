@@ -96,7 +96,7 @@ public class BasicLobby : MonoBehaviour
         Debug.Log("lobby client log in " + account.name);
 
         PlayerDBSummary pds = new PlayerDBSummary(account.name, lp);
-        PeerPlayerDBMap.Add(lp, pds);
+        PeerPlayerDBMap[lp] = pds;
         pds.ExtractAccountSetting(pds.GetPlayerDBCallBack);
 
         AccountPlayerMap.Add(account, pi);
@@ -153,9 +153,9 @@ public class BasicLobby : MonoBehaviour
         LobbyPeer lp = info.sender;
         Debug.LogError("serverIDCmd " + serverIDCmd.mServerId.Data);
         string serverId = serverIDCmd.mServerId.Data;
-        if (!ServerMap.ContainsKey(serverId))
+        if (!ServerMap.ContainsKey(serverId) || ServerMap[serverId] != lp)
         {
-            ServerMap.Add(serverId, lp);
+            ServerMap[serverId] = lp;
             LobbyTeamMatch.OnServerReady(serverId, lp);
         }
     }
