@@ -59,7 +59,7 @@ public class BulkDamagePoint : CapturePointVisualBase {
 		AudioManager.Singleton.PlaySFX(IngameOnlySFX.ControlPoint_Tick, audioSFX);
 		if (blueCappingEffect != null && redCappingEffect != null)
 		{
-			Color capturingColor = ColorUtil.GetColor(ClientManager.Singleton.TeamInControl.TeamKey,ColorTarget.General);
+			Color capturingColor = ClientManager.Singleton.TeamInControl != null ? ColorUtil.GetColor(ClientManager.Singleton.TeamInControl.TeamKey,ColorTarget.General) : Color.clear;
 			// Status above 0.5 shows Team2's colour, below 0.5 Team1's; exactly 0.5 keeps the
 			// controlling team's colour.
 			if (_cPropConfig.CaptureStatus > 0.5f)
