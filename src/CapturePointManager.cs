@@ -132,7 +132,11 @@ public class CapturePointManager : MonoBehaviour {
 					// a late start fires several at once.
 					_smallestStartTime = CPScheduler[0].StartTime;
 				}
-				else break;
+				else
+				{
+					_smallestStartTime = 0;
+					break;
+				}
 			}
 		}
 		
