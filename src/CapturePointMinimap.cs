@@ -89,7 +89,7 @@ public class CapturePointMinimap : MonoBehaviour {
 
 			if(ManaBorder!=null) {
 				ManaBorder.SetActive(true);
-				if (ManaBorder != null) {
+				if (TopDownCamera.Singleton != null) {
 					ManaBorder.transform.Rotate (0.0f, 0.0f, TopDownCamera.Singleton.CameraYRotation);
 				}
 			}
@@ -139,6 +139,9 @@ public class CapturePointMinimap : MonoBehaviour {
 			{
 				VisionBorder.transform.Rotate(0.0f,0.0f,TopDownCamera.Singleton.CameraYRotation);
 			}
+			
+			if(TopDownCamera.Singleton!=null && Countdown!=null)
+				Countdown.transform.Rotate(0.0f,0.0f,TopDownCamera.Singleton.CameraYRotation);
 		}
 	}
 	
