@@ -489,6 +489,7 @@ public class CapturePointPropertyConfigurator : MonoBehaviour, IPropertyConfigur
     
     void OnDestroy()
     {
+        ClientManager.TheTeamControllerEvent -= SetCapturePointColor;
         if (TheStatusAgent != null)
         {
             TheStatusAgent.CleanUp();
