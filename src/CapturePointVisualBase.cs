@@ -263,7 +263,7 @@ public abstract class CapturePointVisualBase : MonoBehaviour
                         UpdateObjectiveColorCut();
                     }
                     else
-                        if (countDownVisual.gameObject.activeSelf)
+                        if (countDownVisual != null && countDownVisual.gameObject.activeSelf)
                         {
                             countDownVisual.gameObject.SetActive(false);
                         }
