@@ -41,9 +41,8 @@ public class CardHand : MonoBehaviour {
         if(TargetingManager.Singleton.IsTargeting) {
             return;
         }
-        // Card use is checked before the null check on the portrait manager below, so a null
-        // singleton here throws.
-        if(CommandManager.Singleton.GetCommandDown("Use Card") && ClientManager.Singleton.ArmyInControl != null && SelectedCard != null && !FormationPortraitHUDAgentManager.Singleton.UnitSelectionActive) {
+        // Card use checks that the portrait manager exists before reading it.
+        if(CommandManager.Singleton.GetCommandDown("Use Card") && ClientManager.Singleton.ArmyInControl != null && SelectedCard != null && FormationPortraitHUDAgentManager.Singleton != null && !FormationPortraitHUDAgentManager.Singleton.UnitSelectionActive) {
 			_viewer.ConfirmTargeting();
 			UsingCardHand = true;
         }
@@ -69,7 +68,11 @@ public class CardHand : MonoBehaviour {
     // use card
     void OnUseCardApproved(CardInstanceProperty card) {
         if(card.IsChampionCard() == false) {
+            int removedIndex = CardsInHand.IndexOf(card);
             CardsInHand.Remove(card);
+            if(SelectedCard == card && removedIndex >= 0 && CardsInHand.Count > 0) {
+                SelectedCard = CardsInHand[Mathf.Min(removedIndex, CardsInHand.Count - 1)];
+            }
             ResetSelectedCard();
             _viewer.UpdateCardImage();
         }
@@ -156,8 +159,8 @@ public class CardHand : MonoBehaviour {
             }
 
         }
-        // fromArmy is dereferenced before its null test, so a null army throws here.
-        if(ClientManager.Singleton.ArmyObjectInControl != fromArmy.gameObject && fromArmy != null) {
+        // fromArmy is tested for null before it is dereferenced.
+        if(fromArmy != null && ClientManager.Singleton.ArmyObjectInControl != fromArmy.gameObject) {
             return;
         }
         switch(status) {
