@@ -339,9 +339,12 @@ public class CardSlot : MonoBehaviour
                 CardTypeBorder.spriteName = CardSlot.CardTypeUnit;
                 if (isChampion)
                 {
-                    // ChampionEmblem is only turned on here, never off, so a slot reused for a
-                    // non-champion card keeps it.
+                    // ChampionEmblem is turned on for champion cards and off for other unit cards.
                     this.ChampionEmblem.gameObject.SetActive(true);
+                }
+                else if (this.ChampionEmblem != null)
+                {
+                    this.ChampionEmblem.gameObject.SetActive(false);
                 }
             }
 
