@@ -259,6 +259,7 @@ public class CardUIConfig : MonoBehaviour
         }
         // Sets alpha directly so the selector reappears after DisableTweenSelector faded it out.
         this._selectionSprite.alpha = 1f;
+        this._selectionSprite.enabled = true;
         this._selectionTweenColor.enabled = true;
     }
     internal void DisableTweenSelector()
