@@ -63,7 +63,7 @@ public class CardVisualManager : MonoBehaviour
 		if(!GameUtil.IsClient())
 			return;
 		
-		if(GameUtil.TheGameStatus == GameStatus.Game && !TheHolder.enabled)
+		if(GameUtil.TheGameStatus == GameStatus.Game && TheHolder != null && !TheHolder.enabled)
 		{
 			TheHolder.enabled = true;
 		}
