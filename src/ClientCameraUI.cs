@@ -442,6 +442,8 @@ public class ClientCameraUI : MonoBehaviour
 		if (GUILayout.Button("FreeCamera"))
 		{
 			SetFreeCamera();
+			((MouseOrbitCS)this.GetComponent(typeof(MouseOrbitCS))).enabled = false;
+			((TopDownCamera)this.GetComponent(typeof(TopDownCamera))).enabled = false;
 		}
 
 		//Players
