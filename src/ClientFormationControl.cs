@@ -697,21 +697,22 @@ public class ClientFormationControl : MonoBehaviour
             }
 
             // Kills are counted against members actually alive. Example: 8 alive and a new count
-            // of 5 kills 3, taken from indexes 2, 1, 0.
+            // of 5 kills 3, taken from the lowest indexes whose members are Alive.
             int memsToKill = aliveMems - TheMemSpawner.CurrentFigures;
 
-            for (int i = memsToKill - 1; i >= 0; i--)
+            for (int i = 0; i < TheMemSpawner.MembersAlive.Count && memsToKill > 0; i++)
             {
                 if (i < TheMemSpawner.MembersAlive.Count)
                 {
                     MemberEngagementClient mem = TheMemSpawner.MembersAlive[i].TheMemAI;
                     if (mem.TheStatus == LifeStatus.Alive)
                     {
+                        memsToKill--;
                         mem.TheStatus = LifeStatus.Dead;
                         mem.IsDead = true;
-                        // Removal shifts later members down; iterating downward from the highest
-                        // index keeps the lower indexes valid.
+                        // Removal shifts later members down, so i steps back onto the next one.
                         TheMemSpawner.MembersAlive.Remove(mem.TheMember);
+                        i--;
                         RagdollSpawner rs = mem.TheMember.TheRagdollSpawner;
                         if (rs)
                         {
