@@ -101,14 +101,15 @@ public class ClientGameConnectionScreen : MonoBehaviour
             visualTweener.PlayReverse();
             visualTweener.onFinished.Add(stopDelegate);
         }
-        fading = true;
+        fading = visualTweener != null;
         while (fading) yield return eof;
 
         if (finishCallback != null)
             finishCallback();
 
         // Returns to the Client scene only after the fade and callback have run.
-        visualTweener.onFinished.Clear();
+        if (visualTweener != null)
+            visualTweener.onFinished.Clear();
 
         LoadingScreen.LoadScene(false, "Client", true);
     }
