@@ -146,11 +146,19 @@ public class ClientGameInstanceInitializer : uLink.MonoBehaviour
             try
             {
                 // Login data is sent as the connect arguments in order: name, then password.
-                uLink.Network.Connect(host, port, string.Empty, new object[] { playerName, playerPwd });
+                uLink.NetworkConnectionError err = uLink.Network.Connect(host, port, string.Empty, new object[] { playerName, playerPwd });
+                if (err != uLink.NetworkConnectionError.NoError)
+                {
+                    connectionState = (int)conState.notConnected;
+                    uLink_OnFailedToConnect(err);
+                }
             }
             catch(System.Exception e)
             {
                 Debug.LogError("uLinkConnectError: " + e.Message);
+                connectionState = (int)conState.notConnected;
+                ClientGameConnectionScreen.Singleton.ConnectionFailedFade();
+                OnConnectionFail();
             }
         }
         else
