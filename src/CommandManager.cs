@@ -162,7 +162,7 @@ public class CommandManager {
 	/// <summary>
 	/// Polls a registered command's press edge. Returns false while the manager is blocked, when
 	/// the name is not registered, or while that command is consumed. With consume set, the command
-	/// is blocked for 0.25 s after this read, so a second caller in the same frame sees false.
+	/// is blocked for 0.25 s after a read that returns true, so a second caller in the same frame sees false.
 	/// </summary>
 	public bool GetCommandDown(string name, bool consume = false){
 		if(!allowCommand){
@@ -177,7 +177,7 @@ public class CommandManager {
 			if(!icmd.consumed){
 				result =  icmd.IsCommandDown();
 				
-				if(consume){
+				if(consume && result){
 					ConsumeCommand(name);
 				}
 				
@@ -490,7 +490,7 @@ public class CardModeCommand: InputCommand{
 	
 	
 	public override bool IsCommand () {
-		return (Input.GetAxis(inputName) < 0);
+		return (Input.GetAxis(inputName) > 0);
 	}
 	
 	/// <summary>
@@ -552,7 +552,7 @@ public class IncreaseSelectorMoveCommand: InputCommand{
 	
 	
 	public override bool IsCommand () {
-		return (Input.GetAxis(inputName) < 0);
+		return (Input.GetAxis(inputName) > 0);
 	}
 	
 	public override float CommandValue () {
