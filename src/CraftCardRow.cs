@@ -111,6 +111,7 @@ public class CraftCardRow : MonoBehaviour {
 				}
 			}
 		} catch (NullReferenceException e) {
+			_canCraft = false;
 			Debug.LogError("exception " + e.Data);	
 		}
 
@@ -130,7 +131,5 @@ public class CraftCardRow : MonoBehaviour {
 		} else {
 			productWidget.alpha = 0.5f;
 		}
-
-		GoldAmountLabel.text = TheCardConfig.CraftCost.ToString();
 	}
 }
