@@ -200,6 +200,7 @@ public class CraftManager : MonoBehaviour {
 
 	void UpdateView() {
 		int visibleIndex = 0;
+		_selectedRow = null;
 		// i walks every row while visibleIndex counts only active ones; e.g. with row A hidden and
 		// rows B and C shown, index 1 selects C.
 		for (int i = 0; i < _cardsRows.Count; i++) {
