@@ -109,6 +109,7 @@ public class DisplayLabelNGUI : MonoBehaviour, IDisplayUI
         // stays active.
         if (formationActor == ActorEnum.Side || formationActor == ActorEnum.Unknown_Default)
         {
+            Init();
             this.enabled = false;
             return;
         }
