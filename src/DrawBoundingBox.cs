@@ -9,7 +9,7 @@ public class DrawBoundingBox : MonoBehaviour {
         SkinnedMeshRenderer sr = GetComponent(typeof(SkinnedMeshRenderer)) as SkinnedMeshRenderer;
         Gizmos.color = Color.yellow;
 
-        if (transform.renderer != null) {
+        if (sr != null) {
             Debug.Log("Center: " + sr.sharedMesh.bounds.center);
             Debug.Log("Size: " + sr.sharedMesh.bounds.size);
             Gizmos.DrawWireCube(sr.sharedMesh.bounds.center, sr.sharedMesh.bounds.size);
