@@ -166,7 +166,7 @@ public class EffectDataCreator : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears only the target model and the first five visual slots; VisualEffect6 is kept.
+    /// Clears the target model and all six visual slots.
     /// </summary>
     public void ClearEffectData()
     {
@@ -177,6 +177,7 @@ public class EffectDataCreator : MonoBehaviour
         VisualEffect3 = null;
         VisualEffect4 = null;
         VisualEffect5 = null;
+        VisualEffect6 = null;
     }     
 
     /// <summary>
