@@ -41,12 +41,14 @@ public class EffectEventTimer : MonoBehaviour
         currentLife += Time.deltaTime;
 
 
+        bool wrapped = false;
         if (currentLife >= lifeTime)
         {
             if (IsLooping)
             {
                 // Subtracting keeps the overshoot: with lifeTime 2, a count of 2.05 becomes 0.05.
                 currentLife -= lifeTime;
+                wrapped = true;
             }
             else
             {
@@ -61,7 +63,8 @@ public class EffectEventTimer : MonoBehaviour
             EffectSoundEvent ses = SoundEvents[n];
             
             // Both bounds are inclusive.
-            if (ses.Time >= lifeLastFrame && ses.Time <= currentLife)
+            if (wrapped ? (ses.Time >= lifeLastFrame || ses.Time <= currentLife)
+                        : (ses.Time >= lifeLastFrame && ses.Time <= currentLife))
             {
                 ses.TriggerSound();
             }
