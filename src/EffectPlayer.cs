@@ -18,7 +18,7 @@ public class EffectPlayer : MonoBehaviour
 	bool _canDestroy;
 	
 	/// <summary>
-	/// Visuals start hidden so a freshly created player shows nothing until enabled.
+	/// Visuals start hidden so a freshly created player shows nothing until played.
 	/// </summary>
 	public void Awake()
 	{
@@ -38,7 +38,7 @@ public class EffectPlayer : MonoBehaviour
 		
 		for(int i = 0; i < VisualEffects.Length; i++)
 		{
-			VisualEffects[i].TheVisual.SetActive(true);
+			VisualEffects[i].TheVisual.SetActive(false);
 		}
 	}
 	
@@ -92,7 +92,7 @@ public class EffectPlayer : MonoBehaviour
                 
                 // An inactive parent would hide the visual, so it is left where it is and only
                 // logged.
-                if (target.activeSelf)
+                if (target != null && target.activeSelf)
                 {
                     GameUtil.AssignChildParent(VisualEffects[i].TheVisual, target);
                     Transform transform = VisualEffects[i].TheVisual.transform;
@@ -202,6 +202,9 @@ public class EffectPlayer : MonoBehaviour
 	/// </summary>
 	internal void PlayToPosition(Vector3 position)
 	{
+		if(!this.gameObject.activeSelf)
+		    this.gameObject.SetActive(true);
+		
 		for(int i = 0; i < VisualEffects.Length; i++)
 		{
 			VisualEffects[i].TheVisual.transform.position = position;
