@@ -33,7 +33,7 @@ public class EndSessionScreen : MonoBehaviour {
 	/// Neutral is rejected before anything changes, so the HUD stays visible in that case.
 	/// </summary>
 	public void ShowEndGame(EndSessionState state){
-		if(state == EndSessionState.Neutral){
+		if(state == EndSessionState.NULL){
 			Debug.LogError("EndGameSession.cs: invalid end state provided");
 			return;
 		}

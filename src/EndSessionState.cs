@@ -9,6 +9,5 @@ public enum EndSessionState
 	WIN,
 	LOSE,
 	DISCONNECTED,
-	WIN_BY_DEFAULT,
-	Neutral = NULL
+	WIN_BY_DEFAULT
 }
