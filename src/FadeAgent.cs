@@ -103,7 +103,7 @@ public class FadeAgent : MonoBehaviour {
 			yield return null;
 		}
 
-		fadeTarget=1;
+		fadeTarget=MaxFloat;
 		if(FadeOutTime!=0)
 		{
 			// The loop ends on the first value at or below 0, and that value, possibly slightly
