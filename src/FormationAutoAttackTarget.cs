@@ -34,7 +34,8 @@ public class FormationAutoAttackTarget : Action
                 return TaskStatus.Success;
             }
 
-            _spf.CancelCurrentMovement();
+            if(_spf != null)
+                _spf.CancelCurrentMovement();
 
             // Already attacking this target in its current engagement, so nothing more is done.
             if((formation.TheEngagement != null) && formation.TheEngagement.IsAttackingTarget(formation, formation.targetFormation))
