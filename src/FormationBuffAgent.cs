@@ -259,8 +259,8 @@ public class FormationBuffAgent
 
 	public void RemoveBuffOnMoraleRecovered()
 	{
-		// Walks backwards so RemoveAt(i) leaves earlier indices valid; only the waiting list is
-		// trimmed here, not _buffObjects.
+		// Walks backwards so RemoveAt(i) leaves earlier indices valid; each buff leaves both the
+		// waiting list and _buffObjects.
 		for (int i = _buffAwaitingExpireConditions.Count - 1; i >= 0; --i)
 		{
 			ExpireCondition expireCond = _buffAwaitingExpireConditions[i].TheEffect.AdditionalExpireCondition;
@@ -268,6 +268,7 @@ public class FormationBuffAgent
 			{
 				Buff buff = _buffAwaitingExpireConditions[i];
 				_buffAwaitingExpireConditions.RemoveAt(i);
+				_buffObjects.Remove(buff);
 				buff.RemoveBuff();
 			}
 		}
@@ -282,6 +283,7 @@ public class FormationBuffAgent
             {
 				Buff buff = _buffAwaitingExpireConditions[i];
 				_buffAwaitingExpireConditions.RemoveAt(i);
+				_buffObjects.Remove(buff);
                 buff.RemoveBuff();
             }
         }
@@ -447,6 +449,7 @@ public class FormationBuffAgent
 			Buff buff = _buffObjects[i];
 			if (buff.SourceNetId == sourceID && buff.SkillID == skillID && buff.TheEffect == se)
 			{
+				_buffAwaitingExpireConditions.Remove(buff);
 				_buffObjects.RemoveAt(i);
 				buff.RemoveBuff();
 				continue;
