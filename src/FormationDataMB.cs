@@ -100,7 +100,11 @@ public class FormationUnitStat : IGameData
         if (CorpsePrefab != null)
             return CorpsePrefab;
 
-        CorpsePrefab = Resources.Load(FullRagDollPath) as GameObject;
+        string corpsePath = FullRagDollPath;
+        if (corpsePath == null)
+            return null;
+
+        CorpsePrefab = Resources.Load(corpsePath) as GameObject;
         return CorpsePrefab;
     }
 }
