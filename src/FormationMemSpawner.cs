@@ -207,10 +207,11 @@ public class FormationMemSpawner : MonoBehaviour {
         {
             int lodLevel = GetLODLevel();
 
-            // Members are updated only when the level changes. lastLod is never assigned, so the
-            // comparison is always against 0.
+            // Members are updated only when the level changes, and lastLod records the level
+            // last applied.
             if (lodLevel != lastLod)
             {
+                lastLod = lodLevel;
                 int num = MembersAlive.Count;
 
                 for (int i = 0; i < num; i++)
@@ -366,6 +367,7 @@ public class FormationMemSpawner : MonoBehaviour {
 			Debug.LogError("FIXME: Please provide the Layerout.....");
 			Debug.LogError("FIXME: Please provide the Layerout.....");
 			Debug.LogError("FIXME: Please provide the Layerout.....");
+			yield break;
 		}
 
 		if (prefab == null )
@@ -514,6 +516,8 @@ public class FormationMemSpawner : MonoBehaviour {
         }
 
         Member member = new Member(this, mec);
+        if (member.TheLodUnitManager != null)
+            member.TheLodUnitManager.UpdateLOD(lastLod);
         MembersAlive.Add(member);
         AllMembers[idx] = member;
         return member;
@@ -611,6 +615,7 @@ public class FormationMemSpawner : MonoBehaviour {
 				{
 					Debug.LogError("Member Unit " + m.gameObject.name);
 				}
+				return CachedTransform.position;
 			}
 
 
@@ -680,6 +685,13 @@ public class FormationMemSpawner : MonoBehaviour {
 			_clientMemberStorage = null;
         }
 
+        if (TheCombineTroop != null)
+        {
+            GameObject.Destroy(TheCombineTroop);
+            TheCombineTroop = null;
+        }
+
+        AllFormations.Remove(this);
         AllMembers.Clear();
 	}
 
