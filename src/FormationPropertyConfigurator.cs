@@ -136,13 +136,15 @@ public class FormationPropertyConfigurator : MonoBehaviour, IPropertyConfigurato
 
         if (GameUtil.IsClient())
         {
-            FormationPortraitHUDAgentManager.OnSelectiveActiveStateChange += (bool newState) =>
-            {
-                if (ClientManager.Singleton.ArmyObjectInControl == TheArmyObject && TheHealthAgent != null && !IsStaticFormation)
-                {
-                    TheHealthAgent.TheBarConfig.ShowButton(newState);
-                }
-            };
+            FormationPortraitHUDAgentManager.OnSelectiveActiveStateChange += OnSelectiveActiveStateChanged;
+        }
+    }
+
+    private void OnSelectiveActiveStateChanged(bool newState)
+    {
+        if (ClientManager.Singleton.ArmyObjectInControl == TheArmyObject && TheHealthAgent != null && !IsStaticFormation)
+        {
+            TheHealthAgent.TheBarConfig.ShowButton(newState);
         }
     }
 
@@ -249,14 +251,15 @@ public class FormationPropertyConfigurator : MonoBehaviour, IPropertyConfigurato
                 // _poisonTerrainDegen is a fraction of max health. For example, 0.05 on 1000 max
                 // health takes 50 each tick.
                 float deduction = _poisonTerrainDegen * GetMaxHealth();
-                float remainingHealth = _healthP.mCurrentHealth.Data - deduction;
+                float moraleFactor = 1f + ((_notificationRefreshTime - _healthP.mMorale.Data) / 50f);
+                float remainingHealth = _healthP.mCurrentHealth.Data - deduction * moraleFactor;
 
                 // Terrain damage is capped so the formation keeps 1 health. DeductHealth still
                 // applies its 1-damage minimum, so a tick at 1 health can still kill.
                 if (remainingHealth < 1f)
                 {
                     // we want DOT to kill the formation, however, CONSUMPTION to kill needs to be handled
-                    deduction = _healthP.mCurrentHealth.Data - 1f; // ensure only 1 health remaining on next deduction
+                    deduction = (_healthP.mCurrentHealth.Data - 1f) / moraleFactor; // ensure only 1 health remaining on next deduction
                 }
 
                 DeductHealth (null, deduction, null, false);
@@ -1462,7 +1465,7 @@ public class FormationPropertyConfigurator : MonoBehaviour, IPropertyConfigurato
 
     void  OnDestroy()
     {
- 
+        FormationPortraitHUDAgentManager.OnSelectiveActiveStateChange -= OnSelectiveActiveStateChanged;
     }
 
     #endregion
