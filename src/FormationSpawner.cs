@@ -53,10 +53,9 @@ public class FormationSpawner : MonoBehaviour
             }
         }
 
-        // Not gated on the first spawn: with spawnStartTime 10 and spawnInterval 5, the first
-        // formation comes from here after 5 seconds. While CanSpawn fails the timer is not reset,
-        // so this check retries every frame.
-        if (_lastSpawnTime + spawnInterval < Time.time)
+        // Gated on the first spawn, so later formations wait spawnInterval after it. While
+        // CanSpawn fails the timer is not reset, so this check retries every frame.
+        if (_hasFirstSpawn && _lastSpawnTime + spawnInterval < Time.time)
         {
             // Spawn other guys
             if (CanSpawn())
