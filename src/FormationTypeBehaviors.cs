@@ -120,6 +120,8 @@ public class MountTypeBehavior : FormationCombatBehavior
 	
 	public void EndCharge()
 	{
+		if(!IsCharging)
+			return;
 		IsCharging = false;
 		TheFormation.GetFormationPropertyConfig().TheBuffAgent.ApplyMovSpeedRatioMod(-1.00f);
 		TheFormation.GetFormationPropertyConfig().UpdateAllStatsFromBuff();
