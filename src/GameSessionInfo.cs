@@ -80,7 +80,6 @@ public class GameSessionInfo
             Debug.LogError("*Server port = " + TheServer.port);
             Debug.LogError("to connect server  = " + TheClients[i].TheClient.name);
         }
-        gsc.SendLobbyRPC(this.TheServer.peer);
         LobbyTeamMatch.Games.Add(this);
         LobbyTeamMatch.PendingGames.Remove(this);
     }
