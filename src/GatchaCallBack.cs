@@ -84,7 +84,7 @@ public class GatchaCallBack : MonoBehaviour {
 
     public void CallBack1()
     {
-        if (!_hasGacha)
+        if (!_hasGacha && allowGachaSendRequest)
         {
             // Slots are numbered 0 to 3.
             _selectedSlotNumber = 0;
@@ -94,7 +94,7 @@ public class GatchaCallBack : MonoBehaviour {
 
     public void CallBack2()
     {
-        if (!_hasGacha)
+        if (!_hasGacha && allowGachaSendRequest)
         {
             _selectedSlotNumber = 1;
             SendRequestGacha();
@@ -103,7 +103,7 @@ public class GatchaCallBack : MonoBehaviour {
 
     public void CallBack3()
     {
-        if (!_hasGacha)
+        if (!_hasGacha && allowGachaSendRequest)
         {
             _selectedSlotNumber = 2;
             SendRequestGacha();
@@ -112,7 +112,7 @@ public class GatchaCallBack : MonoBehaviour {
 
     public void CallBack4()
     {
-        if (!_hasGacha)
+        if (!_hasGacha && allowGachaSendRequest)
         {
             _selectedSlotNumber = 3;
             SendRequestGacha();
@@ -123,7 +123,7 @@ public class GatchaCallBack : MonoBehaviour {
     public void SendRequestGacha()
     {
 		Debug.Log("SendRequestGacha: " + _selectedSlotNumber);
-        // The log runs before the gate check, so blocked clicks are logged too.
+        // The log runs before the gate check, so blocked calls are logged too.
         if (!allowGachaSendRequest) { return; }
         allowGachaSendRequest = false;
 
