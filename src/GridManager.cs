@@ -29,6 +29,8 @@ public class GridManager : MonoBehaviour {
 	
 	private bool colliderEnabled = false;
 	
+	private float fastSelectorModifier = 1f;
+	
 	private SelectorManager TheSelector;
 	
 	/// <summary>
@@ -189,10 +191,8 @@ public class GridManager : MonoBehaviour {
 				float h = Input.GetAxis("Horizontal");
 				float v = Input.GetAxis("Vertical");
 				
-				float fastSelectorModifier = 1f;
-				
-				// GetCommandDown is true only on the press frame, so the fast scalar applies for
-				// that single frame; the modifier otherwise resets to 1 each call.
+				// The fast scalar is set on the press frame and kept until the command is released,
+				// when the modifier returns to 1.
 				if(CommandManager.Singleton.GetCommandDown("Fast Selector Mode") ){
 					fastSelectorModifier = SelectorSpeedFastScalar;
 				}else if(CommandManager.Singleton.GetCommandUp("Fast Selector Mode") ){
