@@ -133,6 +133,7 @@ public class HealthAgent
 		if (IsPanelVisible == false)
 		{
 			HidePanel();
+			_previousPos = Vector3.zero;
 			return;
 		}
         if (_infoPanel == null)
