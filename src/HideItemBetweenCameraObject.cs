@@ -154,7 +154,7 @@ public class HideItemBetweenCameraObject : MonoBehaviour
 		for (int n = 0; n < hiddenObjects.Count; n ++) 
 		{
 			HidObjectOriginalValue hidObj = hiddenObjects [n];
-			if (hidObj.collider == null) return;
+			if (hidObj.collider == null) { hiddenObjects.RemoveAt (n); n --; continue; }
 			
 			found = false;
 			
@@ -200,7 +200,7 @@ public class HideItemBetweenCameraObject : MonoBehaviour
 
 				Collider collider = hiddenObjects [n].collider;
 
-				if (collider == null) return;
+				if (collider == null) continue;
 				
 				// Objects already faded are skipped, so their stored original stays the unfaded
 				// one.
