@@ -1,6 +1,6 @@
 /*
  * Turns combat events into player alerts. When a friendly formation is hit, it checks the
- * attacker's position against the active events. If none is within 50 units, it takes an event
+ * victim's position against the active events. If none is within 50 units, it takes an event
  * from a fixed pool of ten, logs a message, drops a map alert icon and asks for a controller
  * vibration. Each active event returns itself to the pool through RemoveEvent ten seconds after
  * creation. The jump command walks the tile selector through active event positions, newest first.
@@ -202,10 +202,10 @@ public class IngameNotification : MonoBehaviour
 			
 			for(int i = 0;i<eventList.Count;i++)
 			{
-				// Compares the attacker's position against the stored event locations, which
+				// Compares the victim's position against the stored event locations, which
 				// CreateEvent sets from victim positions; one match within 50 units suppresses the
 				// new alert.
-				if(eventList[i].InRange(atker.transform.position))
+				if(eventList[i].InRange(victim.transform.position))
 				{
 					haveExisting = true;
 					break;
