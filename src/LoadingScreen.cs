@@ -132,9 +132,9 @@ public class LoadingScreen : MonoBehaviour {
 		if (time < minTimeReq)
         {
             yield return new WaitForSeconds(minTimeReq - time);
-			bool finished = false;
+			bool finished = img == null;
 			// The callback is registered before PlayReverse so it cannot miss the finish event.
-			img.AddOnFinished(new EventDelegate.Callback( () =>{
+			if (img != null) img.AddOnFinished(new EventDelegate.Callback( () =>{
 				finished = true;
 			}));
             if (img != null)
