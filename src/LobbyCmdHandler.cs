@@ -222,7 +222,12 @@ public class LobbyCmdHandler
     }
     private void OnCurrencyUpdateCmd(CurrencyUpdateCmd cc, LobbyMessageInfo info)
     {
-		PlayerDBSummary pds = TheLobby.PeerPlayerDBMap [info.sender];
+		PlayerDBSummary pds;
+		if (!TheLobby.PeerPlayerDBMap.TryGetValue(info.sender, out pds))
+		{
+			Debug.LogError("cannot find the lobby user");
+			return;
+		}
 		if (cc.mCurrencyType.Data == (byte)CurrencyType.Money)
 		{
 			pds.AddMoney (cc.mAmount.Data);
