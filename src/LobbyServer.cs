@@ -40,6 +40,12 @@ public class LobbyServer : UnityEngine.MonoBehaviour {
         }
     }
 
+    public void OnDestroy()
+    {
+        GameUtil.OnGUIEvent -= UpdateGUI;
+        uLobby.Lobby.RemoveListener(this);
+    }
+
     public void UpdateGUI()
     {
         GUILayout.BeginArea(new Rect(10f, 600, 300, 100));

@@ -24,6 +24,7 @@ namespace uLobby
         public static bool isConnected { get { return connectionStatus == LobbyConnectionStatus.Connected; } }
 
         public static void AddListener(object listener) { if (!s_Listeners.Contains(listener)) s_Listeners.Add(listener); }
+        public static void RemoveListener(object listener) { s_Listeners.Remove(listener); }
 
         // ------------------------------------------------------------ the lobby program
         // Accounts are kept in the database at dbHost:dbPort (the uGameDB stand-in).
