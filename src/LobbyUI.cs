@@ -176,7 +176,7 @@ public class LobbyUI : UnityEngine.MonoBehaviour
                     {
                         if (si.peer == peer)
                         {
-                            GUILayout.Label("IP " + si.host + " port " + si.port + peer.endpoint.Port + " type " + peer.type);
+                            GUILayout.Label("IP " + si.host + " port " + si.port + " / " + peer.endpoint.Port + " type " + peer.type);
                         }
                     }
                 }
