@@ -268,6 +268,7 @@ public class LoginMenu : BaseClientMenu {
 				LoginSuccess();
 				inProgress = false;
 			} else {
+                inProgress = false;
                 ShowLogin();
                 Debug.LogError("To be handled2: Just roll back to previous Login btm screen");
 			}
