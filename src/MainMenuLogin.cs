@@ -224,8 +224,11 @@ public class MainMenuLogin : BaseClientMenu {
 		}
 		
 		yield return new WaitForSeconds(1f);
-		// overlay is checked for null above but not here, so this needs an overlay.
-		overlay.HideLoggingIn();
+		// overlay is checked for null here as above, so a menu without an overlay still logs in.
+		if (overlay != null)
+		{
+			overlay.HideLoggingIn();
+		}
 		LoginSuccess();
 		inProgress = false;
     }
