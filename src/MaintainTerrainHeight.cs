@@ -63,9 +63,9 @@ public class MaintainTerrainHeight : MonoBehaviour
 			else
 			{
 				// When no ground is found, the proxy is lifted 10 units so a later cast may start
-				// above the surface; x is taken from this object, not from the proxy.
+				// above the surface; x and z are kept from the proxy.
 				float CurHeight = _cacheTrans.position.y + 10.0f;
-				_cacheTrans.position = new Vector3(gameObject.transform.position.x, CurHeight, _cacheTrans.position.z);
+				_cacheTrans.position = new Vector3(_cacheTrans.position.x, CurHeight, _cacheTrans.position.z);
 			}
 		}
 	}
