@@ -35,7 +35,7 @@ public class ManaRegen : MonoBehaviour
         // A loop rather than an if, so a long frame pays out every elapsed step: a 0.7-second
         // frame gives 2 points and leaves 0.1 seconds. Because the test is strict, exactly 0.3
         // seconds waits for the next frame.
-        while(_elapsedTime > 0.3f) // increment mana regeneration every 0.3 seconds
+        while(_elapsedTime > 0.3f && _apc.GetMaxMana() < maxMana) // increment mana regeneration every 0.3 seconds
         {
             _apc.AddMaxMana(1);
             _apc.AddCurrentMana(1);
