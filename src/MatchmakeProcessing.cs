@@ -177,6 +177,7 @@ public class MatchmakeProcessing : BaseClientMenu {
         waitingTimeGroup.SetActive(true);
         if (gamefoundDisplay != null)
             gamefoundDisplay.SetActive(false);
+        TheMatchCmd = null;
         gamefound = false;
 
         Debug.Log("Searching for game");
