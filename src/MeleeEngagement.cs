@@ -160,7 +160,8 @@ public class MeleeEngagement : MonoBehaviour
 					AttackerPositioning pos2 = GetPositioning(_formationsToFree[i], Pairings[j].Attacker);
 					// Adding to Pairings inside the inner loop is safe only because the loop
 					// breaks right after.
-					Pairings.Add(new Pairing(_formationsToFree[i], Pairings[j].Attacker, pos2));
+					if(!Pairings.Exists(p => p.Attacker == _formationsToFree[i] && p.Defender == Pairings[j].Attacker))
+						Pairings.Add(new Pairing(_formationsToFree[i], Pairings[j].Attacker, pos2));
 					
 					_formationsToFree[i].UpdateTargetFormation(Pairings[j].Attacker);
 					_formationsToFree[i].PConfig.SetFormationTarget(Pairings[j].Attacker,true);
@@ -168,7 +169,7 @@ public class MeleeEngagement : MonoBehaviour
 				}
 			}
 
-			if(freed)
+			if(freed && !Pairings.Exists(p => p.Attacker == _formationsToFree[i]))
 			{
 				_formationsToFree[i].UpdateTargetFormation(null);
 				_formationsToFree[i].PConfig.SetFormationTarget(null,false);
