@@ -159,7 +159,10 @@ public class MemberEngagementClient : MonoBehaviour
                 IndividualAttackers.Clear();
                 IndividualTargets.Clear();
                 TargetUnit = null;
-                TheMember.TheEffectManager.ClearEffectOnDeath();
+                if (TheMember.TheEffectManager != null)
+                {
+                    TheMember.TheEffectManager.ClearEffectOnDeath();
+                }
             }
 
             // Soldiers that have a ragdoll spawner hide their live body on death, because the
@@ -385,7 +388,7 @@ public class MemberEngagementClient : MonoBehaviour
 
                 if (!_hasChosenAtkAnim)
                 {
-                    AttackAnim anim = (AttackAnim) UnityEngine.Random.Range(0, 2);
+                    AttackAnim anim = (AttackAnim) UnityEngine.Random.Range(0, 3);
 
                     switch (anim)
                     {
@@ -850,13 +853,13 @@ public class MemberEngagementClient : MonoBehaviour
                     }
                 }
 
-                for (int i = 1; i < livingEnemyMembers.Count; i++)
+                for (int i = 0; i < livingEnemyMembers.Count; i++)
                 {
                     float dist = Vector3.SqrMagnitude(GetPos() - livingEnemyMembers[i].TheMemAI.GetPos());
 
                     if (dist <= (TheAnimationData.AttackRadius*TheAnimationData.AttackRadius) &&
                         livingEnemyMembers[i].TheMemAI._wasHit == false &&
-                        targetUnit.TheMemAI._canBeHit == true)
+                        livingEnemyMembers[i].TheMemAI._canBeHit == true)
                     {
                         Vector3 forward = _transform.TransformDirection(Vector3.forward);
                         Vector3 toOther = livingEnemyMembers[i].TheMemAI.GetPos() - _transform.position;
@@ -1300,12 +1303,13 @@ public class MemberEngagementClient : MonoBehaviour
 
         float mass = attackerMass;
 
-        // Knock-back applies only when the attacker is heavier than this soldier. In both cases
-        // the started flag stays set, so later knock-backs return early until KnockBackSequence
-        // clears it.
+        // Knock-back applies only when the attacker is heavier than this soldier. An ignored
+        // knock-back clears the started flag; otherwise it stays set, so later knock-backs return
+        // early until KnockBackSequence clears it.
         if (mass <= MyImpactReceiver.Mass)
         {
             Debug.Log("KnockBack Ignored");
+            this._knockbackCoroutineStarted = false;
             return;
         }
 
@@ -1351,6 +1355,7 @@ public class MemberEngagementClient : MonoBehaviour
             Debug.Log("Knockback change");
             float knockbackRecoveryTime = TheAnimationData.KnockBackRecoveryTime;
             float knockBackSpd = 5f;
+            this._currDistanceKnockedBack = 0;
             while (knockbackRecoveryTime > 0)
             {
                 // Each step is clamped so that the total travel cannot pass KnockBackDistance.
@@ -1359,6 +1364,7 @@ public class MemberEngagementClient : MonoBehaviour
                     knockBackSpd = TheAnimationData.KnockBackDistance - this._currDistanceKnockedBack;
                 }
                 this._myRagdoll.transform.Translate(new Vector3(knockBackSpd, 0), Space.World);
+                this._currDistanceKnockedBack += knockBackSpd;
                 knockbackRecoveryTime -= Time.deltaTime;
                 yield return null;
             }
@@ -1400,7 +1406,7 @@ public class MemberEngagementClient : MonoBehaviour
                 _transform.rotation = TheMember.TheFormationMems.TheFpc.transform.rotation;
             }
 
-            RangedAnim rangedAnim = (RangedAnim)UnityEngine.Random.Range(0, 2);
+            RangedAnim rangedAnim = (RangedAnim)UnityEngine.Random.Range(0, 3);
 
             switch (rangedAnim)
             {
@@ -1536,7 +1542,7 @@ public class MemberEngagementClient : MonoBehaviour
                 _transform.rotation = _pathFindTrans.rotation;
             }
 
-            RangedAnim rangedAnim = (RangedAnim)UnityEngine.Random.Range(0, 2);
+            RangedAnim rangedAnim = (RangedAnim)UnityEngine.Random.Range(0, 3);
 
             switch (rangedAnim)
             {
