@@ -97,6 +97,9 @@ public class MemberRangedSpawnManager : MonoBehaviour {
 	/// </summary>
 	private void SpawnArrowProjectile(GameObject target, ProjectileMotionType angleType) {
 		Vector3 targetPos;
+		if (!target) {
+			return;
+		}
 		if (RandomTargetPos) {
 			// RandomTargetPos scatters arrows within ±3 on x and z and ±2 on y around the target.
 			targetPos = GetRandomizedPosition(target.transform.position);
@@ -142,8 +145,8 @@ public class MemberRangedSpawnManager : MonoBehaviour {
 		}
 
 		SimpleArrowProjectile refSimpArr = spawnedArrow.GetComponent(typeof(SimpleArrowProjectile)) as SimpleArrowProjectile;
-		// TargetFormation is left unchanged when the target has been destroyed, though the target
-		// position was already read from it above.
+		// A destroyed target returns before any position is read, so TargetFormation is set here
+		// whenever the arrow is spawned.
 		if (target) {
 			refSimpArr.TargetFormation = target;
 		}
