@@ -202,7 +202,7 @@ public class MouseOrbitCS : MonoBehaviour {
 			
 			// Wraps the yaw difference into -180..180 so the turn speed follows the shorter way
 			// round.
-			float temp=angle-_x;
+			float temp=Mathf.DeltaAngle(_x,angle);
 			
 			if(temp>180f)
 			{
