@@ -66,7 +66,7 @@ public class NGUIFader : MonoBehaviour {
 			// below.
 			backing.onFinished.Add(stopDelegate);
 		}
-		fading = true;
+		fading = backing != null;
 
 		while (fading) {
 			yield return eof;
@@ -78,7 +78,8 @@ public class NGUIFader : MonoBehaviour {
 		}
 		// Clear removes every handler on the tween, not only stopDelegate, which is why each fade
 		// adds it again.
-		backing.onFinished.Clear ();
+		if (backing != null)
+			backing.onFinished.Clear ();
 	}
 	
 	IEnumerator FadeOutCoroutine(Fader.FadeCallbackEvent finishCallback){
@@ -87,7 +88,7 @@ public class NGUIFader : MonoBehaviour {
 			backing.PlayReverse ();
 			backing.onFinished.Add(stopDelegate);
 		}
-		fading = true;
+		fading = backing != null;
 
 		while (fading) {
 			yield return eof;
@@ -96,7 +97,8 @@ public class NGUIFader : MonoBehaviour {
 		if (finishCallback != null) {
 			finishCallback ();
 		}
-		backing.onFinished.Clear ();
+		if (backing != null)
+			backing.onFinished.Clear ();
 	}
 
 
