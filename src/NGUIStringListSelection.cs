@@ -62,8 +62,8 @@ public class NGUIStringListSelection : MonoBehaviour {
         }
         else
         {
-            // Wraps to the last entry; an empty list gives -1, which GetCurrentString does not
-            // guard.
+            // Wraps to the last entry; an empty list gives -1, which GetCurrentString treats as
+            // out of range.
             currIndex = stringList.Length - 1;
         }
         name = GetCurrentString();
@@ -74,7 +74,7 @@ public class NGUIStringListSelection : MonoBehaviour {
     public string GetCurrentString()
     {
         // Returns the text "NULL" for a missing list, an index past the end or a null entry.
-        if (stringList == null || currIndex >= stringList.Length)
+        if (stringList == null || currIndex < 0 || currIndex >= stringList.Length)
             return "NULL";
         if (stringList[currIndex] == null)
             return "NULL";
