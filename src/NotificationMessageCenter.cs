@@ -19,6 +19,7 @@ public class NotificationMessageCenter : MonoBehaviour
     private TweenAlpha alphaHideTweener;
 
     private WaitForSeconds waitObj;
+    private Coroutine removalRoutine;
     public float timespan = 2.5f;
 
     public static NotificationMessageCenter Singleton
@@ -50,9 +51,13 @@ public class NotificationMessageCenter : MonoBehaviour
         }
 
         messageArea.text = msg;
-        // Each message starts a new coroutine; overlapping messages re-enable input when the first
-        // one ends.
-        StartCoroutine(TimedControlRemoval());
+        // Each message starts a new coroutine; a message still being shown has its coroutine stopped
+        // so input is re-enabled only when the latest one ends.
+        if (removalRoutine != null)
+        {
+            StopCoroutine(removalRoutine);
+        }
+        removalRoutine = StartCoroutine(TimedControlRemoval());
     }
 
     private IEnumerator TimedControlRemoval()
