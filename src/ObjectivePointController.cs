@@ -62,6 +62,7 @@ public class ObjectivePointController
 				if(_lastActiveData)
 				{
 					Debug.Log("Client received capture!");
+					LatestKnownActive = false;
 					if(_pConfig.capturePointVisual != null)
 					{
 						// The team number is stored one-based, so subtracting 1 gives the team
