@@ -127,7 +127,8 @@ public class OptionSettingMenu : BaseClientMenu {
         } while (cont);
 
         while (SaveLoad.IsBusy)
-            EnableCommandClose();
+            yield return null;
+        EnableCommandClose();
 
         ExitCommand();
         InCoroutine = false;
