@@ -212,7 +212,7 @@ public class PlayProfileEntry:DBEntry,IKeyValue
 		return 0;
 	}
 	private int Trophy_Assault(){
-		if (this.CapturePPt.Data>3000){
+		if (this.CapturePPt.Data>150){
 			return 1;
 		}
 		return 0;
