@@ -138,6 +138,7 @@ public class PlayerDBSummary{
 			pc.SendLobbyRPC(TheLobbyPeer);
 		}
 		else{
+			Debug.LogError("Profile database save fail for "+LoginName);
 		}
 	}
 	internal void DeductMoney (int p){
@@ -264,6 +265,7 @@ public class PlayerDBSummary{
 	internal void OnUpdateDefaultCardCmd (CardDefaultChoiceCmd choiceCmd)
 	{
 		if(choiceCmd.mChoice.Data==7){
+			if(!Debug.isDebugBuild) return;
 			int totalCardLength=CardObjectManager.Singleton.Cards.Length;
 			if(totalCardLength>0){
 				for (int i = 0; i < totalCardLength; i++) {
