@@ -118,10 +118,7 @@ public class PlayerDeckDisplay : MonoBehaviour {
     void Awake() {
         AllowInput = false;
         // Reload after the new-player flow so the deck shown matches the data that flow produced.
-        NewPlayerScreen.OnExitCallback += () => { 
-            Active = false;
-            InitializeDeck();
-        };
+        NewPlayerScreen.OnExitCallback += OnNewPlayerExit;
 
         menuClientRoot.OnShow += () => {
             Active = true;  
@@ -156,6 +153,12 @@ public class PlayerDeckDisplay : MonoBehaviour {
 
     void OnDestroy() {
         LobbyPlayerAgent.OnClientDeckUpdate -= InitializeDeck;
+        NewPlayerScreen.OnExitCallback -= OnNewPlayerExit;
+    }
+
+    private void OnNewPlayerExit() {
+        Active = false;
+        InitializeDeck();
     }
 
 
@@ -569,7 +572,7 @@ public class PlayerDeckDisplay : MonoBehaviour {
                 }
             }
 
-            if (CommandManager.Singleton.GetCommandDown("Move Selector Up", false)) {
+            if (CommandManager.Singleton.GetCommandDown("Move Selector Up", false) && !champSelected) {
                 if (curr >= rowSize) {
                     curr -= rowSize;
                 }
@@ -577,7 +580,7 @@ public class PlayerDeckDisplay : MonoBehaviour {
                 SetCard();
             }
 
-            if (CommandManager.Singleton.GetCommandDown("Move Selector Down", false)) {
+            if (CommandManager.Singleton.GetCommandDown("Move Selector Down", false) && !champSelected) {
                 int oldCurr = curr;
                 curr += rowSize;
                 // The move is rejected, not clamped, when the target row is past the filled
@@ -660,6 +663,7 @@ public class PlayerDeckDisplay : MonoBehaviour {
                     selector.SetTargetParent(cardSlots[0]);
                 }
                 TheDeck.RemoveAllNormalCards();
+                curr = 0;
                 inventory.UpdateCardDisplay();
                 UpdateDeckCountLabel();
                 UpdateDeckDisplayOnce();
