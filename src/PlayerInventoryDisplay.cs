@@ -405,12 +405,15 @@ public class PlayerInventoryDisplay : MonoBehaviour
 
 
     /// <summary>
-    /// Only the first _allCards.Count slots are written. Slots beyond that keep whatever they
-    /// showed before.
+    /// Only the first _allCards.Count slots are written and shown. Slots beyond that are hidden.
     /// </summary>
     public void UpdateCardDisplay()
     {
         int amount = 0;
+        for (int i = 0; i < cardSlots.Count; i++)
+        {
+            cardSlots[i].transform.parent.gameObject.SetActive(i < _allCards.Count);
+        }
         for (int i = 0; i < _allCards.Count; i++)
         {
             cardSlots[i].SetCardDisplay(_allCards[i]);
