@@ -21,12 +21,18 @@ public class PlayerProfileRoot : MonoBehaviour {
     {
         _inst = this;
 
-        // The lambda is never unsubscribed, so it stays on the static event after this object is
-        // gone.
-        LoginMenu.OnLoginSuccess += () => 
-        {
-            ProfileUpdateCallback(LobbyPlayerAgent.Singleton.TheProfileCmd);
-        };
+        // The handler is removed from the static event when this object is destroyed.
+        LoginMenu.OnLoginSuccess += HandleLoginSuccess;
+    }
+
+    private void HandleLoginSuccess()
+    {
+        ProfileUpdateCallback(LobbyPlayerAgent.Singleton.TheProfileCmd);
+    }
+
+    void OnDestroy()
+    {
+        LoginMenu.OnLoginSuccess -= HandleLoginSuccess;
     }
 
     void Start()
