@@ -72,9 +72,10 @@ public class PlayerAttackFormationTask : IPlayerTask
         int targetId  = nc.mTargetFormationId.Data;
 
         NetObjectInfo n= NetEntitySystem.Singleton.GetNetEntityInfo(targetId);
-        if (n != null)
+        FormationPropertyConfigurator tConfigurator = n != null ? n.TheConfigurator as FormationPropertyConfigurator : null;
+        if (tConfigurator != null)
         {
-            f.UpdateTargetFormation((n.TheConfigurator as FormationPropertyConfigurator).TheFormation);
+            f.UpdateTargetFormation(tConfigurator.TheFormation);
         }
 
 
