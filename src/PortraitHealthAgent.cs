@@ -114,6 +114,7 @@ public class PortraitHealthAgent
 
         if (cam == null)
         {
+            TopLeftNeedCompute = true;
             return;
             
         }
