@@ -66,6 +66,14 @@ public class ProjectorAlphaAnimation : MonoBehaviour
 		
 	}
 	
+	void OnDestroy ()
+	{
+		if (mat != null)
+		{
+			Destroy (mat);
+		}
+	}
+	
 	void Start ()
 	{
 		enabled = true;
