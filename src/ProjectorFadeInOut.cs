@@ -42,6 +42,12 @@ public class ProjectorFadeInOut : MonoBehaviour, IFadeInOut {
 
 		this.gameObject.AddComponent<FadeAgent>();
 	}
+	void OnDestroy(){
+		if(pMaterial!=null)
+		{
+			Destroy(pMaterial);
+		}
+	}
 
 	
 	public void AssignData(FadeAgent fadeAgent){
