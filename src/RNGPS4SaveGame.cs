@@ -34,6 +34,10 @@ public class RNGPS4SaveGame:MonoBehaviour {
 
 	}
 	
+	void OnDestroy() {
+		Sony.PS4.SavedGame.SaveLoad.OnGameLoaded -= OnSavedGameLoaded;
+	}
+
 	// Update is called once per frame
 	void Update () 
 	{
