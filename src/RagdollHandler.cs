@@ -20,6 +20,9 @@ public class RagdollHandler : MonoBehaviour {
 	private bool _fadeOutStarted = false;
 	
 	private MemberSoundEffectManager TheSoundHandler;
+	
+	private Transform[] _layerTransforms;
+	private int[] _originalLayers;
 
 	public RagdollSpawner TheSpawner {
 		get;
@@ -33,6 +36,12 @@ public class RagdollHandler : MonoBehaviour {
 					
 		_startTime = Time.time;
 		
+		
+		_layerTransforms = gameObject.GetComponentsInChildren<Transform>(true);
+		_originalLayers = new int[_layerTransforms.Length];
+		for (int i = 0; i < _layerTransforms.Length; i++) {
+			_originalLayers[i] = _layerTransforms[i].gameObject.layer;
+		}
 		
 		TheSoundHandler = gameObject.GetComponent(typeof(MemberSoundEffectManager)) as MemberSoundEffectManager;
 		if( TheSoundHandler!=null)
@@ -53,6 +62,17 @@ public class RagdollHandler : MonoBehaviour {
         
         
         ConfigAllPhysicsComponent(this.gameObject, true);
+        
+        if (_layerTransforms != null)
+        {
+            for (int i = 0; i < _layerTransforms.Length; i++)
+            {
+                if (_layerTransforms[i] != null)
+                {
+                    _layerTransforms[i].gameObject.layer = _originalLayers[i];
+                }
+            }
+        }
         
         
         
