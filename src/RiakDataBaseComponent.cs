@@ -37,7 +37,7 @@ public class RiakDataBaseComponent : UnityEngine.MonoBehaviour {
 		
 		yield return setScoreRequest.WaitUntilDone();
 		UnityEngine.Debug.Log("AddUserPlayer finished");
-		LoginUser(player, useName, pwd);
+		StartCoroutine(GetUserFromDB(player, useName, pwd, false));
 	}
 		
 	private IEnumerator GetUserFromDB(uLink.NetworkPlayer player, String useName, String pwd, bool addIfNotFound=true)
