@@ -470,6 +470,10 @@ public class RiftSelectionAgent : SelectionAgent
 	public override void ProcessSelection()
 	{
 		IRift closestRift = TheSelectedRift;
+		if (closestRift == null)
+		{
+			return;
+		}
 
 		// Needs TheSelectedRift to be set.
 		Vector3 selectedRiftViewportPosition = _selector.MainCam.WorldToViewportPoint(TheSelectedRift.GetPosition());
