@@ -136,9 +136,9 @@ public class ServerSlot
 	{
 		Vector3 respawn = ServerSlotManager.Singleton.TeamBaseObjects[_spawnBaseIdx].transform.position;
 		NavMeshHit hit=new NavMeshHit();
-		respawn = p.mPosition.Data;
 		if(p.mPosition.Data != Vector3.zero)
 		{
+			respawn = p.mPosition.Data;
 			bool haveHit = NavMesh.SamplePosition(p.mPosition.Data, out hit, 50, GameUtil.GetNavigationLayerMask(NavigationLayerEnum.Greatest));
 			if(haveHit){
 				respawn = hit.position;
@@ -146,8 +146,8 @@ public class ServerSlot
 				Debug.LogError("why never hit nav mesh??");
 			}
 		}
-		else
-			NavMesh.SamplePosition(respawn, out hit, 50,  GameUtil.GetNavigationLayerMask(NavigationLayerEnum.Greatest));
+		else if(NavMesh.SamplePosition(respawn, out hit, 50,  GameUtil.GetNavigationLayerMask(NavigationLayerEnum.Greatest)))
+			respawn = hit.position;
 		
 		GameObject newFormation = CreateNetFormation(this._networkGroup, respawn);
 		FormationPropertyConfigurator formationConfig;
