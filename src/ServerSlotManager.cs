@@ -159,7 +159,7 @@ public class ServerSlotManager
 			// Setp 3. Link With Connection Object
 			apc.ServerSetConnectOwner(null, go);
 			// Setp 4. Add Name
-			apc.SetCommanderName("AI Team " + TeamBaseObjects.Count);
+			apc.SetCommanderName("AI Team " + (AIArmy.Count + 1));
 			AIArmy.Add(apc.TheArmy);
 		}
 	}
