@@ -31,6 +31,8 @@ public class SimpleArrowProjectile: ObjectTranslationBase {
     private float _originalXRotation;
     private float _originalYRotation;
     private float _originalZRotation;
+    private Quaternion _meshLocalRotation;
+    private bool _meshLocalRotationStored = false;
 
     public GameObject TargetFormation;
     bool isStuck = false;
@@ -79,6 +81,11 @@ public class SimpleArrowProjectile: ObjectTranslationBase {
         }
 
         if (ChildMesh != null) {
+            if (!_meshLocalRotationStored) {
+                _meshLocalRotation = ChildMesh.transform.localRotation;
+                _meshLocalRotationStored = true;
+            }
+            ChildMesh.transform.localRotation = _meshLocalRotation;
             _originalXRotation = ChildMesh.transform.rotation.eulerAngles.x;
             _originalYRotation = ChildMesh.transform.rotation.eulerAngles.y;
             _originalZRotation = ChildMesh.transform.rotation.eulerAngles.z;
