@@ -101,7 +101,7 @@ public class SkillConfiguration : MonoBehaviour
     
     public void InterruptAllEffects()
     {
-        for(int i = 0; i < _effectList.Length; i++)
+        for(int i = 0; _effectList != null && i < _effectList.Length; i++)
         {
             SkillEffect se = (SkillEffect)_effectList[i];			
             se.CancelInvoke();
