@@ -37,7 +37,7 @@ public class SmoothFollower {
 			// toward the aim each step; capped at 1 for long frames.
 			float t = Mathf.Min(1f, deltaTime / this.smoothingTime);
 			this.velocity = this.velocity * (1f - t) + (this.targetPosition + deltaPosition * this.prediction - this.position) * t;
-			this.position += this.velocity * Time.deltaTime;
+			this.position += this.velocity * deltaTime;
 			return this.position;
 		}
 
