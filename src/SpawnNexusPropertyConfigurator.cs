@@ -175,6 +175,11 @@ public class SpawnNexusPropertyConfigurator : UnityEngine.MonoBehaviour, IProper
 	
 	void OnDestroy()
 	{
+		if(GameUtil.IsClient())
+		{
+			ClientManager.TheTeamControllerEvent-=OnClientArmyTeamAssign;
+			ClientManager.TheTeamControllerEvent-=UpdateFlagColor;
+		}
 		
 	}
 	
