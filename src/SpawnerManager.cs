@@ -28,7 +28,8 @@ public class SpawnerManager
 				NetObjectInfo noi = NetEntitySystem.Singleton.SpawnNetObjectServer(tempEnum, Vector3.zero, ReservedNetID.MOVE_RANGE_INDICATOR);
 				NetEntitySystem.Singleton.NetList.Sort(delegate(NetObjectInfo x, NetObjectInfo y) {
 					if(x.TheInfo.NetId < y.TheInfo.NetId) return -1;
-					return 1;
+					if(x.TheInfo.NetId > y.TheInfo.NetId) return 1;
+					return 0;
 				});
 			}
 		}
