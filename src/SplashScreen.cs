@@ -33,6 +33,7 @@ public class SplashScreen : MonoBehaviour
 
 		if (Input.anyKeyDown || timer <= 0.0f)
 		{
+			timer = 0.0f;
 			Skip();
 		}
 	}
