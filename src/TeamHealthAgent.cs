@@ -214,6 +214,7 @@ public class TeamHealthAgent
                 // cycles.
                 HealthBarFadeInOutTime = 2.0f;
                 fadeInOutTimes = 5;
+                LastValue = value;
         }
 
 
