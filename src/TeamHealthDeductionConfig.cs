@@ -58,11 +58,11 @@ public class TeamHealthDeductionConfig : MonoBehaviour {
         TeamHealthDeductEnum type = (TeamHealthDeductEnum)_cmdDetails.mDeductType.Data;
         if (type == TeamHealthDeductEnum.FormationDead) {
             // For FormationDead the icon is the portrait of the dead actor's card. If there is no
-            // card the method returns early, so the popup keeps alpha 0 and no lifetime, while the
-            // slot is still counted as busy.
+            // card the slot hides itself and the method returns early, so the slot is free again.
             CardBase c = CardObjectManager.Singleton.GetUnitCard ((ActorEnum)_cmdDetails.mActor.Data);
             if (c == null) {
                 Debug.LogError ("Check whey am I null");
+                HideMe ();
                 return;
             }
             _iconSprite.spriteName = c.TheSpriteConfig.PortraitSprite;
