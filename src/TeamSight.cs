@@ -108,16 +108,19 @@ public class TeamSight : MonoBehaviour {
                             }
                         }
                     }
-
-                    // reveal enemy if they are in area entity vision range
-                    if (!enemyParam.IsVisible && !enemyParam.IsStealthed && VerifyAreaVision(enemyTroop.TheFormation)) {
-                        enemyTroop.SetVisibility(true);
-                    }
                 }
 
                 // reveal own if they are in area entity vision range
                 if (!ownParam.IsVisible && !ownParam.IsStealthed && VerifyAreaVision(ownTroop.TheFormation)) {
                     ownTroop.SetVisibility(true);
+                }
+            }
+
+            // reveal enemy if they are in area entity vision range, even when the own team has no troops
+            for (int i = 0; i < enemyTeam.Count; i++) {
+                TeamSightParams enemyAreaParam = enemyTeam[i].GetSightParam();
+                if (!enemyAreaParam.IsVisible && !enemyAreaParam.IsStealthed && VerifyAreaVision(enemyTeam[i].TheFormation)) {
+                    enemyTeam[i].SetVisibility(true);
                 }
             }
         }
