@@ -15,6 +15,7 @@ public class IndicatorPlacement
 	{
 		if(Indicator != null)
 			Indicator.transform.localPosition = new Vector3(-6000000,0,0);
+		CachedPosition = new Vector3(float.NaN, float.NaN, float.NaN);
 	}
 }
 
