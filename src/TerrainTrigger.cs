@@ -130,7 +130,7 @@ public class TerrainTrigger : MonoBehaviour
 					if(_tallGrassRevealer != null)
 						_tallGrassRevealer.isActive = false;
 					
-					if(ClientManager.Singleton.HasFormationInTerrainID(TerrainID))
+					if(!ClientManager.Singleton.HasFormationInTerrainID(TerrainID))
 						BushShaderCentre.RevertBushHide(ForestMesh);
 				}
 			}
