@@ -81,6 +81,7 @@ abstract class ThirdPersonController
         {
             // With no input the method returns before applying velocity, so the player stops at
             // once rather than decelerating.
+            velocity = Vector3.zero;
             return;
         }
   
