@@ -337,9 +337,9 @@ public class TopDownCamera : MonoBehaviour {
         } else {
             this.transform.position = Vector3.Lerp(this.transform.position, updatedPoint, Time.deltaTime * chaseSpeed);
         }
-        // Slerping Euler angles as vectors can go the long way around when an angle wraps past
+        // Slerping the rotations as quaternions takes the short arc even when an angle wraps past
         // 360.
-        this.transform.rotation = Quaternion.Euler(Vector3.Slerp(this.transform.rotation.eulerAngles, Quaternion.LookRotation(-oldOffset).eulerAngles, Time.deltaTime * chaseSpeed));
+        this.transform.rotation = Quaternion.Slerp(this.transform.rotation, Quaternion.LookRotation(-oldOffset), Time.deltaTime * chaseSpeed);
 
         UpdateShake();
 
