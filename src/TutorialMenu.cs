@@ -59,6 +59,7 @@ public class TutorialMenu : BaseClientMenu
 		// last launch method.
 		OnHide += delegate()
 		{
+			StopCoroutine("CorouteDoPlayVideo");
 			StopCoroutine("BufferingState");
 
 			StopVideo();
