@@ -24,14 +24,20 @@ public class WWWAuth : UnityEngine.MonoBehaviour {
 	
 	static string clientSecret_dev = "YOUR_DEV_CLIENT_SECRET";
 
+	Dictionary<LobbyPeer, bool> devIssuerPeers = new Dictionary<LobbyPeer, bool>();
+
 
 
 	public void GetPlayerDetailByAccessToken(string token, LobbyPeer lp)
 	{
-		string uri = "https://auth.api.sonyentertainmentnetwork.com/2.0/oauth/token/";
+		bool isDev = false;
+		if (devIssuerPeers.TryGetValue(lp, out isDev)) {
+			devIssuerPeers.Remove(lp);
+		}
+		string uri = isDev ? "https://auth.api.sp-int.sonyentertainmentnetwork.com/2.0/oauth/token/" : "https://auth.api.sonyentertainmentnetwork.com/2.0/oauth/token/";
 		uri += token;
 
-		string authorizationHeader = "Basic " + System.Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(clientID + ":" + clientSecret));
+		string authorizationHeader = "Basic " + System.Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(isDev ? (clientID_dev + ":" + clientSecret_dev) : (clientID + ":" + clientSecret)));
 
 		
 		Hashtable headers = new Hashtable();
@@ -81,13 +87,14 @@ public class WWWAuth : UnityEngine.MonoBehaviour {
 		args.Add("code", authenToken);
 		
 		
-		string url = "https://auth.api.sonyentertainmentnetwork.com/2.0/oauth/token HTTP/1.1";
+		string url = "https://auth.api.sonyentertainmentnetwork.com/2.0/oauth/token";
+		devIssuerPeers[lp] = (cmd.mIssuerId.Data == 1);
 		if(cmd.mIssuerId.Data == 1) {
 			
 			Debug.LogError("FIXME: cmd.mIssuerId.Data == 1");
 			clientid = clientID_dev;
 			clientsecret = clientSecret_dev;
-			url = "https://auth.api.sp-int.sonyentertainmentnetwork.com/2.0/oauth/token HTTP/1.1";
+			url = "https://auth.api.sp-int.sonyentertainmentnetwork.com/2.0/oauth/token";
 		}
 		
 		WWWForm form = new WWWForm();
