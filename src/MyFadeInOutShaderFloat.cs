@@ -29,6 +29,10 @@ public class MyFadeInOutShaderFloat : MonoBehaviour,IFadeInOut {
 		
 		gameObject.AddComponent<FadeAgent>();
 	}
+	void OnDestroy(){
+		if(renderer!=null)
+			Destroy(pMaterial);
+	}
 	
 	
 	public void AssignData(FadeAgent fadeAgent){
