@@ -564,7 +564,7 @@ public class Formation
 	{	// mTargetFormationId may stand for a unit formation or a Tower
 		NetObjectInfo targetNetInfo = NetEntitySystem.Singleton.GetNetEntityInfo((int)p.mTargetFormationId.Data);
 
-		if (targetNetInfo != null)
+		if (targetNetInfo != null && targetNetInfo.TheConfigurator is FormationPropertyConfigurator)
 		{	// If attacker is not "Static", NetEntitySystem.Singleton.OnNetFormationRemovedEvent
 			// We had put this IF-CHECK in PlayerAttackFormationTask.HandleAttack, but it doesn't stop 
 			// a isolated command if the victim formation is destoryed.
