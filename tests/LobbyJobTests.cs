@@ -78,4 +78,12 @@ public class LobbyJobTests
                 Assert.StartsWith("3:12, 1:16, 2:16, 5:18", Inventory(clientOut));
             });
     }
+
+    [Fact]
+    public void ConfirmOnAnEmptyFilterCraftsNothing()
+    {
+        // E steps the filters All, Dark, Earth, Fire; no recipe makes a Fire card, so K has no row to craft.
+        Run(new[] { "key Z", "wait 1", "click CraftButton", "wait 1.5", "key E", "wait 0.5", "key E", "wait 0.5", "key E", "wait 0.5", "key K", "wait 2" },
+            (lobbyOut, clientOut) => Assert.DoesNotContain("receive cmd CraftCard", lobbyOut.ToString()));
+    }
 }
