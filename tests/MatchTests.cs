@@ -90,4 +90,18 @@ public class MatchTests : IDisposable
         Assert.True(RunUntil(() => target.mTargetFormationId.Data == ents.NetId, 90f));
         Assert.False(target.mIsMeleeTarget.Data);
     }
+
+    [Fact]
+    public void FormationSpawnedWithoutAPositionStandsAtItsTeamBase()
+    {
+        ServerMatch.Start();
+        ServerSlot alice = ServerMatch.Join("alice");
+        SpawnFormationCmd spawn = new SpawnFormationCmd();
+        spawn.mFormationType.Data = (byte)ActorEnum.Peasant;
+        ServerMatch.Send(alice, spawn);
+        Support.Frames(1);
+        Vector3 position = alice.ArmyPConfig.TheArmy.Formations.Last().gameObject.transform.position;
+
+        Assert.Contains(ServerSlotManager.Singleton.TeamBaseObjects, b => Vector3.Distance(b.transform.position, position) < 1f);
+    }
 }
