@@ -86,4 +86,17 @@ public class LobbyJobTests
         Run(new[] { "key Z", "wait 1", "click CraftButton", "wait 1.5", "key E", "wait 0.5", "key E", "wait 0.5", "key E", "wait 0.5", "key K", "wait 2" },
             (lobbyOut, clientOut) => Assert.DoesNotContain("receive cmd CraftCard", lobbyOut.ToString()));
     }
+
+    [Fact]
+    public void UpOnTheChampionOfTheDeckKeepsTheChampionInTheCardInfo()
+    {
+        // Right and back Left select the champion again; Up (W) there moves nothing, so the card info still shows it.
+        Run(new[] { "click DeckButton", "wait 1.5", "key D", "wait 0.5", "key A", "wait 0.5", "key W", "wait 0.5",
+                    "show DeckMenu/Deck/ChampionName", "show CardInfo/Name" },
+            (lobbyOut, clientOut) =>
+            {
+                string champion = clientOut.ToString().Split("ChampionName: ").Last().Split('\n')[0];
+                Assert.Contains("  Name: " + champion, clientOut.ToString());
+            });
+    }
 }
