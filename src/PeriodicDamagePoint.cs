@@ -179,7 +179,7 @@ public class PeriodicDamagePoint : CapturePointVisualBase
         {
             // At exactly 0.5 the colour is the local team's, so a neutral point picks whichever
             // effect matches that colour.
-            Color color = ColorUtil.GetColor(ClientManager.Singleton.TeamInControl.TeamKey, ColorTarget.General); // Neutral
+            Color color = ClientManager.Singleton.TeamInControl != null ? ColorUtil.GetColor(ClientManager.Singleton.TeamInControl.TeamKey, ColorTarget.General) : Color.clear; // Neutral
             if (_cPropConfig.CaptureStatus > 0.5f)
             {
                 color = ColorUtil.GetColor(TeamBaseEnum.Hostile, ColorTarget.General);
