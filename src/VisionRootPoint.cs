@@ -168,7 +168,7 @@ public class VisionRootPoint : CapturePointVisualBase
         {
             // At exactly neutral the colour is the local team's, so the effect picked matches that
             // team.
-            Color color = ColorUtil.GetColor(ClientManager.Singleton.TeamInControl.TeamKey, ColorTarget.General); // Neutral
+            Color color = ClientManager.Singleton.TeamInControl != null ? ColorUtil.GetColor(ClientManager.Singleton.TeamInControl.TeamKey, ColorTarget.General) : Color.clear; // Neutral
             if (_cPropConfig.CaptureStatus > 0.5f)
             {
                 color = ColorUtil.GetColor(TeamBaseEnum.Hostile, ColorTarget.General);
