@@ -77,6 +77,26 @@ public class MatchTests : IDisposable
     }
 
     [Fact]
+    public void FormationFreedByTheDeathOfItsReinforcingAttackerStrikesItsFoeOnceATick()
+    {
+        ServerMatch.Start();
+        ServerSlot alice = ServerMatch.Join("alice"), bob = ServerMatch.Join("bob");
+        // Ent Wardens fight Peasant Militia, and a second militia reinforces onto the Ents, side by side away from the
+        // centre point; then Blood Pact sacrifices the reinforcing militia.
+        Formation ents = ServerMatch.Summon(alice, 3), peasants = ServerMatch.Summon(bob, 2), militia = ServerMatch.Summon(bob, 2);
+        ents.gameObject.transform.position = new Vector3(0f, 0f, 20f);
+        peasants.gameObject.transform.position = militia.gameObject.transform.position = new Vector3(2f, 0f, 20f);
+        MeleeEngagement melee = GameUtil.CreateGameObjectByPrefabPath("ServerSide/Combat/MeleeEngagement").GetComponent<MeleeEngagement>();
+        melee.InitCombat(ents, peasants);
+        melee.ReinforceCombat(militia, ents);
+        ServerMatch.Use(bob, 13, militia);
+        ServerMatch.Seconds(1.5f);
+
+        Assert.True(militia.IsEliminated());
+        Assert.Single(melee.Pairings, p => p.Attacker == ents && p.Defender == peasants);
+    }
+
+    [Fact]
     public void ArcherThatShootsPublishesItsTargetAsARangeTarget()
     {
         ServerMatch.Start();
