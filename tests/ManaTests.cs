@@ -20,4 +20,18 @@ public class ManaTests : IDisposable
         Assert.True(alice.ArmyPConfig.CurrentMana > left, "mana stayed at " + left);
         Assert.True(alice.ArmyPConfig.GetMaxMana() > 500f);
     }
+
+    [Fact]
+    public void MaxManaStopsAtTheCapAfterALongFrame()
+    {
+        ServerMatch.Start();
+        ServerSlot alice = ServerMatch.Join("alice");
+        Support.StepUntil(() => GameUtil.TheGameStatus == GameStatus.InProgress);
+        alice.ArmyPConfig.SetInitialMana(19);
+        alice.ArmyPConfig.AddMaxMana(99);       // 1999, a point below the cap of 2000
+
+        Support.Frames(1, 1f);                  // one long frame: three steps of 0.3 seconds
+
+        Assert.Equal(2000f, alice.ArmyPConfig.GetMaxMana());
+    }
 }
