@@ -124,4 +124,20 @@ public class MatchTests : IDisposable
 
         Assert.Contains(ServerSlotManager.Singleton.TeamBaseObjects, b => Vector3.Distance(b.transform.position, position) < 1f);
     }
+
+    [Fact]
+    public void VisionAreaRevealsAFormationWhileTheAreasTeamHasNone()
+    {
+        ServerMatch.Start();
+        ServerSlot alice = ServerMatch.Join("alice"), bob = ServerMatch.Join("bob");
+        Team bobTeam = bob.ArmyPConfig.TheArmy.TheTeam;
+        Assert.Same(TeamSight.Singleton.Team1, bobTeam);
+        // Only alice has a formation; it stands at her base, out of sight, under a vision area of bob's team.
+        Formation hers = ServerMatch.Summon(alice, 2);
+        NetObjectInfo area = NetEntitySystem.Singleton.SpawnNetObjectServer(NetObjectEnum.SERVERAREAENTITY, hers.GetPosition(), ReservedNetID.ARENA);
+        area.TheObject.GetComponent<ContactTrigger>().DurationToShutDown = float.PositiveInfinity;
+        area.TheObject.GetComponent<AreaEntityPropertyConfigurator>().StartArea(bobTeam.TeamNetId, 20f);
+
+        Assert.True(RunUntil(() => hers.PConfig.GetVisibilityData(), 5f));
+    }
 }
