@@ -77,6 +77,26 @@ public class MatchTests : IDisposable
     }
 
     [Fact]
+    public void FormationFreedByTheDeathOfItsReinforcingAttackerStrikesItsFoeOnceATick()
+    {
+        ServerMatch.Start();
+        ServerSlot alice = ServerMatch.Join("alice"), bob = ServerMatch.Join("bob");
+        // Ent Wardens fight Peasant Militia, and a second militia reinforces onto the Ents, side by side away from the
+        // centre point; then Blood Pact sacrifices the reinforcing militia.
+        Formation ents = ServerMatch.Summon(alice, 3), peasants = ServerMatch.Summon(bob, 2), militia = ServerMatch.Summon(bob, 2);
+        ents.gameObject.transform.position = new Vector3(0f, 0f, 20f);
+        peasants.gameObject.transform.position = militia.gameObject.transform.position = new Vector3(2f, 0f, 20f);
+        MeleeEngagement melee = GameUtil.CreateGameObjectByPrefabPath("ServerSide/Combat/MeleeEngagement").GetComponent<MeleeEngagement>();
+        melee.InitCombat(ents, peasants);
+        melee.ReinforceCombat(militia, ents);
+        ServerMatch.Use(bob, 13, militia);
+        ServerMatch.Seconds(1.5f);
+
+        Assert.True(militia.IsEliminated());
+        Assert.Single(melee.Pairings, p => p.Attacker == ents && p.Defender == peasants);
+    }
+
+    [Fact]
     public void ArcherThatShootsPublishesItsTargetAsARangeTarget()
     {
         ServerMatch.Start();
@@ -89,5 +109,35 @@ public class MatchTests : IDisposable
 
         Assert.True(RunUntil(() => target.mTargetFormationId.Data == ents.NetId, 90f));
         Assert.False(target.mIsMeleeTarget.Data);
+    }
+
+    [Fact]
+    public void FormationSpawnedWithoutAPositionStandsAtItsTeamBase()
+    {
+        ServerMatch.Start();
+        ServerSlot alice = ServerMatch.Join("alice");
+        SpawnFormationCmd spawn = new SpawnFormationCmd();
+        spawn.mFormationType.Data = (byte)ActorEnum.Peasant;
+        ServerMatch.Send(alice, spawn);
+        Support.Frames(1);
+        Vector3 position = alice.ArmyPConfig.TheArmy.Formations.Last().gameObject.transform.position;
+
+        Assert.Contains(ServerSlotManager.Singleton.TeamBaseObjects, b => Vector3.Distance(b.transform.position, position) < 1f);
+    }
+
+    [Fact]
+    public void VisionAreaRevealsAFormationWhileTheAreasTeamHasNone()
+    {
+        ServerMatch.Start();
+        ServerSlot alice = ServerMatch.Join("alice"), bob = ServerMatch.Join("bob");
+        Team bobTeam = bob.ArmyPConfig.TheArmy.TheTeam;
+        Assert.Same(TeamSight.Singleton.Team1, bobTeam);
+        // Only alice has a formation; it stands at her base, out of sight, under a vision area of bob's team.
+        Formation hers = ServerMatch.Summon(alice, 2);
+        NetObjectInfo area = NetEntitySystem.Singleton.SpawnNetObjectServer(NetObjectEnum.SERVERAREAENTITY, hers.GetPosition(), ReservedNetID.ARENA);
+        area.TheObject.GetComponent<ContactTrigger>().DurationToShutDown = float.PositiveInfinity;
+        area.TheObject.GetComponent<AreaEntityPropertyConfigurator>().StartArea(bobTeam.TeamNetId, 20f);
+
+        Assert.True(RunUntil(() => hers.PConfig.GetVisibilityData(), 5f));
     }
 }
