@@ -130,13 +130,12 @@ public class MatchTests : IDisposable
     {
         ServerMatch.Start();
         ServerSlot alice = ServerMatch.Join("alice"), bob = ServerMatch.Join("bob");
-        Team bobTeam = bob.ArmyPConfig.TheArmy.TheTeam;
-        Assert.Same(TeamSight.Singleton.Team1, bobTeam);
-        // Only alice has a formation; it stands at her base, out of sight, under a vision area of bob's team.
-        Formation hers = ServerMatch.Summon(alice, 2);
+        ServerSlot inTeam2 = alice.ArmyPConfig.TheArmy.TheTeam == TeamSight.Singleton.Team2 ? alice : bob;
+        // Only the Team2 player has a formation; it stands at its base, out of sight, under a vision area of Team1.
+        Formation hers = ServerMatch.Summon(inTeam2, 2);
         NetObjectInfo area = NetEntitySystem.Singleton.SpawnNetObjectServer(NetObjectEnum.SERVERAREAENTITY, hers.GetPosition(), ReservedNetID.ARENA);
         area.TheObject.GetComponent<ContactTrigger>().DurationToShutDown = float.PositiveInfinity;
-        area.TheObject.GetComponent<AreaEntityPropertyConfigurator>().StartArea(bobTeam.TeamNetId, 20f);
+        area.TheObject.GetComponent<AreaEntityPropertyConfigurator>().StartArea(TeamSight.Singleton.Team1.TeamNetId, 20f);
 
         Assert.True(RunUntil(() => hers.PConfig.GetVisibilityData(), 5f));
     }
