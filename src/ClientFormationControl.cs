@@ -563,7 +563,7 @@ public class ClientFormationControl : MonoBehaviour
 
         if (TheCombatData.CurrentTarget != null)
         {
-            TheCombatData.AttackMethod = (EngagementType)engagementType;
+            TheCombatData.AttackMethod = engagementType;
         }
         Formation targetFormation = TheCombatData.GetCurrentTargetFormation();
         if (TheCombatData.CurrentTarget != null && targetFormation != null)

@@ -28,12 +28,12 @@ public class LOD_MeshManager : MonoBehaviour
 		//Copies mesh here
 		if((SkinnedMeshRenderer)GetComponent (typeof(SkinnedMeshRenderer)) != null)
 		{
-			_skinnedMeshRenderer = (SkinnedMeshRenderer)GetComponent (typeof(SkinnedMeshRenderer)) as SkinnedMeshRenderer;
+			_skinnedMeshRenderer = (SkinnedMeshRenderer)GetComponent (typeof(SkinnedMeshRenderer));
 			_originalMesh = _skinnedMeshRenderer.sharedMesh;
 		}
 		else if((MeshFilter)GetComponent (typeof(MeshFilter)) != null)
 		{
-			_meshFilter = (MeshFilter)GetComponent (typeof(MeshFilter)) as MeshFilter;
+			_meshFilter = (MeshFilter)GetComponent (typeof(MeshFilter));
 			// Reading MeshFilter.mesh instances the mesh for this filter, so index 0 holds that
 			// copy.
 			_originalMesh = _meshFilter.mesh;

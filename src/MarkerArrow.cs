@@ -18,7 +18,7 @@ public class MarkerArrow : MonoBehaviour
         textureSpeed *= 2;
         // After doubling, the speed gives one forward and back pass, e.g. a speed of 0.5 becomes
         // 1, so the life span is 1 second. Any lifeSpan set in the inspector is overwritten.
-        lifeSpan =(float) 1 / textureSpeed;       
+        lifeSpan =1 / textureSpeed;       
     }
 
     public void Config()

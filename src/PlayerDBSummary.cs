@@ -103,22 +103,22 @@ public class PlayerDBSummary{
 		}
 
 		pc.ClientID.Data=this._profileData.Name.Data;
-		pc.Money.Data=(int)this._profileData.Money.Data;
+		pc.Money.Data=this._profileData.Money.Data;
 		pc.Ticket.Data=(short)this._profileData.Ticket.Data;
 
-		pc.Exp.Data=(int)this._profileData.Exp.Data;
-		pc.Lvl.Data=(byte)this._profileData.Lvl.Data;
+		pc.Exp.Data=this._profileData.Exp.Data;
+		pc.Lvl.Data=this._profileData.Lvl.Data;
 		
 		pc.Win.Data=(short)this._profileData.Win.Data;
 		pc.Lose.Data=(short)this._profileData.Lose.Data;
 
-		pc.TotalSpellCardUsed.Data=(int)this._profileData.CardSpellU.Data;
-		pc.TotalUnitCardUsed.Data=(int)this._profileData.CardUnitU.Data;
-		pc.TotalBuildingCardUsed.Data=(int)this._profileData.CardBuildU.Data;
+		pc.TotalSpellCardUsed.Data=this._profileData.CardSpellU.Data;
+		pc.TotalUnitCardUsed.Data=this._profileData.CardUnitU.Data;
+		pc.TotalBuildingCardUsed.Data=this._profileData.CardBuildU.Data;
 
-		pc.TotalCapturePt.Data=(int)this._profileData.CapturePt.Data;
-		pc.TotalFormKill.Data=(int)this._profileData.FormKill.Data;
-		pc.TotalFormLost.Data=(int)this._profileData.FormLost.Data;
+		pc.TotalCapturePt.Data=this._profileData.CapturePt.Data;
+		pc.TotalFormKill.Data=this._profileData.FormKill.Data;
+		pc.TotalFormLost.Data=this._profileData.FormLost.Data;
 	}
 
 	#endregion

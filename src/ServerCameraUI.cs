@@ -192,15 +192,15 @@ public class ServerCameraUI:UnityEngine.MonoBehaviour
 			
 			// Tolerates a missing orbit or free camera component, unlike SetThirdPersonCamera.
 			if(this.GetComponent(typeof(MouseOrbitCS)) != null)
-				((MouseOrbitCS)((GameObject)this.gameObject).GetComponent(typeof(MouseOrbitCS))).enabled = false;
+				((MouseOrbitCS)this.gameObject.GetComponent(typeof(MouseOrbitCS))).enabled = false;
 			if(this.GetComponent(typeof(FreeCamera))!=null)
-			     ((FreeCamera)((GameObject)this.gameObject).GetComponent(typeof(FreeCamera))).enabled = true;		
+			     ((FreeCamera)this.gameObject.GetComponent(typeof(FreeCamera))).enabled = true;		
 		}
 	
 		private  void SetThirdPersonCamera(int formationID)
 		{
-			((MouseOrbitCS)((GameObject)this.gameObject).GetComponent(typeof(MouseOrbitCS))).enabled = true;
-			((FreeCamera)((GameObject)this.gameObject).GetComponent(typeof(FreeCamera))).enabled = false;	
+			((MouseOrbitCS)this.gameObject.GetComponent(typeof(MouseOrbitCS))).enabled = true;
+			((FreeCamera)this.gameObject.GetComponent(typeof(FreeCamera))).enabled = false;	
 			
 			Debug.Log(("4 Switching to Formation " + formationID));
 			GameObject target = NetEntitySystem.Singleton.GetNetEntityGameObject(formationID);

@@ -253,14 +253,14 @@ public class TeamHealthAgent
         {
             if (TheConfig.TimeLabel!= null)
             {
-                Int32 min = (Int32)p;
-                Int32 minValue = min / (Int32)60;
+                Int32 min = p;
+                Int32 minValue = min / 60;
                 string minstr =  StringUtil.IntToStr(minValue);
                 if (minValue < 10)
                 {
                     minstr = "0" + minstr;
                 }
-                Int32 secondValue = min % (Int32)60;
+                Int32 secondValue = min % 60;
                 string sStr = StringUtil.IntToStr(secondValue);
                 if (secondValue < 10)
                 {
