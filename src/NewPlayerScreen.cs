@@ -68,14 +68,14 @@ public class NewPlayerScreen : BaseClientMenu{
         if (Input.GetKeyDown(KeyCode.Z))
          {
              CardDefaultChoiceCmd cmd = new CardDefaultChoiceCmd();
-             cmd.mChoice.Data = (byte)7;
+             cmd.mChoice.Data = 7;
              cmd.SendLobbyRPC(LobbyPeer.lobby);
         }
 
         if (Input.GetKeyDown(KeyCode.X))
         {
             CardDefaultChoiceCmd cmd = new CardDefaultChoiceCmd();
-            cmd.mChoice.Data = (byte)3;
+            cmd.mChoice.Data = 3;
             cmd.SendLobbyRPC(LobbyPeer.lobby);
         }
     }

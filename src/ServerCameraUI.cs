@@ -217,13 +217,13 @@ public class ServerCameraUI:UnityEngine.MonoBehaviour
 			{
 			
 				// Any non-zero byte counts as logging enabled.
-				bool state=(SystemPropertyConfigurator.Singleton.LogP.mEnableLog.Data ==(byte)0)?false:true;
+				bool state=(SystemPropertyConfigurator.Singleton.LogP.mEnableLog.Data ==0)?false:true;
 			
 				if(state)
 				{		
 					if(GUILayout.Button("StopLogOnClient"))
 					{
-						SystemPropertyConfigurator.Singleton.LogP.mEnableLog.Data=(byte)0;
+						SystemPropertyConfigurator.Singleton.LogP.mEnableLog.Data=0;
 					}
 					
 					if(GUILayout.Button("EndGameNow"))
@@ -235,7 +235,7 @@ public class ServerCameraUI:UnityEngine.MonoBehaviour
 				{
 					if(GUILayout.Button("ActiveLogOnClient"))
 					{
-						SystemPropertyConfigurator.Singleton.LogP.mEnableLog.Data=(byte)1;
+						SystemPropertyConfigurator.Singleton.LogP.mEnableLog.Data=1;
 					}	
 				}
 			}

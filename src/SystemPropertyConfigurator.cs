@@ -279,7 +279,7 @@ public class SystemPropertyConfigurator : UnityEngine.MonoBehaviour, IPropertyCo
 				// Negative time is clamped to zero, and zero ends the match below.
 				if(_gameTimeP.mTime.Data < 0)
 				{
-	                _gameTimeP.mTime.Data = (short) 0;
+	                _gameTimeP.mTime.Data = 0;
 				}
                 TeamHealthAgent.DisplaySystemTime(_gameTimeP.mTime.Data);
             }
