@@ -58,8 +58,7 @@ public class Army {
 	}	
 	
 	public string CommanderName{ 
-		// The cast assumes the commander name field holds a string.
-		get {return ((DataFieldT<string>)_pConfig._armyOwnerP.mCommanderName).Data;}
+		get {return _pConfig._armyOwnerP.mCommanderName.Data;}
 	}
 	
 	public int GetPlayerIndexInTeam ()

@@ -203,15 +203,15 @@ public class ClientCameraUI : MonoBehaviour
 				CardInstanceProperty card = cardHand.AllMyCards[index];
 				// The label shows slot index, card id and status; the status byte is cast back to
 				// CardStatus so its name is printed instead of a number.
-				if(GUILayout.Button(((DataFieldT<byte>)card.mIndex).Data.ToString() + " " + ((DataFieldT<ushort>)card.mCardId).Data.ToString() + " " + (CardStatus)((DataFieldT<byte>)card.mCardStatus).Data))
+				if(GUILayout.Button(card.mIndex.Data.ToString() + " " + card.mCardId.Data.ToString() + " " + (CardStatus)card.mCardStatus.Data))
 				{
 					// The army net id is narrowed to short to fit mArmyId, and only the card's
 					// slot index is sent, not its card id.
-					Debug.Log("Tobe handled. Using card " + ((DataFieldT<byte>)card.mIndex).Data.ToString() + " " + ((DataFieldT<ushort>)card.mCardId).Data.ToString());
+					Debug.Log("Tobe handled. Using card " + card.mIndex.Data.ToString() + " " + card.mCardId.Data.ToString());
 					//send to server
 					PutCardInHandCmd cmd = new PutCardInHandCmd();
-					((DataFieldT<short>)cmd.mArmyId).Data = (short)cardHand.ArmyNetId;
-					((DataFieldT<byte>)cmd.mIndex).Data = ((DataFieldT<byte>)card.mIndex).Data;
+					cmd.mArmyId.Data = (short)cardHand.ArmyNetId;
+					cmd.mIndex.Data = card.mIndex.Data;
 					ClientManager.Singleton.SendToServer(cmd);
 				}
 			}

@@ -38,7 +38,7 @@ public class FormationWaitMeleeCooldown : BehaviorDesigner.Runtime.Tasks.Action
 		// The cooldown is MeleeAttackTick divided by attack speed, with the speed floored at 0.1
 		// and the tick at 1. For example, tick 2 and speed 0.5 give 4 seconds, and a speed of 0
 		// gives at least 10.
-		float speed = Mathf.Max(((DataFieldT<float>)fpConfig.GetAttackProperty().mSpeed).Data, 0.1f);
+		float speed = Mathf.Max(fpConfig.GetAttackProperty().mSpeed.Data, 0.1f);
 		
 		float atk = Mathf.Max(fpConfig.TheFormationStats.MeleeAttackTick, 1.0f);
 

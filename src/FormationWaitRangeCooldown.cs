@@ -39,7 +39,7 @@ public class FormationWaitRangeCooldown : BehaviorDesigner.Runtime.Tasks.Action
 		// The cooldown is RangeAttackTick divided by attack speed, with the speed floored at 0.1
 		// and the tick at 1. For example, tick 3 and speed 1.5 give 2 seconds, and a speed of 0
 		// gives at least 10.
-		float speed = Mathf.Max(((DataFieldT<float>)fpConfig.GetAttackProperty().mSpeed).Data, 0.1f);
+		float speed = Mathf.Max(fpConfig.GetAttackProperty().mSpeed.Data, 0.1f);
 		
 		float atk = Mathf.Max(fpConfig.TheFormationStats.RangeAttackTick, 1.0f);
 

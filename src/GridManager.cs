@@ -135,7 +135,7 @@ public class GridManager : MonoBehaviour {
 			SelectTileByAxis();
 		
 		if (CurrentTileNode != null) {
-			Vector3 pos = (CurrentTileNode as Component).transform.position;
+			Vector3 pos = CurrentTileNode.transform.position;
 			// Lifts the highlighter 10 units above the tile centre so it renders over the tile
 			// surface.
 			pos.y += 10f;

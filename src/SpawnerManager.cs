@@ -72,7 +72,7 @@ public class SpawnerManager
 		//== == == == == == == == == == == == == == == == == == == == == 
 		
 		NetObjectInfo noi = NetEntitySystem.Singleton.SpawnNetObjectServer(tempEnum, respawn, rnet);
-		noi.TheConfigurator.ReadConfigParameter((ISpawner)nes);
+		noi.TheConfigurator.ReadConfigParameter(nes);
 		
 		GameObject newObject = noi.TheObject;
 		newObject.transform.position = respawn;
