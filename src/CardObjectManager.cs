@@ -111,8 +111,7 @@ public class CardObjectManager : MonoBehaviour
 	{
 		// There is no range check here, so an id of 0 or above Cards.Length throws.
 		// GetRequiredCraftingMaterials does check the range.
-		GameObject go = Cards[cardId - 1].Card;
-		return go;
+		return Cards[cardId - 1].Card;
 	}
 	
 #region crafting

@@ -476,15 +476,12 @@ public class CardModeCommand: InputCommand{
 		// An analog trigger counts as pressed above 0.8 and released below 0.2. The gap between
 		// the two gives hysteresis. The shift key is read as held rather than as an edge, so this
 		// returns true on every frame it is held.
-		bool result=( Input.GetAxis(inputName) > 0.8f || Input.GetKey(keyboardInput));
-		return result;
+		return ( Input.GetAxis(inputName) > 0.8f || Input.GetKey(keyboardInput));
 	}
 	
 	
 	public override bool IsCommandUp () {
-		bool result = ( Input.GetAxis(inputName) < 0.2f || Input.GetKeyUp(keyboardInput));
-		
-		return result;
+		return ( Input.GetAxis(inputName) < 0.2f || Input.GetKeyUp(keyboardInput));
 	}
 	
 	
@@ -540,14 +537,12 @@ public class IncreaseSelectorMoveCommand: InputCommand{
 		
 		// Same 0.8/0.2 trigger thresholds as CardModeCommand, with left control as the held
 		// keyboard alternative.
-		bool result=( Input.GetAxis(inputName) > 0.8f || Input.GetKey(keyboardInput));
-		return result;
+		return ( Input.GetAxis(inputName) > 0.8f || Input.GetKey(keyboardInput));
 	}
 	
 	
 	public override bool IsCommandUp () {
-		bool result = ( Input.GetAxis(inputName) < 0.2f || Input.GetKeyUp(keyboardInput));
-		return result;
+		return ( Input.GetAxis(inputName) < 0.2f || Input.GetKeyUp(keyboardInput));
 	}
 	
 	

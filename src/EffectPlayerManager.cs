@@ -27,8 +27,7 @@ public class EffectPlayerManager
         GameObject clone = VisualEffectManager.Singleton.GetVisualEffect(effectPrefab);
         GameUtil.AssignChildParent(clone, RootManager.Singleton.TheEffects);
 
-        EffectPlayer ep = clone.GetComponent(typeof(EffectPlayer)) as EffectPlayer;
-        return ep;
+        return clone.GetComponent(typeof(EffectPlayer)) as EffectPlayer;
     }
 
     /// <summary>

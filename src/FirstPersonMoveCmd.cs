@@ -53,8 +53,7 @@ public class FirstPersonMoveCmd : NetCmd
         get
         {
             float a = mHorizontalAxis.Data;
-            float b = 0.1f * a - 1f;
-            return b;
+            return 0.1f * a - 1f;
         }
         set
         {
@@ -69,8 +68,7 @@ public class FirstPersonMoveCmd : NetCmd
         get
         {
             float a = mVerticalAxis.Data;
-            float b = 0.1f * a - 1f;
-            return b;
+            return 0.1f * a - 1f;
         }
         set
         {

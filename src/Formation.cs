@@ -660,8 +660,7 @@ public class Formation
 		if (_pConfig.TheFormationStats.FormationType == FormationClass.Mount)
 		{
 			MountTypeBehavior mountBehavior = (TheFormationCombatBehavior as MountTypeBehavior);
-			bool charging = mountBehavior.IsCharging;
-			return charging;
+			return mountBehavior.IsCharging;
 		}
 		return false;
 	}

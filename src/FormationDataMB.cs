@@ -311,8 +311,7 @@ public class FormationDataMB : MonoBehaviour
         if (ActorToStatMap.ContainsKey(at) == false)
             return null;
 
-        FormationUnitStat fus = ActorToStatMap[at];
-        return fus;
+        return ActorToStatMap[at];
     }
 
     public string UnitLoadMsg { get; set; }

@@ -42,7 +42,6 @@ public class FormationWaitMeleeCooldown : BehaviorDesigner.Runtime.Tasks.Action
 		
 		float atk = Mathf.Max(fpConfig.TheFormationStats.MeleeAttackTick, 1.0f);
 
-		float ret = (atk / speed);
-		return ret;
+		return atk / speed;
 	}
 }

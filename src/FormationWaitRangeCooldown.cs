@@ -43,7 +43,6 @@ public class FormationWaitRangeCooldown : BehaviorDesigner.Runtime.Tasks.Action
 		
 		float atk = Mathf.Max(fpConfig.TheFormationStats.RangeAttackTick, 1.0f);
 
-		float ret = (atk / speed);
-		return ret;
+		return atk / speed;
 	}
 }

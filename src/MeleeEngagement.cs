@@ -412,8 +412,7 @@ public class MeleeEngagement : MonoBehaviour
 			return 0;
 
 		// Per-tick melee damage is attack times attack speed ratio; static formations deal none.
-		float dmg = entity.GetAttackDamage() * entity.PConfig.TheBuffAgent.AttackSpeedRatio;
-		return dmg;
+		return entity.GetAttackDamage() * entity.PConfig.TheBuffAgent.AttackSpeedRatio;
 	}
 
 	public bool IsAttackingTarget(Formation formation, Formation target)
