@@ -192,15 +192,15 @@ public class ServerCameraUI:UnityEngine.MonoBehaviour
 			
 			// Tolerates a missing orbit or free camera component, unlike SetThirdPersonCamera.
 			if(this.GetComponent(typeof(MouseOrbitCS)) != null)
-				((MouseOrbitCS)((GameObject)this.gameObject).GetComponent(typeof(MouseOrbitCS))).enabled = false;
+				((MouseOrbitCS)this.gameObject.GetComponent(typeof(MouseOrbitCS))).enabled = false;
 			if(this.GetComponent(typeof(FreeCamera))!=null)
-			     ((FreeCamera)((GameObject)this.gameObject).GetComponent(typeof(FreeCamera))).enabled = true;		
+			     ((FreeCamera)this.gameObject.GetComponent(typeof(FreeCamera))).enabled = true;		
 		}
 	
 		private  void SetThirdPersonCamera(int formationID)
 		{
-			((MouseOrbitCS)((GameObject)this.gameObject).GetComponent(typeof(MouseOrbitCS))).enabled = true;
-			((FreeCamera)((GameObject)this.gameObject).GetComponent(typeof(FreeCamera))).enabled = false;	
+			((MouseOrbitCS)this.gameObject.GetComponent(typeof(MouseOrbitCS))).enabled = true;
+			((FreeCamera)this.gameObject.GetComponent(typeof(FreeCamera))).enabled = false;	
 			
 			Debug.Log(("4 Switching to Formation " + formationID));
 			GameObject target = NetEntitySystem.Singleton.GetNetEntityGameObject(formationID);
@@ -217,13 +217,13 @@ public class ServerCameraUI:UnityEngine.MonoBehaviour
 			{
 			
 				// Any non-zero byte counts as logging enabled.
-				bool state=(SystemPropertyConfigurator.Singleton.LogP.mEnableLog.Data ==(byte)0)?false:true;
+				bool state=(SystemPropertyConfigurator.Singleton.LogP.mEnableLog.Data ==0)?false:true;
 			
 				if(state)
 				{		
 					if(GUILayout.Button("StopLogOnClient"))
 					{
-						SystemPropertyConfigurator.Singleton.LogP.mEnableLog.Data=(byte)0;
+						SystemPropertyConfigurator.Singleton.LogP.mEnableLog.Data=0;
 					}
 					
 					if(GUILayout.Button("EndGameNow"))
@@ -235,7 +235,7 @@ public class ServerCameraUI:UnityEngine.MonoBehaviour
 				{
 					if(GUILayout.Button("ActiveLogOnClient"))
 					{
-						SystemPropertyConfigurator.Singleton.LogP.mEnableLog.Data=(byte)1;
+						SystemPropertyConfigurator.Singleton.LogP.mEnableLog.Data=1;
 					}	
 				}
 			}
