@@ -203,15 +203,15 @@ public class Position24_Property : PositionLevelProperty
 
     public override bool CanEncode(Vector3 v)
     {
-        if (v.x > 12.5f || v.x < -12.5f)
+        if (v.x > EncodeUtil.FloatRangeByByte || v.x < -EncodeUtil.FloatRangeByByte)
         {
             return false;
         }
-        if (v.y > 12.5f || v.y < -12.5f)
+        if (v.y > EncodeUtil.FloatRangeByByte || v.y < -EncodeUtil.FloatRangeByByte)
         {
             return false;
         }
-        if (v.z > 12.5f || v.z < -12.5f)
+        if (v.z > EncodeUtil.FloatRangeByByte || v.z < -EncodeUtil.FloatRangeByByte)
         {
             return false;
         }
