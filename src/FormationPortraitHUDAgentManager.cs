@@ -150,8 +150,8 @@ public class FormationPortraitHUDAgentManager : MonoBehaviour
             }
 
             // Right-group slots are offset by GROUP_SIZE, filling indices 4-7.
-            _portraitObjects[slot + 4] = child.gameObject;
-            PlayAllUITweeners(_portraitObjects[slot + 4], false);
+            _portraitObjects[slot + GROUP_SIZE] = child.gameObject;
+            PlayAllUITweeners(_portraitObjects[slot + GROUP_SIZE], false);
         }
 
         lDpad.SetButtonVisibility(false);
@@ -360,8 +360,8 @@ public class FormationPortraitHUDAgentManager : MonoBehaviour
                     ++_leftGroupSize;
                     // i%4 maps slots 4-7 onto the right group's buttons 0-3 in the same order as
                     // the left group.
-                    ret.UISpriteButtonAtlas = lDpad.inputButtons[i%4].atlas;
-                    ret.UISpriteButtonName = lDpad.inputButtons[i%4].spriteName;
+                    ret.UISpriteButtonAtlas = lDpad.inputButtons[i%GROUP_SIZE].atlas;
+                    ret.UISpriteButtonName = lDpad.inputButtons[i%GROUP_SIZE].spriteName;
                     break;
                 }
             }
@@ -374,8 +374,8 @@ public class FormationPortraitHUDAgentManager : MonoBehaviour
                 {
                     ret = _agents[i];
                     ++_rightGroupSize;
-                    ret.UISpriteButtonAtlas = rfaceButtons.inputButtons[i%4].atlas;
-                    ret.UISpriteButtonName = rfaceButtons.inputButtons[i%4].spriteName;
+                    ret.UISpriteButtonAtlas = rfaceButtons.inputButtons[i%GROUP_SIZE].atlas;
+                    ret.UISpriteButtonName = rfaceButtons.inputButtons[i%GROUP_SIZE].spriteName;
                     break;
                 }
             }
