@@ -38,7 +38,7 @@ public class AutoDestroyScript : MonoBehaviour {
     }
 
     void OnTriggerEnter(Collider other) {
-        if (other.gameObject.layer == 11 || other.gameObject == ArrowController.TargetFormation) {
+        if (other.gameObject.layer == (int)LayerEnum.Terrain || other.gameObject == ArrowController.TargetFormation) {
             //create fire effect and dispose of arrow obj
             if (SpawnOnDestroy) {
                 GameObject go = GameObjectPool.Singleton.RequestForGameObject(ObjSpawn, gameObject.transform.position);

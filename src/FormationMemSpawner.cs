@@ -395,7 +395,7 @@ public class FormationMemSpawner : MonoBehaviour {
 
 		netidName = TheFpc.TheFormation.NetId.ToString();
 
-        prefab.layer = 8;
+        prefab.layer = (int)LayerEnum.Soldier;
         List<GameObject> AvailableList = null;
 
         // A combined prefab is spawned once, and its prebuilt figures are handed out in place of

@@ -34,7 +34,7 @@ public class HideItemBetweenCameraObject : MonoBehaviour
 	/// <summary>
 	/// Bit mask that selects layer 25 only, so the rays ignore every other layer.
 	/// </summary>
-	public int layerOfBlocks  = 1 << 25;	
+	public int layerOfBlocks  = GameUtil.GetLayerMask(LayerEnum.BuildingBlock);	
 	public float alphaForBlock = 0.3f;	
 	
 	

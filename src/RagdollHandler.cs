@@ -90,7 +90,7 @@ public class RagdollHandler : MonoBehaviour {
 	void Update () {
 	
 		if (Time.time >= _startTime+CharCollideTime && !_charTimed) {
-            this.gameObject.layer = 16;
+            this.gameObject.layer = (int)LayerEnum.Debris;
             setAllChildrenLayer(this.gameObject);
             _charTimed = true;
         }
@@ -127,7 +127,7 @@ public class RagdollHandler : MonoBehaviour {
 			
 			setAllChildrenLayer(childObject);
 			
-			childObject.layer = 16;
+			childObject.layer = (int)LayerEnum.Debris;
 		}
 		
 	}
