@@ -195,8 +195,8 @@ public class CapturePointManager : MonoBehaviour {
 	
 	public void NotifyPointCapturedByTeam(Team team) {
 		// Only team net ids 1 and 2 are counted; others are ignored.
-		if (team.TeamNetId == 1) Team1Points++;
-		else if (team.TeamNetId == 2) Team2Points++;
+		if (team.TeamNetId == (int)TeamBaseEnum.Team1) Team1Points++;
+		else if (team.TeamNetId == (int)TeamBaseEnum.Team2) Team2Points++;
 	}
 	
 	public void NotifyPointLostByTeam(byte teamID) {
