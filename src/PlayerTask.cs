@@ -143,7 +143,7 @@ public class PlayerCastSkillTask : IPlayerTask {
         
         SkillInstanceProperty skill = _self.TheSkillAgent.AllMySkills[0];
         
-        if(skill == null || skill.mSkillStatus.Data == 1)
+        if(skill == null || skill.mSkillStatus.Data == (byte)SkillStatusEnum.CoolingDown)
         {
             nc.TheNetWork.SendReturnCode((ushort)ReturnCodeEnum.UnableToCast);
             _status = TaskStatus.Failure;
