@@ -747,8 +747,7 @@ public class FormationMemSpawner : MonoBehaviour {
         if (TheFpc.TheActorType != ae)
             return;
 
-        int nmsc = AllMembers.Count;
-        for (int i = 0; i < nmsc; i++)
+        for (int i = 0; i < AllMembers.Count; i++)
         {
             Member m = AllMembers[i];
             if (m != null)
