@@ -104,30 +104,30 @@ public class EffectBoneName
     {
         name = name.ToUpper();
         Debug.Log("Searching " + name);
-        List<string> fixMEList = new List<string>();
+        List<string> matchingBones = new List<string>();
         for(int i = 0; i < _choices.Length; i++)
         {
             string check = _choices[i];
             if(check.ToUpper().IndexOf(name.ToUpper()) >= 0)
             {
-                fixMEList.Add(check);
+                matchingBones.Add(check);
             }
         }
         
         // On several matches the first in list order wins, so the order of the list decides ties.
-        if(fixMEList.Count > 1)
+        if(matchingBones.Count > 1)
         {
             Debug.LogError("More than one bone names. FIXME!");
-            foreach(string s in fixMEList)
+            foreach(string s in matchingBones)
             {
                 Debug.LogError(s);
             }
             Debug.LogError("More than one bone names. FIXME2!");
-            return fixMEList[0];
+            return matchingBones[0];
         }
-        else if(fixMEList.Count == 1)
+        else if(matchingBones.Count == 1)
         {
-            return fixMEList[0];
+            return matchingBones[0];
         }          
 
         // No match attaches to the casting avatar as a whole.
