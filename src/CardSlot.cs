@@ -137,24 +137,25 @@ public class CardSlot : MonoBehaviour
         // is ready.
         if (reusable && cooldownEndTime != null)
         {
-            // The cooldown is stored as a start offset: Use sets cooldownEndTime 60 below game
-            // time, so it ends once game time no longer exceeds that stored value.
+            // cooldownEndTime is the game-clock reading at which the cooldown ends: the clock
+            // counts down, so Use sets it 60 below the current reading, and the cooldown ends
+            // once the clock has fallen to that reading.
             if (cooldownEndTime.Value >= SystemPropertyConfigurator.Singleton.GetGameTime())
             {
                 this.EndChampionCooldown();
             }
             else
             {
-                // Despite the name, this is the time elapsed since the stored value, e.g. game
-                // time 100 against a stored 40 gives 60.
+                // The time left: the clock counts down to cooldownEndTime, e.g. a reading of 100
+                // against an end of 40 leaves 60.
                 float? secondsUntilCooldownEnds = SystemPropertyConfigurator.Singleton.GetGameTime() - this.cooldownEndTime;
-                // Fill is elapsed time over championCooldownTime, so the graphic scales with
-                // CardHandAgent.ChampionCardCooldown.
+                // Fill is the time left over championCooldownTime, so the graphic empties as the
+                // cooldown runs out.
                 CooldownGraphic.fillAmount = secondsUntilCooldownEnds.Value / this.championCooldownTime;
                 if (secondsUntilCooldownEnds.Value < 1)
                 {
-                    // Resetting lastLabelText forces the whole-second label to be rewritten once
-                    // the value climbs past 1 again.
+                    // Resetting lastLabelText forces the whole-second label to be rewritten the
+                    // next time a second or more is left, as when the next cooldown starts.
                     this.lastLabelText = 0;
                     // Below one second the label shows 0.6 times the value with two decimals, e.g.
                     // 0.5 becomes "0.30".
@@ -211,7 +212,8 @@ public class CardSlot : MonoBehaviour
         }
         else if (cooldownEndTime == null)
         {
-            // 60 here must match the offset Update uses when comparing against game time.
+            // The clock counts down, so the cooldown ends at the reading 60 seconds below now;
+            // the fill in Update assumes this 60 equals CardHandAgent.ChampionCardCooldown.
             this.cooldownEndTime = SystemPropertyConfigurator.Singleton.GetGameTime() - 60;
             this.CooldownGraphic.fillAmount = 1;
             this.CooldownTimeLabel.gameObject.SetActive(true);
