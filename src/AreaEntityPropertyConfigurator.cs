@@ -60,8 +60,8 @@ public class AreaEntityPropertyConfigurator : MonoBehaviour, IPropertyConfigurat
                 {
                     if (_lifespanEndTime.HasValue)
                     {
-                        // _lifespanEndTime holds the start time (now minus lifespan), so the value
-                        // passed here is the time elapsed plus the lifespan.
+                        // The remaining lifespan: the game clock counts down to _lifespanEndTime,
+                        // the clock reading at which the lifespan ends.
                         _timerUI.OnCurrentValueChanged(SystemPropertyConfigurator.Singleton.GetGameTime() - _lifespanEndTime.Value);
                     }
                     else if (_setupEndTime.HasValue)
@@ -257,8 +257,9 @@ public class AreaEntityPropertyConfigurator : MonoBehaviour, IPropertyConfigurat
     }
     
     /// <summary>
-    /// Lifespan takes priority over setup. A start time is captured only the first time each phase
-    /// is seen, so repeated updates don't restart the countdown.
+    /// Lifespan takes priority over setup. An end time (the game-clock reading at which the phase
+    /// ends) is captured only the first time each phase is seen, so repeated updates don't restart
+    /// the countdown.
     /// </summary>
     private void UpdateTimer()
     {
