@@ -395,7 +395,7 @@ public class FormationMemSpawner : MonoBehaviour {
 
 		netidName = TheFpc.TheFormation.NetId.ToString();
 
-        prefab.layer = 8;
+        prefab.layer = (int)LayerEnum.Soldier;
         List<GameObject> AvailableList = null;
 
         // A combined prefab is spawned once, and its prebuilt figures are handed out in place of
@@ -747,8 +747,7 @@ public class FormationMemSpawner : MonoBehaviour {
         if (TheFpc.TheActorType != ae)
             return;
 
-        int nmsc = AllMembers.Count;
-        for (int i = 0; i < nmsc; i++)
+        for (int i = 0; i < AllMembers.Count; i++)
         {
             Member m = AllMembers[i];
             if (m != null)
