@@ -200,8 +200,8 @@ public class CapturePointManager : MonoBehaviour {
 	}
 	
 	public void NotifyPointLostByTeam(byte teamID) {
-		if (teamID == 1) Team1Points--;
-		else if (teamID == 2) Team2Points--;
+		if (teamID == (int)TeamBaseEnum.Team1) Team1Points--;
+		else if (teamID == (int)TeamBaseEnum.Team2) Team2Points--;
 	}
 	
 	/// <summary>
