@@ -328,7 +328,7 @@ public class CardHandTray : MonoBehaviour
 
         // Nothing below runs while the hand is filling or a replacement is being drawn, so input,
         // layout and the timeout all freeze during those phases.
-        if (currentState == CardTrayState.Drawing)
+        if (currentState == CardTrayState.Drawing || currentState == CardTrayState.SentDrawCardCmd)
             return;
 
         InputControls();

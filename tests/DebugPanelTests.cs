@@ -52,6 +52,10 @@ public class DebugPanelTests
             Assert.True(Support.WaitFor(serverOut, "Use this Card require mana 100"), serverOut.ToString() + clientOut);
             Assert.Contains("use mulligan", serverOut.ToString());
             Assert.DoesNotContain("not inhand", serverOut.ToString());
+            // The card in the last slot is played, and Use Card is pressed again while the tray waits for its replacement.
+            client.StandardInput.WriteLine("wait 2\nkey U\nwait 0.2\nkey U\nwait 0.5\nkey J\nwait 0.5\nkey K\nwait 0.6\nkey J\nwait 1\nshow TheDrawnCard");
+            Assert.True(Support.WaitFor(clientOut, "no active object TheDrawnCard"), clientOut.ToString());
+            Assert.DoesNotContain("ArgumentOutOfRangeException", clientOut.ToString());
         }
         finally
         {
