@@ -140,9 +140,9 @@ public class CardHandAgent {
 
     public void RandomDrawACard() {
         if(ServerCardsInDeck.Count == 0) {
-            //shuffle only if there are cards available
+            //shuffle only if there are cards available; the champion and cards sent to the client come back to the hand by themselves
             for(int i = 0; i < AllMyCards.Count; i++) {
-                if(AllMyCards[i].mCardStatus.Data != (byte)CardStatus.InHand) {
+                if(AllMyCards[i].mCardStatus.Data != (byte)CardStatus.InHand && AllMyCards[i].mCardStatus.Data != (byte)CardStatus.SentToClient && !AllMyCards[i].IsChampionCard()) {
                     ServerCardsInDeck.Add(AllMyCards[i]);
                 }
             }

@@ -239,4 +239,21 @@ public class EffectTests : IDisposable
         ServerMatch.Seconds(1.5f);
         Assert.Equal(5, ServerMatch.Hand(alice).Count());
     }
+
+    [Fact]
+    public void DeckReshuffledWhileTheChampionCoolsDownLeavesTheChampionOut()
+    {
+        ServerSlot carol = ServerMatch.Join("carol", 5);   // the champion and 4 militia in the hand, 1 in the deck
+        CardInstanceProperty champion = ServerMatch.Hand(carol).First(c => c.IsChampionCard());
+        UseCardCmd use = new UseCardCmd();
+        foreach (CardInstanceProperty card in new[] { champion }.Concat(ServerMatch.Hand(carol).Where(c => c != champion).Take(2)).ToList())
+        {
+            use.mIndex.Data = card.mIndex.Data;
+            ServerMatch.Send(carol, use);
+        }
+        ServerMatch.Seconds(1.5f);           // the two used militia are replaced: the last card of the deck, then a reshuffle
+
+        Assert.Equal((byte)CardStatus.Used, champion.mCardStatus.Data);
+        Assert.DoesNotContain(champion, carol.ArmyPConfig.TheCardHandAgent.ServerCardsInDeck);
+    }
 }

@@ -30,13 +30,13 @@ static class ServerMatch
 
     public static void Stop() { uLink.Network.Disconnect(); }
 
-    /// <summary>A player joins with a deck of the Archer champion and 40 Peasant Militia, and 50 mana to spend.</summary>
-    public static ServerSlot Join(string name)
+    /// <summary>A player joins with a deck of the Archer champion and 40 Peasant Militia (or fewer), and 50 mana to spend.</summary>
+    public static ServerSlot Join(string name, int militia = 40)
     {
         PlayerDBSummary account = new PlayerDBSummary(name, null);
         CardsCmd deck = new CardsCmd();
         deck.mList.Data.Add(new CardIDCount(1, 1));
-        deck.mList.Data.Add(new CardIDCount(2, 40));
+        deck.mList.Data.Add(new CardIDCount(2, militia));
         account.OnUpdateCardsInLobby(deck);
         Support.Frames(2);
         // As OnPlayerLogin does for a new connection with this name and password in its login data.
