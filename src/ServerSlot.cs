@@ -203,7 +203,7 @@ public class ServerSlot
 
 	#region Database
 	//Handle the callback from database
-	string _password = string.Empty;
+	internal string _password = string.Empty;
 	internal void OnDataBaseLogin(string playerName, UserPlayerEntry upe)
 	{
 		bool LoginOkay = false;

@@ -56,6 +56,8 @@ public class ServerSlotManager
 		{
 			if (Configuration.Singleton.UseLobby && !VerifyLobbyUser(playerName, lobbyToken))
 				return;
+			if (!Configuration.Singleton.UseLobby && thisServerSlot._password != playerPwd)
+				return;
 			PlayerSlotMap.Remove(thisServerSlot.player);
 			PlayerSlotMap.Add(player, thisServerSlot);
 			thisServerSlot.player = player;
