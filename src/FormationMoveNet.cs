@@ -99,7 +99,7 @@ public class FormationMoveNet :  MonoBehaviour, IPropertyWriter
     public bool IsMoving;
 
     /// <summary>
-    /// Fetched lazily in net_PreWriteProperty, so it stays null until the first server write.
+    /// Fetched in Awake, on the server and the client alike.
     /// </summary>
     private DegreeYProperty TheRotationProperty;
 
@@ -136,6 +136,7 @@ public class FormationMoveNet :  MonoBehaviour, IPropertyWriter
         {
             _destDegreeYProperty = ThePropertyManager.GetProperty(typeof(DestDegreeYProperty)) as DestDegreeYProperty;
         }
+        TheRotationProperty = ThePropertyManager.GetProperty(typeof(DegreeYProperty)) as DegreeYProperty;
         _fpc = GetComponent(typeof(FormationPropertyConfigurator)) as FormationPropertyConfigurator;
         // _fpc is used without a null check, so a FormationPropertyConfigurator is required on
         // this object.
