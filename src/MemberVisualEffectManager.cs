@@ -167,8 +167,9 @@ public class MemberVisualEffectManager : MonoBehaviour
                 break;
         }
         
-        // The current enum only changes when a prefab exists, so a state with no prefab can be
-        // requested again later.
+        // The current enum changes even when the state has no prefab, since the old effect was
+        // stopped above.
+        _currentEffectEnum = ee;
         if(pefab != null)
         {
             EffectPlayer ep = EffectPlayerManager.Singleton.PlayEffectToTarget(pefab, this.gameObject, _target, playBackSpeed);
@@ -176,7 +177,6 @@ public class MemberVisualEffectManager : MonoBehaviour
 			{
 				_currentPlayingEffect =  ep.gameObject;
 			}
-            _currentEffectEnum = ee;
         }
     }
     
