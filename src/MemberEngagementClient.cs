@@ -1363,7 +1363,7 @@ public class MemberEngagementClient : MonoBehaviour
                 {
                     knockBackSpd = TheAnimationData.KnockBackDistance - this._currDistanceKnockedBack;
                 }
-                this._myRagdoll.transform.Translate(new Vector3(knockBackSpd, 0), Space.World);
+                this.transform.Translate(new Vector3(knockBackSpd, 0), Space.World);
                 this._currDistanceKnockedBack += knockBackSpd;
                 knockbackRecoveryTime -= Time.deltaTime;
                 yield return null;
