@@ -105,6 +105,7 @@ public class SkillConfiguration : MonoBehaviour
         {
             SkillEffect se = (SkillEffect)_effectList[i];			
             se.CancelInvoke();
+            se._effectTaskStack.Clear();
         }
     }
 }

@@ -22,7 +22,7 @@ public abstract class SkillEffect : MonoBehaviour
     /// Calls are queued so several casts pending under procTime each start with their own task, in
     /// arrival order.
     /// </summary>
-    Queue<ApplyEffectTask> _effectTaskStack = new Queue<ApplyEffectTask>();
+    internal Queue<ApplyEffectTask> _effectTaskStack = new Queue<ApplyEffectTask>();
     public ApplyEffectTask effectTask;  
     protected EffectInputType inputType;
     protected List<SkillEffect> _childSkillEffects;
